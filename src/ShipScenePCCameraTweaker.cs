@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Has no members, so adding it to a camera changes nothing.
+/// </summary>
+public class ShipScenePCCameraTweaker : MonoBehaviour {
+}

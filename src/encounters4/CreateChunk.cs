@@ -1,0 +1,16 @@
+using UnityEngine;
+using System.Collections.Generic;
+using crewView;
+using shipview;
+
+namespace encounters4
+{
+	//factory methods
+	public delegate EncounterChunk CreateChunkPlayerChoice ( Encounter e, string title, string description, EncounterChoice[] choices, GameStateDelta lootGain, GameStateDelta lootLose );
+	/// <summary>
+	/// Each outcome of the fight maps to its own array of chunks, so one outcome can lead on to
+	/// several follow-up pieces.
+	/// </summary>
+	public delegate EncounterChunk CreateChunkSwordFight ( Encounter e, Dictionary< SwordFightOutcome, EncounterChunk[] > outcomes );
+	public delegate EncounterChunk CreateChunkSickCrewMember ( Encounter e );
+	}

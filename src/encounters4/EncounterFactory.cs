@@ -1,0 +1,848 @@
+using encounters4.playerCommon;
+using encounters4.playerHuman;
+
+using FlatBuffers;
+
+using EvbeDex;
+
+using System.Collections.Generic;
+using System.Linq;
+
+using TetraAiShipConfig;
+
+using UnityEngine;
+
+using static GameParameters.EncounterData;
+using static GameParameters.LootTable;
+using static GameParameters.ShipTable;
+
+namespace encounters4
+{
+
+	/// <summary>
+	/// Turns encounter data entries into Encounter objects made of chunks (narrative, player
+	/// choice, delay, battle, loot change, sickness). Every build method returns null, or false for
+	/// chunk helpers, and logs an error when a required field is empty or a referenced
+	/// sub-encounter id is not found, so callers must handle a null encounter.
+	/// </summary>
+	public sealed class EncounterFactory
+	{
+		private readonly EncounterFactoryConfig config;
+
+
+		private readonly EncounterDataEntry[] encounters;
+
+
+		/// <summary>
+		/// Uses the default chunk constructors and a one second delay before the choice panel
+		/// appears.
+		/// </summary>
+		public EncounterFactory(EncounterDataEntry[] encounters)
+		{
+			this.config = new EncounterFactoryConfig
+			{
+				guiDelay = 1f,
+				CreateChunkSwordFight = (Encounter e, Dictionary<SwordFightOutcome, EncounterChunk[]> outcomes) => new EncounterChunkSwordFight(e, outcomes),
+				CreateChunkGotoPort = (Encounter e, LootTableEntry lootTable) => new EncounterChunkGotoPort(e, lootTable),
+				CreateChunkNarrative = (Encounter e, string narrativeId, bool waitUntilFinished) => new EncounterChunkNarrative(e, narrativeId, waitUntilFinished),
+				CreateChunkBattle = (Encounter e, EncounterChunk outcomes) => new EncounterChunkBattle(e, outcomes),
+				CreateChunkAiChoice = (Encounter e, Dictionary<EncounterOutcome, EncounterChunk[]> karma, float aiCanTrade, bool choices) => new EncounterChunkAiChoice(e, karma, aiCanTrade, choices),
+				CreateChunkPlayerChoice = (Encounter e, string title, string description, EncounterChoice[] choices, GameStateDelta lootGain, GameStateDelta lootLose) => new EncounterChunkPlayerChoice(e, title, description, choices, lootGain, lootLose),
+				CreateChunkDeltaChange = (Encounter e, GameStateDelta deltaChange) => new EncounterChunkDeltaChange(e, deltaChange),
+				CreateChunkSickCrewMember = (Encounter e) => new EncounterChunkSickCrewMember(e)
+			};
+			this.encounters = encounters;
+		}
+
+
+		/// <summary>
+		/// Lets callers swap the chunk constructors, so the same build logic can produce other
+		/// chunk types.
+		/// </summary>
+		public EncounterFactory(EncounterFactoryConfig config, EncounterDataEntry[] encounters)
+		{
+			this.config = config;
+			this.encounters = encounters;
+		}
+
+
+		/// <summary>
+		/// Ship types are built with ctx.shipType set, which the text formatting and battle loot
+		/// lookup depend on. Types not listed here log an error and return null.
+		/// </summary>
+		public Encounter CreateShipEncounter(GameDataSession session, EncounterDataEntry encounterData, TetraAiShipType shipType)
+		{
+			Debug.LogFormat("[EncounterFactory::Create] start creating encounter '{0}'", new object[]
+			{
+				encounterData.id
+			});
+			EncounterBuildContext ctx = new EncounterBuildContext
+			{
+				session = session,
+				shipType = shipType,
+				encounterData = encounterData
+			};
+			// ShipAttack, Orlogg and GhostShip share one build path; only the encounter type
+			// stored on the Encounter differs.
+			switch (encounterData.encounterType)
+			{
+			case EncounterType.Loot:
+				return this.CreateEncounterLoot(ctx);
+			case EncounterType.ShipIgnore:
+				return this.CreateEncounterShipIgnore(ctx);
+			case EncounterType.ShipAttack:
+			case EncounterType.Orlogg:
+			case EncounterType.GhostShip:
+				return this.CreateEncounterShipAttack(ctx);
+			case EncounterType.ShipThreat:
+				return this.CreateEncounterShipThreat(ctx);
+			case EncounterType.ShipTrade:
+				return this.CreateEncounterShipTrade(ctx);
+			default:
+				Debug.LogErrorFormat("[EncounterFactory::CreateShipEncounter] Failed creating encounter of type '{0}'", new object[]
+				{
+					encounterData.encounterType
+				});
+				return null;
+			}
+		}
+
+
+		/// <summary>
+		/// Builds encounters without a ship, so ctx.shipType keeps its default value. Loot appears
+		/// in both factories and builds the same way here.
+		/// </summary>
+		public Encounter CreateNonShipEncounter(GameDataSession session, EncounterDataEntry encounterData)
+		{
+			Debug.LogFormat("[EncounterFactory::Create] start creating encounter '{0}'", new object[]
+			{
+				encounterData.id
+			});
+			EncounterBuildContext ctx = new EncounterBuildContext
+			{
+				session = session,
+				encounterData = encounterData
+			};
+			switch (encounterData.encounterType)
+			{
+			case EncounterType.Info:
+				return this.CreateEncounterInfo(ctx);
+			case EncounterType.Loot:
+				return this.CreateEncounterLoot(ctx);
+			case EncounterType.Flaskpost:
+				return this.CreateEncounterInfo(ctx);
+			case EncounterType.LootCargo:
+			case EncounterType.LootFood:
+			case EncounterType.LootGold:
+			case EncounterType.LootWeapon:
+			case EncounterType.LootVoodoo:
+			case EncounterType.LostSailor:
+				return this.CreateEncounterLoot(ctx);
+			case EncounterType.LootRisk:
+			case EncounterType.LootCargoRisk:
+			case EncounterType.LootFoodRisk:
+			case EncounterType.LootGoldRisk:
+			case EncounterType.Shipwreck:
+				return this.CreateEncounterLootRisk(ctx);
+			case EncounterType.Port:
+				return this.CreateEncounterPort(ctx);
+			case EncounterType.SwordFight:
+				return this.CreateEncounterSwordFight(ctx);
+			default:
+				Debug.LogErrorFormat("[EncounterFactory::Create] Failed creating encounter of type '{0}'", new object[]
+				{
+					encounterData.encounterType
+				});
+				return null;
+			}
+		}
+
+
+		/// <summary>
+		/// Each encounter gets its own random generator; all loot rolls and text formatting for one
+		/// encounter draw from it in build order.
+		/// </summary>
+		private Encounter CreateEncounterEmpty(EncounterBuildContext ctx)
+		{
+			return new Encounter
+			{
+				id = ctx.encounterData.id,
+				encounterType = ctx.encounterData.encounterType,
+				session = ctx.session,
+				rng = new TetraMath.Random(),
+				faction = ctx.encounterData.encounterFaction,
+				shipType = ctx.shipType
+			};
+		}
+
+
+		/// <summary>
+		/// Narrative and the delayed choice panel run side by side, so the choice shows one
+		/// guiDelay after the narrative starts rather than after it ends.
+		/// </summary>
+		private Encounter CreateEncounterInfo(EncounterBuildContext ctx)
+		{
+			ctx.encounter = this.CreateEncounterEmpty(ctx);
+			
+			// Slot 0 is the narrative and slot 1 the choice; both must exist or the encounter is
+			// dropped.
+			EncounterChunk[] array = new EncounterChunk[2];
+			if (!this.CreateChunkNarrativeEntry(ctx, out array[0]))
+			{
+				return null;
+			}
+			if (!this.CreateChunkChoice(ctx, ctx.encounterData, out array[1]))
+			{
+				return null;
+			}
+			array[1] = this.CreateChunkDelay(ctx, this.config.guiDelay, array[1]);
+			
+			ctx.encounter.chunks.Add(new EncounterChunkParallel(ctx.encounter, array));
+			return ctx.encounter;
+		}
+
+
+		/// <summary>
+		/// Unlike the other builders this narrative does not wait to finish, and an empty
+		/// narrativeEntry is checked inline.
+		/// </summary>
+		private Encounter CreateEncounterLoot(EncounterBuildContext ctx)
+		{
+			ctx.encounter = this.CreateEncounterEmpty(ctx);
+			EncounterChunk[] array = new EncounterChunk[2];
+			if (string.IsNullOrEmpty(ctx.encounterData.narrativeEntry))
+			{
+				Debug.LogErrorFormat("[EncounterFactory::CreateEncounterLoot] missing field 'narrativeEntry'", new object[0]);
+				return null;
+			}
+			array[0] = this.config.CreateChunkNarrative(ctx.encounter, ctx.encounterData.narrativeEntry, false);
+			if (ctx.encounterData.lootGain != null)
+			{
+				// Loot is randomized once, when the encounter is built, and stored in ctx so the
+				// choice chunk and any LootExchange or LootRisk sub-encounters built below show
+				// and apply the same amounts.
+				ctx.deltaGain = EncounterUtils.RandomizeLoot(ctx.session, ctx.encounter.rng, ctx.encounterData.lootGain);
+			}
+			if (ctx.encounterData.lootLose != null)
+			{
+				ctx.deltaLose = EncounterUtils.RandomizeLoot(ctx.session, ctx.encounter.rng, ctx.encounterData.lootLose);
+			}
+			// When the data only takes loot away, each lose amount for ammo and food that would
+			// take all the player holds is cut to half the current stock, rounded up, so the
+			// encounter never strips the stock to zero. Example: holding 7 food with a rolled loss
+			// of 9 gives a loss of ceil(3.5) = 4.
+			if (ctx.encounterData.lootGain == null && ctx.encounterData.lootLose != null)
+			{
+				System.Action<Inventory.CargoType> action = delegate (Inventory.CargoType cargoType)
+				{
+					// The comparison uses the session stock at build time, so this clamp must run
+					// after deltaLose is randomized and before the choice chunk copies it.
+					if (ctx.deltaLose.inventoryAmount[(Inventory.InventoryType)cargoType] >= ctx.session.GetInventoryAmount((Inventory.InventoryType)cargoType))
+					{
+						ctx.deltaLose.inventoryAmount[(Inventory.InventoryType)cargoType] = Mathf.CeilToInt(0.5f * ctx.session.GetInventoryAmount((Inventory.InventoryType)cargoType));
+					}
+				};
+        action(Inventory.CargoType.Ammo);
+        action(Inventory.CargoType.Food);
+			}
+			if (!this.CreateChunkChoice(ctx, ctx.encounterData, out array[1]))
+			{
+				return null;
+			}
+			array[1] = this.CreateChunkDelay(ctx, this.config.guiDelay, array[1]);
+			ctx.encounter.chunks.Add(new EncounterChunkParallel(ctx.encounter, array));
+			return ctx.encounter;
+		}
+
+
+		/// <summary>
+		/// Offers two fixed choices: a safe one and a risky one whose label is formatted with the
+		/// sickness chance.
+		/// </summary>
+		private Encounter CreateEncounterLootRisk(EncounterBuildContext ctx)
+		{
+			ctx.encounter = this.CreateEncounterEmpty(ctx);
+			EncounterChunk[] array = new EncounterChunk[2];
+			if (!this.CreateChunkNarrativeEntry(ctx, out array[0]))
+			{
+				return null;
+			}
+			if (ctx.encounterData.lootGain != null)
+			{
+				ctx.deltaGain = EncounterUtils.RandomizeLoot(ctx.session, ctx.encounter.rng, ctx.encounterData.lootGain);
+			}
+			if (ctx.encounterData.lootLose != null)
+			{
+				ctx.deltaLose = EncounterUtils.RandomizeLoot(ctx.session, ctx.encounter.rng, ctx.encounterData.lootLose);
+			}
+			if (string.IsNullOrEmpty(ctx.encounterData.choiceText))
+			{
+				Debug.LogErrorFormat("[EncounterFactory::CreateEncounterLootRisk] missing choice text", new object[0]);
+				return null;
+			}
+			System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
+			stringBuilder.AppendLine(EncounterUtils.FormatString(ctx.encounter.rng, ctx.encounterData.id, ctx.encounterData.encounterFaction, ctx.shipType, ctx.encounterData.choiceText));
+			EncounterChoice[] array2 = new EncounterChoice[2];
+			if (!this.CreateChoice(ctx, ctx.encounterData.choiceSubEncounter1, ctx.encounterData.choiceLocation1, ctx.encounterData.choiceIcon1, ctx.encounterData.choiceText1, out array2[0]))
+			{
+				return null;
+			}
+			// The risk roll happens here, at build time, so which sub-encounter the risky choice
+			// leads to is fixed before the player sees it; choiceSubEncounter2 is taken when the
+			// roll falls below pRiskOfSickness, otherwise choiceSubEncounter3. This reads
+			// lootGain.pRiskOfSickness without the null check used above, so risky loot data must
+			// carry a lootGain table.
+			int subEncounterId = (ctx.encounter.rng.Rand01() < ctx.encounterData.lootGain.pRiskOfSickness) ? ctx.encounterData.choiceSubEncounter2 : ctx.encounterData.choiceSubEncounter3;
+			if (!this.CreateChoiceRisk(ctx, subEncounterId, ctx.encounterData.choiceLocation2, ctx.encounterData.choiceIcon2, ctx.encounterData.choiceText2, ctx.encounterData.lootGain.pRiskOfSickness, out array2[1]))
+			{
+				return null;
+			}
+			// Gain and loss are passed as null here, so this panel shows no loot; the amounts are
+			// shown by the sub-encounter picked above.
+			array[1] = this.config.CreateChunkPlayerChoice(ctx.encounter, ctx.encounterData.title, stringBuilder.ToString(), array2, null, null);
+			array[1] = this.CreateChunkDelay(ctx, this.config.guiDelay, array[1]);
+			ctx.encounter.chunks.Add(new EncounterChunkParallel(ctx.encounter, array));
+			return ctx.encounter;
+		}
+
+
+		/// <summary>
+		/// The port chunk gets the lootGain table itself, not a randomized delta, and runs after
+		/// the narrative in sequence.
+		/// </summary>
+		private Encounter CreateEncounterPort(EncounterBuildContext ctx)
+		{
+			ctx.encounter = this.CreateEncounterEmpty(ctx);
+			EncounterChunk item;
+			if (!this.CreateChunkNarrativeEntry(ctx, out item))
+			{
+				return null;
+			}
+			ctx.encounter.chunks.Add(item);
+			ctx.encounter.chunks.Add(this.config.CreateChunkGotoPort(ctx.encounter, ctx.encounterData.lootGain));
+			return ctx.encounter;
+		}
+
+
+		/// <summary>
+		/// Maps every sword fight outcome to a result chunk. All defeat levels share one chunk
+		/// instance, and victory level 0 shows the defeat texts with no loot.
+		/// </summary>
+		private  Encounter CreateEncounterSwordFight(EncounterBuildContext ctx)
+		{
+			ctx.encounter = this.CreateEncounterEmpty(ctx);
+			EncounterChunk item;
+			if (!this.CreateChunkNarrativeEntry(ctx, out item))
+			{
+				return null;
+			}
+			ctx.encounter.chunks.Add(item);
+			// The same empty delta is shared as both gain and loss by all no-loot outcomes.
+			GameStateDelta empty = new GameStateDelta();
+			Dictionary<SwordFightOutcome, EncounterChunk[]> d = new Dictionary<SwordFightOutcome, EncounterChunk[]>();
+			EncounterChunk chunk0;
+			if (!this.CreateChunkDeltaChangeVisualized(ctx, "NoShip_Fencing_Failure", "Encounter/SwordFight/Lose/Title", "Encounter/SwordFight/Lose", "Encounter/ChoiceText/Arrr", empty, empty, out chunk0))
+			{
+				return null;
+			}
+			d.Add(SwordFightOutcome.PlayerDefeatLevel0, new EncounterChunk[]
+			{
+				chunk0
+			});
+			d.Add(SwordFightOutcome.PlayerDefeatLevel1, new EncounterChunk[]
+			{
+				chunk0
+			});
+			d.Add(SwordFightOutcome.PlayerDefeatLevel2, new EncounterChunk[]
+			{
+				chunk0
+			});
+			d.Add(SwordFightOutcome.PlayerDefeatLevel3, new EncounterChunk[]
+			{
+				chunk0
+			});
+			GameStateDelta deltaLose = new GameStateDelta();
+			EncounterChunk chunk;
+			if (!this.CreateChunkDeltaChangeVisualized(ctx, "NoShip_Fencing_Failure", "Encounter/SwordFight/Lose/Title", "Encounter/SwordFight/Lose", "Encounter/ChoiceText/Arrr", empty, empty, out chunk))
+			{
+				return null;
+			}
+			d.Add(SwordFightOutcome.PlayerVictoryLevel0, new EncounterChunk[]
+			{
+				chunk
+			});
+			// Each winning level rolls its own reward table now, in order 1, 2, 3, so all three
+			// rewards are drawn from the rng even though only one outcome will play.
+			GameStateDelta deltaGain = EncounterUtils.RandomizeLoot(ctx.session, ctx.encounter.rng, GameParameters.LootTable.swordFightReward1);
+			EncounterChunk chunk2;
+			if (!this.CreateChunkDeltaChangeVisualized(ctx, "NoShip_Fencing_Success", "Encounter/SwordFight/Win/Title", "Encounter/SwordFight/Win", "Encounter/ChoiceText/Arrr", deltaGain, empty, out chunk2))
+			{
+				return null;
+			}
+			d.Add(SwordFightOutcome.PlayerVictoryLevel1, new EncounterChunk[]
+			{
+				chunk2
+			});
+			GameStateDelta deltaGain2 = EncounterUtils.RandomizeLoot(ctx.session, ctx.encounter.rng, GameParameters.LootTable.swordFightReward2);
+			EncounterChunk chunk3;
+			if (!this.CreateChunkDeltaChangeVisualized(ctx, "NoShip_Fencing_Success", "Encounter/SwordFight/Win/Title", "Encounter/SwordFight/Win", "Encounter/ChoiceText/Arrr", deltaGain2, empty, out chunk3))
+			{
+				return null;
+			}
+			d.Add(SwordFightOutcome.PlayerVictoryLevel2, new EncounterChunk[]
+			{
+				chunk3
+			});
+			GameStateDelta deltaGain3 = EncounterUtils.RandomizeLoot(ctx.session, ctx.encounter.rng, GameParameters.LootTable.swordFightReward3);
+			EncounterChunk chunk4;
+			if (!this.CreateChunkDeltaChangeVisualized(ctx, "NoShip_Fencing_Success", "Encounter/SwordFight/Win/Title", "Encounter/SwordFight/Win", "Encounter/ChoiceText/Arrr", deltaGain3, empty, out chunk4))
+			{
+				return null;
+			}
+			d.Add(SwordFightOutcome.PlayerVictoryLevel3, new EncounterChunk[]
+			{
+				chunk4
+			});
+			// The sword fight chunk plays after the opening narrative.
+			ctx.encounter.chunks.Add(this.config.CreateChunkSwordFight(ctx.encounter, d));
+			return ctx.encounter;
+		}
+
+
+		private Encounter CreateEncounterShipIgnore(EncounterBuildContext ctx)
+		{
+			ctx.encounter = this.CreateEncounterEmpty(ctx);
+			
+			EncounterChunk[] array = new EncounterChunk[2];
+			if (!this.CreateChunkNarrativeEntry(ctx, out array[0]))
+			{
+				return null;
+			}
+			if (!this.CreateChunkChoice(ctx, ctx.encounterData, out array[1]))
+			{
+				return null;
+			}
+			array[1] = this.CreateChunkDelay(ctx, this.config.guiDelay, array[1]);
+			
+			ctx.encounter.chunks.Add(new EncounterChunkParallel(ctx.encounter, array));
+			return ctx.encounter;
+		}
+
+
+		private Encounter CreateEncounterShipAttack(EncounterBuildContext ctx)
+		{
+			ctx.encounter = this.CreateEncounterEmpty(ctx);
+			
+			EncounterChunk[] array = new EncounterChunk[2];
+			if (!this.CreateChunkNarrativeEntry(ctx, out array[0]))
+			{
+				return null;
+			}
+			if (!this.CreateChunkChoice(ctx, ctx.encounterData, out array[1]))
+			{
+				return null;
+			}
+			array[1] = this.CreateChunkDelay(ctx, this.config.guiDelay, array[1]);
+			
+			ctx.encounter.chunks.Add(new EncounterChunkParallel(ctx.encounter, array));
+			return ctx.encounter;
+		}
+
+
+		/// <summary>
+		/// Same shape as a ship attack, but randomizes loot first so the choice panel and any
+		/// LootExchange sub-encounter see the rolled amounts.
+		/// </summary>
+		private Encounter CreateEncounterShipThreat(EncounterBuildContext ctx)
+		{
+			ctx.encounter = this.CreateEncounterEmpty(ctx);
+			EncounterChunk[] array = new EncounterChunk[2];
+			if (!this.CreateChunkNarrativeEntry(ctx, out array[0]))
+			{
+				return null;
+			}
+			if (ctx.encounterData.lootGain != null)
+			{
+				ctx.deltaGain = EncounterUtils.RandomizeLoot(ctx.session, ctx.encounter.rng, ctx.encounterData.lootGain);
+			}
+			if (ctx.encounterData.lootLose != null)
+			{
+				ctx.deltaLose = EncounterUtils.RandomizeLoot(ctx.session, ctx.encounter.rng, ctx.encounterData.lootLose);
+			}
+			if (!this.CreateChunkChoice(ctx, ctx.encounterData, out array[1]))
+			{
+				return null;
+			}
+			array[1] = this.CreateChunkDelay(ctx, this.config.guiDelay, array[1]);
+			ctx.encounter.chunks.Add(new EncounterChunkParallel(ctx.encounter, array));
+			
+			return ctx.encounter;
+		}
+
+
+		private Encounter CreateEncounterShipTrade(EncounterBuildContext ctx)
+		{
+			ctx.encounter = this.CreateEncounterEmpty(ctx);
+			EncounterChunk[] array = new EncounterChunk[2];
+			if (!this.CreateChunkNarrativeEntry(ctx, out array[0]))
+			{
+				return null;
+			}
+			if (ctx.encounterData.lootGain != null)
+			{
+				ctx.deltaGain = EncounterUtils.RandomizeLoot(ctx.session, ctx.encounter.rng, ctx.encounterData.lootGain);
+			}
+			if (ctx.encounterData.lootLose != null)
+			{
+				ctx.deltaLose = EncounterUtils.RandomizeLoot(ctx.session, ctx.encounter.rng, ctx.encounterData.lootLose);
+			}
+			if (!this.CreateChunkChoice(ctx, ctx.encounterData, out array[1]))
+			{
+				return null;
+			}
+			array[1] = this.CreateChunkDelay(ctx, this.config.guiDelay, array[1]);
+			ctx.encounter.chunks.Add(new EncounterChunkParallel(ctx.encounter, array));
+			
+			return ctx.encounter;
+		}
+
+
+		/// <summary>
+		/// Appends the chunks of a sub-encounter to the given list and returns false on an unknown
+		/// type. Sub-encounters read ctx.deltaGain and ctx.deltaLose, so they must be built after
+		/// the loot is randomized.
+		/// </summary>
+		public bool CreateSubEncounter(EncounterBuildContext ctx, EncounterDataEntry subEncounterData, List<EncounterChunk> chunks)
+		{
+			EncounterType encounterType = subEncounterData.encounterType;
+			switch (encounterType)
+			{
+			case EncounterType.ShipBattle:
+				return this.SubEncounterBattle(ctx, subEncounterData, chunks);
+			case EncounterType.LootDecline:
+				return this.LootDecline(ctx, subEncounterData, chunks);
+			case EncounterType.LootExchange:
+				return this.LootExchange(ctx, subEncounterData, chunks);
+			case EncounterType.LootRiskSuccess:
+				return this.LootRiskSuccess(ctx, subEncounterData, chunks);
+			case EncounterType.LootRiskFail:
+				return this.LootRiskFail(ctx, subEncounterData, chunks);
+			default:
+				Debug.LogErrorFormat("[EncounterFactory::CreateSubEncounter] Failed creating sub encounter of type '{0}'", new object[]
+				{
+					subEncounterData.encounterType
+				});
+				return false;
+			}
+		}
+
+
+		/// <summary>
+		/// The narrative runs first and waits to finish; the battle then carries the victory chunk
+		/// with loot rolled from the ship table of ctx.shipType.
+		/// </summary>
+		private bool SubEncounterBattle(EncounterBuildContext ctx, EncounterDataEntry subEncounterData, List<EncounterChunk> chunks)
+		{
+			if (string.IsNullOrEmpty(subEncounterData.narrativeEntry))
+			{
+				Debug.LogErrorFormat("[EncounterFactory::SubEncounterBattle] missing field 'narrativeEntry'", new object[0]);
+				return false;
+			}
+			
+			EncounterChunk item = this.config.CreateChunkNarrative(ctx.encounter, subEncounterData.narrativeEntry, true);
+			chunks.Add(item);
+			EncounterChunk chunk;
+			ShipTableEntry shipTableEntry = EncounterUtils.CalcShipTableEntryFromType(ctx.shipType);
+			GameStateDelta deltaGain = EncounterUtils.RandomizeLoot(ctx.session, ctx.encounter.rng, shipTableEntry.lootTable);
+			GameStateDelta deltaLose = new GameStateDelta();
+			if (!this.CreateChunkDeltaChangeVisualized(ctx, "ShipEncounter_BattleVictory", "Encounter/PostBattle/Title", "Encounter/PostBattle/BattleWon01", "Encounter/ChoiceText/Arrr", deltaGain, deltaLose, out chunk))
+			{
+				return false;
+			}
+			EncounterChunk item2 = this.config.CreateChunkBattle(ctx.encounter, chunk);
+			chunks.Add(item2);
+			return true;
+		}
+
+
+		private bool LootDecline(EncounterBuildContext ctx, EncounterDataEntry subEncounterData, List<EncounterChunk> chunks)
+		{
+			if (string.IsNullOrEmpty(subEncounterData.narrativeEntry))
+			{
+				Debug.LogErrorFormat("[EncounterFactory::LootDecline] missing field 'narrativeEntry'", new object[0]);
+				return false;
+			}
+			EncounterChunk item = this.config.CreateChunkNarrative(ctx.encounter, subEncounterData.narrativeEntry, false);
+			chunks.Add(item);
+			
+			return true;
+		}
+
+
+		/// <summary>
+		/// Applies the rolled gain minus the rolled loss while the narrative plays; a missing side
+		/// counts as an empty delta.
+		/// </summary>
+		private bool LootExchange(EncounterBuildContext ctx, EncounterDataEntry subEncounterData, List<EncounterChunk> chunks)
+		{
+			GameStateDelta gameStateDelta = (ctx.deltaGain == null) ? new GameStateDelta() : ctx.deltaGain;
+			GameStateDelta gameStateDelta2 = (ctx.deltaLose == null) ? new GameStateDelta() : ctx.deltaLose;
+			if (string.IsNullOrEmpty(subEncounterData.narrativeEntry))
+			{
+				Debug.LogErrorFormat("[EncounterFactory::LootExchange] missing field 'narrativeEntry'", new object[0]);
+				return false;
+			}
+			
+			EncounterChunk[] array = new EncounterChunk[2];
+			array[0] = this.config.CreateChunkNarrative(ctx.encounter, subEncounterData.narrativeEntry, false);
+			array[1] = this.config.CreateChunkDeltaChange(ctx.encounter, gameStateDelta - gameStateDelta2);
+			chunks.Add(new EncounterChunkParallel(ctx.encounter, array));
+			return true;
+		}
+
+
+		private bool LootRiskSuccess(EncounterBuildContext ctx, EncounterDataEntry subEncounterData, List<EncounterChunk> chunks)
+		{
+			GameStateDelta deltaGain = (ctx.deltaGain == null) ? new GameStateDelta() : ctx.deltaGain;
+			GameStateDelta deltaLose = (ctx.deltaLose == null) ? new GameStateDelta() : ctx.deltaLose;
+			EncounterChunk item;
+			if (!this.CreateChunkDeltaChangeVisualized(ctx, subEncounterData.narrativeEntry, subEncounterData.title, subEncounterData.choiceText, subEncounterData.choiceText1, deltaGain, deltaLose, out item))
+			{
+				return false;
+			}
+			chunks.Add(item);
+			return true;
+		}
+
+
+		/// <summary>
+		/// Like LootRiskSuccess, but adds a sick crew member after the loot change.
+		/// </summary>
+		private bool LootRiskFail(EncounterBuildContext ctx, EncounterDataEntry subEncounterData, List<EncounterChunk> chunks)
+		{
+			GameStateDelta deltaGain = (ctx.deltaGain == null) ? new GameStateDelta() : ctx.deltaGain;
+			GameStateDelta deltaLose = (ctx.deltaLose == null) ? new GameStateDelta() : ctx.deltaLose;
+			EncounterChunk item;
+			if (!this.CreateChunkDeltaChangeVisualized(ctx, subEncounterData.narrativeEntry, subEncounterData.title, subEncounterData.choiceText, subEncounterData.choiceText1, deltaGain, deltaLose, out item))
+			{
+				return false;
+			}
+			chunks.Add(item);
+			chunks.Add(this.config.CreateChunkSickCrewMember(ctx.encounter));
+			return true;
+		}
+
+
+		private bool CreateChunkNarrativeEntry(EncounterBuildContext ctx, out EncounterChunk chunk)
+		{
+			if (string.IsNullOrEmpty(ctx.encounterData.narrativeEntry))
+			{
+				Debug.LogErrorFormat("[EncounterFactory::CreateChunkNarrativeEntry] missing field 'narrativeEntry'", new object[0]);
+				chunk = null;
+				return false;
+			}
+			chunk = this.config.CreateChunkNarrative(ctx.encounter, ctx.encounterData.narrativeEntry, true);
+			return true;
+		}
+
+
+		/// <summary>
+		/// Wraps a chunk so it starts only after delay seconds.
+		/// </summary>
+		private EncounterChunk CreateChunkDelay(EncounterBuildContext ctx, float delay, EncounterChunk delayedChunk)
+		{
+			return new EncounterChunkSequential(ctx.encounter, new EncounterChunk[]
+			{
+				new EncounterChunkDelay(ctx.encounter, delay),
+				delayedChunk
+			});
+		}
+
+
+		/// <summary>
+		/// Adds one button for each non-empty choiceText1 to choiceText3, in that order; an empty
+		/// slot is skipped, not an error. The panel shows the rolled gain and loss, empty when none
+		/// were rolled.
+		/// </summary>
+		private bool CreateChunkChoice(EncounterBuildContext ctx, EncounterDataEntry subEncounterData, out EncounterChunk chunk)
+		{
+			if (string.IsNullOrEmpty(subEncounterData.choiceText))
+			{
+				Debug.LogErrorFormat("[EncounterFactory::CreateChunkChoice] missing field 'choiceText'", new object[0]);
+				chunk = null;
+				return false;
+			}
+			System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
+			// The choice text is formatted with the sub-entry id but the faction of the main
+			// entry.
+			stringBuilder.AppendLine(EncounterUtils.FormatString(ctx.encounter.rng, subEncounterData.id, ctx.encounterData.encounterFaction, ctx.shipType, subEncounterData.choiceText));
+			GameStateDelta gameStateDelta = (ctx.deltaGain == null) ? new GameStateDelta() : ctx.deltaGain;
+			GameStateDelta gameStateDelta2 = (ctx.deltaLose == null) ? new GameStateDelta() : ctx.deltaLose;
+			List<EncounterChoice> list = new List<EncounterChoice>();
+			if (!string.IsNullOrEmpty(subEncounterData.choiceText1))
+			{
+				EncounterChoice item;
+				if (!this.CreateChoice(ctx, subEncounterData.choiceSubEncounter1, subEncounterData.choiceLocation1, subEncounterData.choiceIcon1, subEncounterData.choiceText1, out item))
+				{
+					chunk = null;
+					return false;
+				}
+				list.Add(item);
+			}
+			if (!string.IsNullOrEmpty(subEncounterData.choiceText2))
+			{
+				EncounterChoice item2;
+				if (!this.CreateChoice(ctx, subEncounterData.choiceSubEncounter2, subEncounterData.choiceLocation2, subEncounterData.choiceIcon2, subEncounterData.choiceText2, out item2))
+				{
+					chunk = null;
+					return false;
+				}
+				list.Add(item2);
+			}
+			if (!string.IsNullOrEmpty(subEncounterData.choiceText3))
+			{
+				EncounterChoice item3;
+				if (!this.CreateChoice(ctx, subEncounterData.choiceSubEncounter3, subEncounterData.choiceLocation3, subEncounterData.choiceIcon3, subEncounterData.choiceText3, out item3))
+				{
+					chunk = null;
+					return false;
+				}
+				list.Add(item3);
+			}
+			chunk = this.config.CreateChunkPlayerChoice(ctx.encounter, subEncounterData.title, stringBuilder.ToString(), list.ToArray(), gameStateDelta, gameStateDelta2);
+			return true;
+		}
+
+
+		/// <summary>
+		/// Shows a narrative with a one-button panel, then applies lootGain minus lootLose once
+		/// that part finishes. The button uses sub-encounter id 0, so it leads to no further
+		/// chunks.
+		/// </summary>
+		private bool CreateChunkDeltaChangeVisualized(EncounterBuildContext ctx, string narrativeId, string title, string text, string button, GameStateDelta lootGain, GameStateDelta lootLose, out EncounterChunk chunk)
+		{
+			
+			EncounterChoice[] array = new EncounterChoice[1];
+			if (!this.CreateChoice(ctx, 0, EncounterGUI.ButtonLocation.Bottom, EncounterGUI.ButtonIcon.Loot, button, out array[0]))
+			{
+				chunk = null;
+				return false;
+			}
+			EncounterChunk[] array2 = new EncounterChunk[2];
+			array2[0] = this.config.CreateChunkNarrative(ctx.encounter, narrativeId, false);
+			array2[1] = this.config.CreateChunkPlayerChoice(ctx.encounter, title, Locale.Instance.GetString(text), array, lootGain, lootLose);
+			EncounterChunk[] chunks = array2;
+			chunk = new EncounterChunkSequential(ctx.encounter, new EncounterChunk[]
+			{
+				new EncounterChunkParallel(ctx.encounter, chunks),
+				this.config.CreateChunkDeltaChange(ctx.encounter, lootGain - lootLose)
+			});
+
+			return true;
+		}
+
+
+		/// <summary>
+		/// A subEncounterId of 0 means a plain button with no chunks (chunks stays null); any other
+		/// id must match an entry, and its sub-encounter is built now, recursively.
+		/// </summary>
+		private bool CreateChoice(EncounterBuildContext ctx, int subEncounterId, EncounterGUI.ButtonLocation buttonLocation, EncounterGUI.ButtonIcon buttonIcon, string choiceText, out EncounterChoice choice)
+		{
+			if (string.IsNullOrEmpty(choiceText))
+			{
+				Debug.LogErrorFormat("[EncounterFactory::CreateChoice] missing choice text", new object[0]);
+				choice = null;
+				return false;
+			}
+			List<EncounterChunk> list = null;
+			if (subEncounterId != 0)
+			{
+				EncounterDataEntry encounterDataEntry = this.encounters.FirstOrDefault(delegate (EncounterDataEntry e)
+				{
+					return e.id == subEncounterId;
+				});
+				if (encounterDataEntry == null)
+				{
+					Debug.LogErrorFormat("[EncounterFactory::CreateChoice] missing/invalid encounter id '{0}'", new object[]
+					{
+						subEncounterId
+					});
+					choice = null;
+					return false;
+				}
+				list = new List<EncounterChunk>();
+				if (!this.CreateSubEncounter(ctx, encounterDataEntry, list))
+				{
+					Debug.LogErrorFormat("[EncounterFactory::CreateChoice] couldnt create sub encounter for id '{0}'", new object[]
+					{
+						subEncounterId
+					});
+					choice = null;
+					return false;
+				}
+			}
+			choice = new EncounterChoice
+			{
+				buttonLocation = buttonLocation,
+				buttonIcon = buttonIcon,
+				text = Locale.Instance.GetString(choiceText),
+				chunks = list
+			};
+			return true;
+		}
+
+
+		/// <summary>
+		/// Unlike CreateChoice, an id of 0 is not allowed here; it must match an entry. The text is
+		/// used as a format string with pRisk as its only argument.
+		/// </summary>
+		private bool CreateChoiceRisk(EncounterBuildContext ctx, int subEncounterId, EncounterGUI.ButtonLocation buttonLocation, EncounterGUI.ButtonIcon buttonIcon, string choiceText, float pRisk, out EncounterChoice choice)
+		{
+			
+			EncounterDataEntry encounterDataEntry = this.encounters.FirstOrDefault(delegate (EncounterDataEntry e)
+			{
+				return e.id == subEncounterId;
+			});
+			if (encounterDataEntry == null)
+			{
+				Debug.LogErrorFormat("[EncounterFactory::CreateChoiceRisk] missing/invalid encounter id '{0}'", new object[]
+				{
+					subEncounterId
+				});
+				choice = null;
+				return false;
+			}
+			if (string.IsNullOrEmpty(choiceText))
+			{
+				Debug.LogErrorFormat("[EncounterFactory::CreateChoiceRisk] missing choice text", new object[0]);
+				choice = null;
+				return false;
+			}
+			List<EncounterChunk> list = new List<EncounterChunk>();
+			if (!this.CreateSubEncounter(ctx, encounterDataEntry, list))
+			{
+				Debug.LogErrorFormat("[EncounterFactory::CreateChoiceRisk] couldnt create sub encounter for id '{0}'", new object[]
+				{
+					subEncounterId
+				});
+				choice = null;
+				return false;
+			}
+			choice = new EncounterChoice
+			{
+				buttonLocation = buttonLocation,
+				buttonIcon = buttonIcon,
+				text = Locale.Instance.Format(choiceText, new object[]
+				{
+					pRisk
+				}),
+				chunks = list
+			};
+			return true;
+		}
+
+
+
+
+	}
+}
