@@ -364,7 +364,7 @@ public sealed class CaptainsCabinLogic
 
       // Only unvisited encounter nodes that have predefined, non-POI encounter data get the
       // adjacent marker.
-      if (adjacentNavPoint.navPointType != TetraMapNavPoint.Type.Encounter)
+      if (adjacentNavPoint.navPointType != TetraMapNavPointType.Encounter)
       {
         continue;
       }
@@ -711,7 +711,7 @@ public sealed class CaptainsCabinLogic
             var navPointDst = destValidNavPoints[ni];
 
             /* Do not enter Encounters. Orlogg would have linked navpoint checked. */
-            if (navPointDst.locationType != TetraMapNavPoint.LocationType.None)
+            if (navPointDst.locationType != TetraMapLocationType.None)
             {
               continue;
             }
@@ -973,7 +973,7 @@ public sealed class CaptainsCabinLogic
           }
         }
       }
-      else if (mapInstance.navPointCurrent.navPointType == TetraMapNavPoint.Type.Encounter)
+      else if (mapInstance.navPointCurrent.navPointType == TetraMapNavPointType.Encounter)
       {
         Debug.LogErrorFormat("[CaptainsCabinLogic] Couldn't find valid wildcard encounter on current navpoint.");
       }

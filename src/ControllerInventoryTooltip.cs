@@ -1,9 +1,7 @@
 using EvbeDex;
-using BelveLix.VR;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using Valve.VR.InteractionSystem;
 
 public class ControllerInventoryTooltip : MonoBehaviour
 {

@@ -41,16 +41,29 @@ public class DebugText : MonoBehaviour {
 		textField.gameObject.SetActive(false);
 	}
 
+    /// <summary>
+    /// Shows msg on the line of its keyword. Scenes without a DebugText drop the message.
+    /// </summary>
     public static void Print(string msg, string keyword)
     {
+        if (_instance == null)
+            return;
+        // The text field stays hidden from Awake until there is something to show.
+        _instance.textField.gameObject.SetActive(true);
+        _instance.AddText(msg, keyword);
     }
 
     public static void Print(string msg, params object[] args)
 	{
+		Print(string.Format(msg, args), string.Empty);
 	}
 
     public static void Clear(string keyword="")
     {
+        if (_instance == null)
+            return;
+        _instance.ClearText(keyword);
+        _instance.UpdateText();
     }
 
     void OnDestroy()

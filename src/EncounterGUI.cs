@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using EvbeDex;
-using BelveLix.VR;
 using TetraUi;
 using TMPro;
 using UnityEngine;
@@ -14,7 +13,8 @@ public class EncounterGUI : SingleInstanceBehavior<EncounterGUI>
     {
         Bottom,
         Left,
-        Right
+        Right,
+        MAX_BUTTON_LOCATIONS
     }
 
     // The enum values must match the index in the icons array.
@@ -31,7 +31,8 @@ public class EncounterGUI : SingleInstanceBehavior<EncounterGUI>
         Talk,
         GiveIn,
         GiveInDisabled,
-        TradeAcceptDisabled
+        TradeAcceptDisabled,
+        MAX_BUTTON_ICONS
     }
 
     /// <summary>

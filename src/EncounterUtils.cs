@@ -139,7 +139,7 @@ public static class EncounterUtils
         for (var i = 0; i < Inventory.cargoTypeArray.Length; ++i)
         {
             var cargoType = Inventory.cargoTypeArray[i];
-            if (cargoType == Inventory.CargoType.None)
+            if (cargoType == Inventory.CargoType.Invalid)
                 continue;
 
             var cargoTypeStr = cargoType.ToString();
@@ -179,7 +179,7 @@ public static class EncounterUtils
             var numCrewMembers = rng.RandRange((int)lootTable.deltaCrewMin, 1 + (int) lootTable.deltaCrewMax);
             for (var i = 0; i < numCrewMembers; ++i)
             {
-                delta.AddCrewMember(GameData.CreateRandomCrewTableEntry());
+                delta.AddCrewMember(GameData.CreateRandomCrewTableEntry(false));
             }
         }
 

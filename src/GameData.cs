@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using encounters4;
 using shipview;
 using System.Linq;
-using ShipUnlock;
+using static ShipUnlock;
 
 
 public sealed class TetraPlayerShipData {

@@ -3,12 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Encounters = encounters4;
 using UnityEngine;
-using TetraMath = EvbeDex.Math;
-using Firebase.Analytics;
 using EvbeDex;
-using Random = EvbeDex.Math.Random;
-using FlatBuffersExample;
-using RGSave;
 
 public sealed class GameDataSession
 {
@@ -678,9 +673,9 @@ public sealed class GameDataSession
 		
 		var shipInventoryConfig = new Dictionary<Inventory.InventoryType, int>();
 		
-		for (var j = 0; j < shipview.ShipLayout.ColumnCount; ++j)
+		for (var j = 0; j < shipview.ShipLayout.maxRows; ++j)
 		{
-			for (var i = 0; i < shipview.ShipLayout.RowCount; ++i)
+			for (var i = 0; i < shipview.ShipLayout.maxColumns; ++i)
 			{
 				var loc = new shipview.ShipLayout.Location(i, j);
 				shipview.ShipLayout.RoomDefinition r;
@@ -768,13 +763,13 @@ public sealed class GameDataSession
 		}
 	}
 
-	public void MakeRandomCrewMemberSick(Random rng)
+	public void MakeRandomCrewMemberSick(TetraMath.Random rng)
 	{
 		var crewMember = rng.PickRandom(playthrough.crewMemberData);
 		MakeCrewMemberSick(rng, crewMember);
 	}
 
-	public void MakeCrewMemberSick(Random rng, CrewMemberData crewMember)
+	public void MakeCrewMemberSick(TetraMath.Random rng, CrewMemberData crewMember)
 	{
 		crewMember.sickForNumNodes = rng.RandRange(GameParameters.TweakData.crewMemberSickMinNodes, GameParameters.TweakData.crewMemberSickMaxNodes + 1);
 	}
@@ -787,7 +782,7 @@ public sealed class GameDataSession
 			var gender = (RandomNames.CaptainGender)((crewTemplate.gender.ToLower()=="male") ? 1 : 0);
 			// An unseeded generator is used here, so these names do not follow from the voyage
 			// hash.
-			optionalCrewMemberName = RandomNames.GetCaptainName(new EvbeDex.Math.Random(), gender, EncounterFaction.Pirate);
+			optionalCrewMemberName = RandomNames.GetCaptainName(new TetraMath.Random(), gender, EncounterFaction.Pirate);
 		}
 
 		// add dat crew guy :)

@@ -137,8 +137,8 @@ public class GuiManagementView : MonoBehaviour {
 
 		this.selectedItem = selectedItem;
 
-		// None and Cargo mean nothing is equipped, so no entry gets the extra equipped count.
-		bool hadSelected = selectedItem.mainType != Inventory.MainType.None && selectedItem.mainType != Inventory.MainType.Cargo;
+		// Invalid and Cargo mean nothing is equipped, so no entry gets the extra equipped count.
+		bool hadSelected = selectedItem.mainType != Inventory.MainType.Invalid && selectedItem.mainType != Inventory.MainType.Cargo;
 
 		bool selectedItemFound = false;
 

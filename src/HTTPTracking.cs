@@ -54,7 +54,8 @@ public class HTTPTracking : MonoBehaviour, Tracking.Tracker, Tracking.TrackingEv
 	
 	public Tracking.TrackingEvent Track (string eventName)
 	{
-		eventURL = new StringBuilder ("http://203.0.113.42/events/");
+		// The setting GAME_TRACKING_URL (environment variable) replaces the address, so runs can send elsewhere.
+		eventURL = new StringBuilder (Environment.GetEnvironmentVariable ("GAME_TRACKING_URL") ?? "http://203.0.113.42/events/");
 		// A fresh GUID in the path makes every queued URL distinct, even for identical events.
 		eventURL.Append (Guid.NewGuid ());
 		eventURL.Append ('?');

@@ -10,7 +10,7 @@ public class HoardRagdollCollider : MonoBehaviour
     public struct CollisionData
     {
         public Collision collision;
-        public SwordEnemyCollider sender;
+        public SwordFightingTest.SwordEnemyCollider sender;
     }
 
     /// <summary>
@@ -23,12 +23,12 @@ public class HoardRagdollCollider : MonoBehaviour
     [HideInInspector]
     public Rigidbody rb;
     [HideInInspector]
-    public SwordEnemyCollider coll;
+    public SwordFightingTest.SwordEnemyCollider coll;
 
     void Awake()
     {
         rb = Find.ComponentOnGameObject<Rigidbody>(this);
-        coll = Find.ComponentOnGameObject<SwordEnemyCollider>(this);
+        coll = Find.ComponentOnGameObject<SwordFightingTest.SwordEnemyCollider>(this);
     }
 
     void OnCollisionEnter(Collision other)
@@ -39,9 +39,9 @@ public class HoardRagdollCollider : MonoBehaviour
         {
             GameObject otherObj = other.gameObject;
             // barrel column hit something
-            if (coll.type == SwordEnemyCollider.Type.Barrel)
+            if (coll.type == SwordFightingTest.SwordEnemyCollider.Type.Barrel)
             {
-                if (otherCollider.coll.type == SwordEnemyCollider.Type.Bottle)
+                if (otherCollider.coll.type == SwordFightingTest.SwordEnemyCollider.Type.Bottle)
                 {
                     HoardWaveManager.Barrel localBarrel = gameObject.GetComponentInParent<HoardWaveManager.Barrel>();
                     localBarrel.OnHit(null, Vector3.zero, Vector3.zero);
@@ -53,7 +53,7 @@ public class HoardRagdollCollider : MonoBehaviour
 
             HoardRunningEnemy runningEnemy = otherObj.GetComponentInParent<HoardRunningEnemy>();
             // Bottles do not knock down running enemies through this path.
-            if (runningEnemy != null && otherCollider.coll.type != SwordEnemyCollider.Type.Bottle)
+            if (runningEnemy != null && otherCollider.coll.type != SwordFightingTest.SwordEnemyCollider.Type.Bottle)
             {
                 runningEnemy.OnHit(other.gameObject,
                         other.contacts[0].point,

@@ -37,7 +37,7 @@ public class HoardRunningEnemy : MonoBehaviour, HoardSwordController.ISwordHitta
     private Quaternion colliderRot;
     private Rigidbody colliderRB;
 
-    private SwordEnemyCollider[] bodyColliders;
+    private SwordFightingTest.SwordEnemyCollider[] bodyColliders;
     private HoardRagdollCollider[] bowlingColliders;
 
     private IK ik;
@@ -61,11 +61,11 @@ public class HoardRunningEnemy : MonoBehaviour, HoardSwordController.ISwordHitta
         colliderRB = EvbeDex.Find.ComponentOnGameObject<Rigidbody>(this, swordCollider.gameObject);
         // Only colliders of type Waveform at Awake count as body colliders; later on they switch
         // between Waveform and Disabled.
-        var _coll = GetComponentsInChildren<SwordEnemyCollider>();
-        List<SwordEnemyCollider> l = new List<SwordEnemyCollider>(_coll.Length);
+        var _coll = GetComponentsInChildren<SwordFightingTest.SwordEnemyCollider>();
+        List<SwordFightingTest.SwordEnemyCollider> l = new List<SwordFightingTest.SwordEnemyCollider>(_coll.Length);
         for (int i = 0; i < _coll.Length; i++)
         {
-            if (_coll[i].type == SwordEnemyCollider.Type.Waveform)
+            if (_coll[i].type == SwordFightingTest.SwordEnemyCollider.Type.Waveform)
             {
                 l.Add(_coll[i]);
             }
@@ -166,7 +166,7 @@ public class HoardRunningEnemy : MonoBehaviour, HoardSwordController.ISwordHitta
     {
         for (int i = 0; i < bodyColliders.Length; i++)
         {
-            bodyColliders[i].type = flag ? SwordEnemyCollider.Type.Waveform : SwordEnemyCollider.Type.Disabled;
+            bodyColliders[i].type = flag ? SwordFightingTest.SwordEnemyCollider.Type.Waveform : SwordFightingTest.SwordEnemyCollider.Type.Disabled;
         }
     }
 

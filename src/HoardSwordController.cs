@@ -149,8 +149,8 @@ public class HoardSwordController : EvbeDex.SingleInstanceBehavior<HoardSwordCon
 
             obj.AddComponent<TimeToLive>();
             // Tagged as a Bottle so barrels explode from it and running enemies ignore it.
-            var enemyColl = obj.AddComponent<SwordEnemyCollider>();
-            enemyColl.type = SwordEnemyCollider.Type.Bottle;
+            var enemyColl = obj.AddComponent<SwordFightingTest.SwordEnemyCollider>();
+            enemyColl.type = SwordFightingTest.SwordEnemyCollider.Type.Bottle;
             // Gets owner id 0, which no enemy has, so it can hit every enemy.
             obj.AddComponent<HoardRagdollCollider>();
 
@@ -225,7 +225,7 @@ public class HoardSwordController : EvbeDex.SingleInstanceBehavior<HoardSwordCon
         Vector3 pos = Vector3.zero;
         GameObject otherObj = other.contacts[0].otherCollider.gameObject;
 
-        SwordEnemyCollider enemyCollider = otherObj.GetComponent<SwordEnemyCollider>();
+        SwordFightingTest.SwordEnemyCollider enemyCollider = otherObj.GetComponent<SwordFightingTest.SwordEnemyCollider>();
         ISwordHittable hittable = otherObj.GetComponentInParent<ISwordHittable>();
 
         // we hit an enemy, damage it!
@@ -235,7 +235,7 @@ public class HoardSwordController : EvbeDex.SingleInstanceBehavior<HoardSwordCon
             {
                 return;
             }
-            if (enemyCollider.type == SwordEnemyCollider.Type.Disabled)
+            if (enemyCollider.type == SwordFightingTest.SwordEnemyCollider.Type.Disabled)
             {
                 return;
             }

@@ -16,6 +16,8 @@ public class InteractiveObject : MonoBehaviour
 	public enum SelectionState
 	{
 		Unselected , Highlighted , Selected
+		// Names some callers use for Unselected.
+		, Idle = Unselected , Normal = Unselected , NotSelected = Unselected
 	}
 
 	public delegate void SetSelectionState(SelectionState s);

@@ -119,6 +119,12 @@ public class LineDefinitions : SingleInstanceBehavior<LineDefinitions>
         return BASE_PATH_AUDIO + line.id;
     }
 
+    public static bool GetAudioClip (Line line, out AudioClip audioClip)
+    {
+        audioClip = Resources.Load<AudioClip> (GetAudioPath (line));
+        return audioClip != null;
+    }
+
     public static bool GetSpeechData (Line line, out TextAsset speechData)
     {
         // Mouth data is a TextAsset named after the line id with "_Mouth" under the animation

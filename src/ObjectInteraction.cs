@@ -1,6 +1,4 @@
 using UnityEngine;
-using UnityEngine.Assertions;
-using UnityEngine.EventSystems;
 
 using TButt;
 
@@ -140,7 +138,7 @@ public class ObjectInteraction
             // Nothing to do, no interaction TO DO.
             return;
         }
-        // Only hold-to-select objects react on press; clicks and ClickToSelect are handled on
+        // Only hold-to-select objects react on press; clicks and SelectWhenClicked are handled on
         // release.
         if (this.highlightedObject.selectionMode ==
             InteractiveObject.SelectionMode.SelectWhenButtonHeld)
@@ -173,7 +171,7 @@ public class ObjectInteraction
         {
             // onClicked is called on every release over an object, whatever its selection mode.
             this.highlightedObject.onClicked();
-            if (this.highlightedObject.selectionMode == InteractiveObject.SelectionMode.ClickToSelect)
+            if (this.highlightedObject.selectionMode == InteractiveObject.SelectionMode.SelectWhenClicked)
             {
                 this.SelectHighlightedObject();
             }

@@ -1,5 +1,4 @@
 using System;
-using TetraMath;
 using UnityEngine;
 
 

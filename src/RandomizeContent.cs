@@ -130,16 +130,16 @@ public class RandomizeContent : MonoBehaviour {
         }
         else if (probability < 0.6f)
         {
-            encounterGUI.SetButtonData(EncounterGUI.ButtonLocation.Left, GetButtonIcon(), "Button 1", true);
-            encounterGUI.SetButtonData(EncounterGUI.ButtonLocation.Right, GetButtonIcon(), "Button 2", true);
+            encounterGUI.SetButtonData(EncounterGUI.ButtonLocation.Left, GetButtonIcon(), "Button 1", true, null);
+            encounterGUI.SetButtonData(EncounterGUI.ButtonLocation.Right, GetButtonIcon(), "Button 2", true, null);
         }
         else
         {
             encounterGUI.SetButtonData(EncounterGUI.ButtonLocation.Bottom, GetButtonIcon(), "Text1", true, () => { Debug.Log("Clicked bottom button in a three button layout"); });
-            encounterGUI.SetButtonData(EncounterGUI.ButtonLocation.Left, GetButtonIcon(), "Text2", true);
+            encounterGUI.SetButtonData(EncounterGUI.ButtonLocation.Left, GetButtonIcon(), "Text2", true, null);
             // The right button of the three-button layout is enabled only about 30% of the time,
             // to show the disabled state.
-            encounterGUI.SetButtonData(EncounterGUI.ButtonLocation.Right, GetButtonIcon(), "Text3", Random.value < 0.3f);
+            encounterGUI.SetButtonData(EncounterGUI.ButtonLocation.Right, GetButtonIcon(), "Text3", Random.value < 0.3f, null);
         }
 
 

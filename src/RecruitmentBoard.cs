@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System;
 using TButt;
 
-using RandomNames = GameParameters.RandomNames;
 
 public class RecruitmentBoard : MonoBehaviour
 {

@@ -2,7 +2,6 @@ using UnityEngine;
 using EvbeDex;
 using UnityEngine.UI;
 using System;
-using Tetra2d;
 
 /// <summary>
 /// A summoned monster driven by a state machine: Appearing, then Roaring, then Idling, with random

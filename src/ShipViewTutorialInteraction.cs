@@ -319,7 +319,7 @@ public class ShipViewTutorialInteraction : MonoBehaviour
 		GlobalFading.Instance.FadeOut(() =>
 		{
 			screenFadedOut = true;
-		});
+		}, true);
 
 		// Polls until the fade callback has run.
 		while(screenFadedOut == false)

@@ -5,7 +5,6 @@ using EvbeDex;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using TetraEngine;
 using UnityEngine;
 
 /// <summary>

@@ -1,7 +1,6 @@
 using UnityEngine;
 using EvbeDex;
 
-using FullInspector;
 
 /// <summary>
 /// Player sword driven by the controller each physics step; it records recent swing motion to

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 
 using EvbeDex;
-using FullInspector;
 
 /// <summary>
 /// Charging sword enemy: runs toward the origin, stops to block by mirroring the player's sword

@@ -11,7 +11,8 @@ public static class TetraHelpers
 {
     public static T[] EnumToArray<T>()
     {
-        return System.Enum.GetValues(typeof(T)).OfType<object>().Select(o => (T)o).ToArray();
+        // Distinct, as GetValues repeats a value once for each name it has.
+        return System.Enum.GetValues(typeof(T)).OfType<object>().Select(o => (T)o).Distinct().ToArray();
     }
 
     public static bool EnumTryParse<T>(string enumName, out T enumValue)
@@ -31,7 +32,7 @@ public static class TetraHelpers
     /// Removes in O(1) by moving the last element into the slot, so order is not kept; index must
     /// be in range and an empty list throws.
     /// </summary>
-    public static void ReplaceWithLast<T>(List<T> li, int index)
+    public static void ReplaceWithLast<T>(this List<T> li, int index)
     {
         int indexLast = li.Count - 1;
         li[index] = li[indexLast];

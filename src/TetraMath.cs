@@ -39,7 +39,7 @@ public static class TetraMath
 	/// <summary>
 	/// Uses hash modulo count, so an empty list divides by zero.
 	/// </summary>
-	public static T PickRandom< T >( uint hash, IList< T > entries )
+	public static T PickRandom< T >( this uint hash, IList< T > entries )
 	{
 		return entries[ ( int )( hash % ( uint )entries.Count ) ];
 	}

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using TetraGame;
 
 public static class TetraModifier
 {
@@ -74,6 +73,11 @@ public static class TetraModifier
         public static ModifierValue operator +(ModifierValue a, ModifierValue b)
         {
             return new ModifierValue(a.value + b.value);
+        }
+
+        public static ModifierValue operator -(ModifierValue a, ModifierValue b)
+        {
+            return new ModifierValue(a.value - b.value);
         }
 
         public static ModifierValue operator *(ModifierValue a, ModifierValue b)

@@ -97,6 +97,12 @@ public class VisualErrorLogger
 
 	public static void Enable()
     { 
+        if(instance == null)
+            instance = new VisualErrorLogger();
+
+        // Without the prefab there is nothing to show the errors with.
+        if(instance.isProperlySetup)
+            Application.logMessageReceived += instance.OnLogMessageRecieved;
     }
 
     public static void Disable()

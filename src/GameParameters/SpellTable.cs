@@ -1,4 +1,4 @@
-using Inventory;
+using static Inventory;
 
 namespace GameParameters {
     public class SpellTable {

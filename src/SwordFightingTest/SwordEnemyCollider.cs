@@ -13,7 +13,10 @@ namespace SwordFightingTest
 			Sword,
 			Disabled,
 			Bottle,
-            Barrel
+            Barrel,
+			Waveform,
+			// The enemies' body parts, which they switch between this and Disabled.
+			Normal = Body
 		}
 
 		public Type type;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using crewView;
 using shipview;
 
 namespace encounters4
@@ -13,4 +12,9 @@ namespace encounters4
 	/// </summary>
 	public delegate EncounterChunk CreateChunkSwordFight ( Encounter e, Dictionary< SwordFightOutcome, EncounterChunk[] > outcomes );
 	public delegate EncounterChunk CreateChunkSickCrewMember ( Encounter e );
+	public delegate EncounterChunk CreateChunkGotoPort ( Encounter e, GameParameters.LootTable.LootTableEntry lootTable );
+	public delegate EncounterChunk CreateChunkNarrative ( Encounter e, string narrativeId, bool waitUntilFinished );
+	public delegate EncounterChunk CreateChunkBattle ( Encounter e, EncounterChunk battleWinChunk );
+	public delegate EncounterChunk CreateChunkAiChoice ( Encounter e, Dictionary< EncounterOutcome, EncounterChunk[] > choiceChunks, float playerKarma, bool aiCanTrade );
+	public delegate EncounterChunk CreateChunkDeltaChange ( Encounter e, GameStateDelta deltaChange );
 	}

@@ -1,5 +1,5 @@
 using GameParameters;
-using GameParameters.EncounterData;
+using static GameParameters.EncounterData;
 
 namespace encounters4 {
 	/// <summary>

@@ -1,14 +1,12 @@
 using encounters4.playerCommon;
 using encounters4.playerHuman;
 
-using FlatBuffers;
 
 using EvbeDex;
 
 using System.Collections.Generic;
 using System.Linq;
 
-using TetraAiShipConfig;
 
 using UnityEngine;
 

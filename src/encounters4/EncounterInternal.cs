@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using TetraMath;
 using UnityEngine;
 
 namespace encounters4 {

@@ -129,7 +129,7 @@ namespace shipview {
                     // Shots are staggered 0.2 seconds apart by firing order, with up to 0.1
                     // seconds of random jitter; the third shot leaves after 0.4 to 0.5 seconds.
                     float delay = index * 0.2f + Random.value * 0.1f;
-                    CannonShooting.CannonShootInfo shootInfo = CannonShooting.GetShootInfoForCannon(cannonAimInfo, cannons[i].GetCannonballSpawnPoint(), cannons[i].cannonSettings.arcMultiplier, enemyShipTransform, cannonAimRing.transform, base.transform, cannonDamageModifier);
+                    CannonShooting.CannonShootInfo shootInfo = CannonShooting.GetShootInfoForCannon(cannonAimInfo, cannons[i].GetCannonballSpawnPoint(), cannons[i].cannonSettings.arcMultiplier, enemyShipTransform, cannonAimRing.transform, base.transform, cannonDamageModifier, false);
                     cannons[i].Shoot(shootInfo, cannonAimInfo, delay); // Pass CannonShootInfo and AimInfo to cannonball
                     index++; // Increment local index, this is only increased if cannon fires
                 }

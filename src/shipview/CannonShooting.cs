@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using EvbeDex;
-using EvbeDex.TimerTools;
 using UnityEngine;
 
 namespace shipview

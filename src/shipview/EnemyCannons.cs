@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using EvbeDex;
-using ShipStrategy;
 using shipview;
 using UnityEngine;
 
@@ -48,7 +47,7 @@ namespace shipview
             for (int i = 0; i < shipSimulationAI.rooms.Count ; i++)
             {
                 EnemyShipSimulationAI.RoomState room = shipSimulationAI.rooms[i];
-                if (room.IsManned && room.type==RoomType.Cannon)
+                if (room.IsManned && room.type==EnemyShipSimulationAI.RoomType.FirepowerRoom)
                 {                    
                     // Manned cannons keep loading even when out of range, so they can fire as soon
                     // as range returns.

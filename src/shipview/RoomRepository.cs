@@ -88,7 +88,7 @@ namespace shipview {
 
             // Variations are assigned before this call and the room is only activated after it, so
             // only the chosen look shows when it appears.
-            VisualRoom.RoomVariationTypes variationType = roomDefinition.onDeck ? VisualRoom.RoomVariationTypes.OnDeck : VisualRoom.RoomVariationTypes.Regular;
+            VisualRoom.RoomVariationTypes variationType = roomDefinition.onDeck ? VisualRoom.RoomVariationTypes.Deck : VisualRoom.RoomVariationTypes.Normal;
             visualRoom.ShowRoomVariation(variationType);
             
             instance.SetActive(true);

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using EvbeDex;
-using Tetra2d;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -161,7 +160,7 @@ namespace shipview
         /// </summary>
         public void CreateEnemyShip()
         {
-            ShipTableEntry shipTableEntry = null;
+            GameParameters.ShipTable.ShipTableEntry shipTableEntry = null;
             GameObject enemyShipObject = null;
 
             if (!GameData.session.HasPlayedTutorial())

@@ -1,13 +1,9 @@
-using FlatBuffers;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using EvbeDex;
 using UnityEngine;
-using UnityEngine.AI;
 
-using FBS.MetaData;
-using FBS.LevelOut;
 
 namespace shipview {
 	public class Ship : SingleInstanceBehavior<Ship> {
@@ -231,7 +227,9 @@ namespace shipview {
 						def = layout.GetRoom(location);
 					}
 					var type = def.type;
-					if (type == RoomType.Empty) {
+					// None marks a cell outside the ship; an Empty room is a playable slot, as
+					// GetNumberOfPlayableRooms counts it.
+					if (type == RoomType.None) {
 						continue;
 					}
 
@@ -255,9 +253,8 @@ namespace shipview {
 						// because roomNumber keeps changing while the loop runs.
 						var ship = this;
 						int innerroomNumber = roomNumber;
-						// Only cannon and voodoo rooms open the customization GUI; other rooms get
-						// an info button that only shows a tooltip. The Empty test can never be
-						// true here because empty rooms were skipped above.
+						// Cannon, voodoo and empty rooms open the customization GUI; other rooms
+						// get an info button that only shows a tooltip.
 						var isCogButton = type == RoomType.Cannon || type == RoomType.Voodoo || type == RoomType.Empty;
 						var buttonPrefab = isCogButton ? prefabs.customizeRoomButton : prefabs.customizeRoomInfoButton;
 						var button = GameObject.Instantiate(buttonPrefab, visualRoomsParent);
@@ -747,7 +744,7 @@ namespace shipview {
 
 				ShipViewGameLogic.PlayerHealth -= settings.roomBreaksDamage;
 
-				var variation = room.settings.onDeck ? VisualRoom.RoomVariationTypes.DamageDeck : VisualRoom.RoomVariationTypes.DamageHull;
+				var variation = room.settings.onDeck ? VisualRoom.RoomVariationTypes.DeckDestroyed : VisualRoom.RoomVariationTypes.Destroyed;
 				rooms[roomNumber].visualRoom.ShowRoomVariation(variation);
 
 				var stations = rooms[roomNumber].stations;
@@ -770,7 +767,7 @@ namespace shipview {
 				rooms[roomNumber].isDestroyed = true;
 
 				var onDeck = rooms[roomNumber].settings.onDeck;
-				var variation = onDeck ? VisualRoom.RoomVariationTypes.DamageDeck : VisualRoom.RoomVariationTypes.DamageHull;
+				var variation = onDeck ? VisualRoom.RoomVariationTypes.DeckDestroyed : VisualRoom.RoomVariationTypes.Destroyed;
 				rooms[roomNumber].visualRoom.ShowRoomVariation(variation);
 
 				var stations = rooms[roomNumber].stations;
@@ -793,7 +790,7 @@ namespace shipview {
 			// The room is restored only on the step that reaches full health, which gives back the
 			// player health taken when it broke. Repairs that stay below 1 only move the meter.
 			if (prevHealth != 1.0f && currentHealth == 1.0f) {
-				var variation = rooms[roomNumber].settings.onDeck ? VisualRoom.RoomVariationTypes.OnDeck : VisualRoom.RoomVariationTypes.Normal;
+				var variation = rooms[roomNumber].settings.onDeck ? VisualRoom.RoomVariationTypes.Deck : VisualRoom.RoomVariationTypes.Normal;
 				rooms[roomNumber].visualRoom.ShowRoomVariation(variation);
 				rooms[roomNumber].isDestroyed = false;
 				var stations = rooms[roomNumber].stations;

@@ -1,5 +1,4 @@
 using EvbeDex;
-using EvbeDex.Gui3D;
 using UnityEngine;
 
 namespace shipview

@@ -357,7 +357,7 @@ namespace shipview
 
 			if (cannonSettings.GetCannonType() == "Mortar")
 			{
-				CannonShooting.ShootMortar(scaleHolder, spawnCannonballPos, shootInfo, aimInfo, cannonSettings, dealsDamage: true,
+				CannonShooting.ShootMortar(scaleHolder, spawnCannonballPos, shootInfo, aimInfo, cannonSettings, isPlayer: true,
 					delegate(CannonShooting.CannonHitResult result) { OnCannonballReachedEndOfPath(result); });
 			}
 			else if (cannonSettings.GetCannonType() == "Shotgun")
@@ -376,7 +376,7 @@ namespace shipview
 			}
 			else
 			{
-				CannonShooting.Shoot(aimInfo, shootInfo, cannonSettings, dealsDamage: true,
+				CannonShooting.Shoot(aimInfo, shootInfo, cannonSettings, isPlayer: true,
 					delegate(CannonShooting.CannonHitResult result) { OnCannonballReachedEndOfPath(result); });
 
 				if (cannonSettings.GetCannonType() == "Bait") { 
@@ -420,7 +420,7 @@ namespace shipview
 						* settings.tweakMaster_playerCannonDamage
 						* addDamageMultiplier;
 
-					EvbeDex.SingleInstanceBehavior<EnemyShip>.Instance.ApplyDamage(damage);
+					EvbeDex.SingleInstanceBehavior<EnemyShip>.Instance.ApplyDamage(damage, false);
 					EvbeDex.SingleInstanceBehavior<HitDamageGUI>.Instance.DisplayDamage(damage, hitPercent);
 
 					EvbeDex.SingleInstanceBehavior<EnemyShip>.Instance.animator.SetBool("ShipSmallHit", true);
@@ -442,7 +442,7 @@ namespace shipview
 					addDamageMultiplier = GameData.session.CalcModiferMul(addDamageMultiplier, TetraModifier.ModifierType.CannonDamageMul);
 
 					float dmg = GetDamage(result.hitPercent) * addDamageMultiplier;
-					EvbeDex.SingleInstanceBehavior<EnemyShip>.Instance.ApplyDamage(dmg);
+					EvbeDex.SingleInstanceBehavior<EnemyShip>.Instance.ApplyDamage(dmg, false);
 					dmgDisplay = string.Format(dmgDisplay, EvbeDex.SingleInstanceBehavior<EnemyShip>.Instance.GetHealth().ToString("#0.##%"));
 					EvbeDex.SingleInstanceBehavior<HitDamageGUI>.Instance.DisplayDamage(dmg, result.hitPercent);
 
@@ -496,7 +496,7 @@ namespace shipview
 								ivector.y += 1f;
 							}
 							Vector3 hitPosition = result.hitPosition + new Vector3(ivector.x, ivector.y, 0);
-							GameObject gO = objectPool.BorrowObjectOfType(prefabs.shotgunExplosion , recursive: false);
+							GameObject gO = objectPool.BorrowObjectOfType(prefabs.shotgunExplosion);
 							if (gO != null)
 							{
 								ParticleSystem ps = gO.GetComponentsInChildren<ParticleSystem>()[0];
@@ -525,7 +525,7 @@ namespace shipview
 			} 
 
 			
-			GameObject go = objectPool.BorrowObjectOfType(enemyShipExplosionPrefab , recursive: false);
+			GameObject go = objectPool.BorrowObjectOfType(enemyShipExplosionPrefab);
 			if (go != null)
 			{
 				go.transform.position = position;
@@ -538,7 +538,7 @@ namespace shipview
 
 		public void CreateSplash(Vector3 position)
 		{
-			GameObject splashGO = objectPool.BorrowObjectOfType(prefabs.cannonballHitWaterSplash , recursive: false);
+			GameObject splashGO = objectPool.BorrowObjectOfType(prefabs.cannonballHitWaterSplash);
 			if (splashGO != null)
 			{
 				ParticleSystem ps = splashGO.GetComponentsInChildren<ParticleSystem>()[0];

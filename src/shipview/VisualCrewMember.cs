@@ -2,19 +2,6 @@ using UnityEngine;
 
 namespace shipview
 {
-	public enum CrewAnimationState
-	{
-		Idle = 0,
-		Attack1 = 1,
-		Walk = 2,
-		WalkSteal = 3,
-		HurtNoticeable = 4,
-		HurtMassive = 5,
-		Steal = 6,
-		WalkWoundedMedium = 7,
-		WalkWoundedHeavy = 8,
-}
-
 	/// <summary>
 	/// Crew figure: animation state, health ring, hover and selection highlights, and the damage
 	/// frame signal from animation events.

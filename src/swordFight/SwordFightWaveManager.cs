@@ -4,10 +4,6 @@ using EvbeDex;
 
 namespace swordFight 
 {
-	using f = FlatBuffers;
-	using fs = tetra.generated;
-	using tetra.generated;
-	using Google.ProtocolBuffers;
 
 	/// <summary>
 	/// Builds timed spawn schedules from every SwordFightWave component on this object and hands

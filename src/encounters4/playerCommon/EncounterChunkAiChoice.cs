@@ -1,4 +1,3 @@
-using EncounterData = GameParameters.EncounterData.EncounterDataEntry;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -89,7 +89,7 @@ namespace encounters4.playerHuman {
 
 					// Items with a cargo type show as an amount; all others show as a named
 					// equippable.
-					if( type.cargoType != CargoType.None ) {
+					if( type.cargoType != Inventory.CargoType.Invalid ) {
 						gui.AddLoot(type.cargoType, amount);
 					} else {
 						gui.AddEquippable(type, Singleton<Locale>.Instance.GetString(type.GetId()));

@@ -1,0 +1,14 @@
+public enum EncounterOutcome
+{
+    Attack,
+    Avoid,
+    Ignore,
+    Loot,
+    Repair,
+    Trade,
+    WhiteFlag,
+    Decline,
+    AcceptTradeOffer,
+    RefuseTradeOffer,
+    DeclineTradeOffer
+}

@@ -1,0 +1,6 @@
+public enum PlaythroughResetState
+{
+    Reset,
+    PlayerWon,
+    PlayerLost
+}

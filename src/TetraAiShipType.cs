@@ -1,0 +1,33 @@
+public enum TetraAiShipType
+{
+    // First, so an encounter that names no ship has None.
+    None,
+    EasyCivilian,
+    EasyCivilianV2,
+    MediumCivilian,
+    HardCivilian,
+    VeryHardCivilian,
+    TradersHavenLurker,
+    EasyNavy,
+    EasyNavyV2,
+    MediumNavy,
+    HardNavy,
+    VeryHardNavy,
+    Orlogg,
+    EasyPirate,
+    EasyPirateWithMortar,
+    EasyPirateWithFireCannon,
+    EasyPirateV2,
+    EasyPirateWithMortarV2,
+    EasyPirateWithFireCannonV2,
+    MediumPirate,
+    MediumPirateMixed,
+    HardPirate,
+    HardPirateFire,
+    HardPirateMachinegun,
+    HardPirateShotgun,
+    HardPirateHeavyduty,
+    VeryHardPirate,
+    PiratesCoveLurker,
+    GhostShip
+}

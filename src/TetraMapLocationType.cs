@@ -1,0 +1,6 @@
+public enum TetraMapLocationType
+{
+    None,
+    Water,
+    Island
+}

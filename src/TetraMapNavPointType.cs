@@ -1,0 +1,7 @@
+public enum TetraMapNavPointType
+{
+    Empty,
+    Entry,
+    Exit,
+    Encounter
+}

@@ -1,0 +1,8 @@
+public enum TetraPlayerShipClass
+{
+    Invalid,
+    ClassA,
+    ClassB,
+    ClassC,
+    ClassS
+}

@@ -1,0 +1,10 @@
+// Stand-in for the tweening library's ease types: the ones the game asks for.
+public enum LeanTweenType
+{
+    linear,
+    easeOutQuad,
+    easeOutQuint,
+    easeOutSine,
+    easeInOutSine,
+    easeOutElastic
+}

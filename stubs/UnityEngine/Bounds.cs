@@ -1,0 +1,18 @@
+// Stand-in for the engine's Bounds: an axis-aligned box from its centre and size.
+namespace UnityEngine
+{
+    public struct Bounds
+    {
+        public Vector3 center;
+        public Vector3 size;
+
+        public Bounds(Vector3 center, Vector3 size)
+        {
+            this.center = center;
+            this.size = size;
+        }
+
+        public Vector3 min { get { return center - size * 0.5f; } }
+        public Vector3 max { get { return center + size * 0.5f; } }
+    }
+}

@@ -1,0 +1,7 @@
+// Stand-in for the engine's Sprite: image assets, which are not here.
+namespace UnityEngine
+{
+    public class Sprite : Object
+    {
+    }
+}

@@ -1,0 +1,45 @@
+// Stand-in for the engine's Vector4: four floats, made from a Vector3 with w = 0 and read back as one.
+using System;
+
+namespace UnityEngine
+{
+    public struct Vector4
+    {
+        public float x;
+        public float y;
+        public float z;
+        public float w;
+
+        public Vector4(float x, float y, float z, float w)
+        {
+            this.x = x;
+            this.y = y;
+            this.z = z;
+            this.w = w;
+        }
+
+        public Vector4 normalized
+        {
+            get
+            {
+                float mag = MathF.Sqrt(x * x + y * y + z * z + w * w);
+                return mag > 1e-5f ? new Vector4(x / mag, y / mag, z / mag, w / mag) : new Vector4(0f, 0f, 0f, 0f);
+            }
+        }
+
+        public static implicit operator Vector4(Vector3 v)
+        {
+            return new Vector4(v.x, v.y, v.z, 0f);
+        }
+
+        public static implicit operator Vector3(Vector4 v)
+        {
+            return new Vector3(v.x, v.y, v.z);
+        }
+
+        public override string ToString()
+        {
+            return string.Format(System.Globalization.CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w);
+        }
+    }
+}

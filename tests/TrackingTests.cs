@@ -1,0 +1,249 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+using EvbeDex;
+using UnityEngine;
+using Xunit;
+using Debug = UnityEngine.Debug;
+
+public class TrackingTests : GameTest
+{
+    /// <summary>
+    /// Records the request lines of the HTTP GETs that reach a free port on 127.0.0.1, and answers
+    /// each with an empty 200.
+    /// </summary>
+    sealed class Listener : IDisposable
+    {
+        readonly TcpListener server = new TcpListener(IPAddress.Loopback, 0);
+        readonly CancellationTokenSource stop = new CancellationTokenSource();
+        public readonly List<string> requests = new List<string>();
+
+        public Listener()
+        {
+            server.Start();
+            Task.Run(Serve);
+        }
+
+        public string Url
+        {
+            get { return "http://127.0.0.1:" + ((IPEndPoint)server.LocalEndpoint).Port + "/events/"; }
+        }
+
+        async Task Serve()
+        {
+            try {
+                while (true) {
+                    using (TcpClient client = await server.AcceptTcpClientAsync(stop.Token)) {
+                        NetworkStream stream = client.GetStream();
+                        var reader = new StreamReader(stream, Encoding.ASCII);
+                        string requestLine = await reader.ReadLineAsync(stop.Token);
+                        while (!string.IsNullOrEmpty(await reader.ReadLineAsync(stop.Token))) {
+                        }
+                        byte[] answer = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: 0\r\nConnection: close\r\n\r\n");
+                        await stream.WriteAsync(answer, stop.Token);
+                        lock (requests) {
+                            requests.Add(requestLine);
+                        }
+                    }
+                }
+            } catch (Exception) {
+                // Stopped.
+            }
+        }
+
+        public int Count
+        {
+            get { lock (requests) { return requests.Count; } }
+        }
+
+        public void Dispose()
+        {
+            stop.Cancel();
+            server.Stop();
+        }
+    }
+
+    readonly List<string> log = new List<string>();
+    Listener listener;
+
+    public TrackingTests()
+    {
+        SetRegisteredTracker(null);
+        Application.logMessageReceived += Record;
+    }
+
+    public override void Dispose()
+    {
+        Application.logMessageReceived -= Record;
+        SetRegisteredTracker(null);
+        listener?.Dispose();
+        base.Dispose();
+    }
+
+    void Record(string text, string trace, LogType type)
+    {
+        log.Add(type + ": " + text);
+    }
+
+    // The registered tracker is process-wide; each test starts with none, as a fresh program does.
+    static void SetRegisteredTracker(Tracking.Tracker tracker)
+    {
+        typeof(Tracking).GetField("tracker", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, tracker);
+    }
+
+    /// <summary>A listener on 127.0.0.1 and HTTPTracking as the scene holds it, pointed at the listener.</summary>
+    HTTPTracking StartHttpTracking()
+    {
+        listener = new Listener();
+        Environment.SetEnvironmentVariable("GAME_TRACKING_URL", listener.Url);
+        return new GameObject("Tracking").AddComponent<HTTPTracking>();
+    }
+
+    /// <summary>Steps frames until the listener has recorded count requests, for at most five seconds.</summary>
+    List<string> StepUntilReceived(int count)
+    {
+        var clock = Stopwatch.StartNew();
+        while (listener.Count < count && clock.ElapsedMilliseconds < 5000) {
+            Player.Step(1);
+            Thread.Sleep(1);
+        }
+        lock (listener.requests) {
+            return new List<string>(listener.requests);
+        }
+    }
+
+    static Dictionary<string, string> Query(string requestLine)
+    {
+        string url = requestLine.Split(' ')[1];
+        var values = new Dictionary<string, string>();
+        foreach (string pair in url.Substring(url.IndexOf('?') + 1).Split('&')) {
+            string[] kv = pair.Split('=');
+            values[kv[0]] = Uri.UnescapeDataString(kv[1].Replace('+', ' '));
+        }
+        return values;
+    }
+
+    [Fact]
+    public void HttpTrackingSendsEachSubmittedEventAsAGetToTheSetAddress()
+    {
+        StartHttpTracking();
+        Player.Step(1);
+
+        Tracking.Track("rg_test").AddParameter("scene", "a b&c").AddParameter("count", 3).AddParameter("won", true).Submit();
+        Tracking.Track("rg_test").Submit();
+        List<string> got = StepUntilReceived(2);
+
+        Assert.Equal(2, got.Count);
+        Assert.StartsWith("GET /events/", got[0]);
+        Assert.EndsWith("?event_name=rg_test&http_device_uid=" + SystemInfo.deviceUniqueIdentifier + "&scene=a+b%26c&count=3&won=True HTTP/1.1", got[0]);
+        // Identical events still go out as distinct URLs.
+        Assert.EndsWith("?event_name=rg_test&http_device_uid=" + SystemInfo.deviceUniqueIdentifier + " HTTP/1.1", got[1]);
+        Assert.NotEqual(got[0].Substring(0, 48), got[1].Substring(0, 48));
+    }
+
+    [Fact]
+    public void SecondTrackerIsJoinedByMultiTrackerAndMisuseIsCaughtWithoutStoppingTheOther()
+    {
+        StartHttpTracking();
+        Tracking.RegisterTracker(new ErrorCheckingTracker());
+
+        // An event left open makes the checker refuse the next one; the HTTP tracker still sends it.
+        Tracking.Track("rg_open").AddParameter("n", 1);
+        Tracking.TrackingEvent second = Tracking.Track("rg_second").AddParameter("n", 2);
+        second.Submit();
+        // Submitting twice: both failures are logged, nothing is thrown.
+        second.Submit();
+        List<string> got = StepUntilReceived(1);
+
+        Assert.Single(got);
+        Assert.Contains("event_name=rg_second&", got[0]);
+        Assert.EndsWith("&n=2 HTTP/1.1", got[0]);
+        Assert.Contains(log, l => l.StartsWith("Error: Failed to track using") && l.Contains("before submitting previous event \"rg_open\""));
+        Assert.Contains(log, l => l.StartsWith("Error: Failed to submit event"));
+    }
+
+    [Fact]
+    public void ErrorCheckingTrackerRejectsRepeatedParametersSubmitsAndOpenEvents()
+    {
+        var checker = new ErrorCheckingTracker();
+        Tracking.TrackingEvent e = checker.Track("rg_a");
+        e.AddParameter("n", 1);
+        // A name reused with another type is caught too, since every value is kept as text.
+        Assert.Throws<ErrorCheckingTracker.Failure>(() => e.AddParameter("n", "1"));
+        Assert.Throws<ErrorCheckingTracker.Failure>(() => checker.Track("rg_b"));
+        e.Submit();
+        Assert.Throws<ErrorCheckingTracker.Failure>(() => e.Submit());
+        Assert.Throws<ErrorCheckingTracker.Failure>(() => e.AddParameter("m", 2f));
+        checker.Track("rg_b").AddParameter("n", 1).Submit();
+    }
+
+    [Fact]
+    public void WithoutTrackerEventsAreDummiesAndFirebaseStaysOffOffAndroid()
+    {
+        new GameObject("Firebase").AddComponent<EvbeDex.FirebaseTracking>();
+        Player.Step(2);
+
+        Tracking.TrackingEvent e = Tracking.Track("rg_nobody");
+        e.AddParameter("a", "x").AddParameter("b", 1).AddParameter("c", 1f).AddParameter("d", 1.0).AddParameter("e", false).Submit();
+
+        Assert.IsType<DummyEvent>(e);
+        Assert.Contains(log, l => l.StartsWith("Exception: ") && l.Contains("Android"));
+        Assert.Contains("Warning: Tried to track event rg_nobody, but no tracking handler has been registered", log);
+    }
+
+    [Fact]
+    public void ShipViewTrackingReportsABattleStartAndItsStatsOnTeardown()
+    {
+        StartHttpTracking();
+        Tracking.RegisterTracker(new ErrorCheckingTracker());
+        GameData.session.ShipHealthCapacity = 2f;
+        GameData.session.ShipHealthAmount = 2f;
+        log.Clear();
+
+        // Outside battle nothing is sent, neither at start nor at teardown.
+        ShipViewMode.ChangeMode(ShipViewMode.Mode.Management);
+        ShipViewTracking.StartNewShipViewSession("SeaLion", "None", false, 4, 2f, 0f, 10, 2);
+        var calm = new GameObject("ShipView").AddComponent<ShipViewTracking>();
+        Player.Step(1);
+        calm.OnBattleOver(true, 2f, 0f);
+        UnityEngine.Object.Destroy(calm.gameObject);
+        Player.Step(1);
+
+        ShipViewMode.ChangeMode(ShipViewMode.Mode.Battle);
+        ShipViewTracking.StartNewShipViewSession("SeaLion", "EasyPirate", true, 4, 2f, 5f, 10, 2);
+        var tracking = new GameObject("ShipView").AddComponent<ShipViewTracking>();
+        Player.Step(1);
+        tracking.OnFireStarted();
+        tracking.OnAmmoUsed();
+        tracking.OnAmmoUsed();
+        tracking.OnScrapCannonballFired();
+        tracking.OnCrewMemberDied();
+        tracking.OnBattleOver(true, 1.5f, 0f);
+        UnityEngine.Object.Destroy(tracking.gameObject);
+        List<string> got = StepUntilReceived(2);
+
+        Assert.Equal(2, got.Count);
+        Dictionary<string, string> started = Query(got[0]);
+        Assert.Equal("rg_shipview_started", started["event_name"]);
+        Assert.Equal("EasyPirate", started["enemy_ship_table_id"]);
+        Assert.Equal("500", started["current_enemy_ship_start_hp"]);
+        Assert.Equal("200", started["current_player_ship_hp"]);
+        Dictionary<string, string> ended = Query(got[1]);
+        Assert.Equal("rg_shipview_ended", ended["event_name"]);
+        Assert.Equal("True", ended["was_victory"]);
+        Assert.Equal("150", ended["player_ship_current_hp"]);
+        Assert.Equal("0", ended["enemy_ship_current_hp"]);
+        Assert.Equal("2", ended["player_ammo_used"]);
+        Assert.Equal("3", ended["player_shot_cannons_total_count"]);
+        Assert.Equal("3", ended["player_crew_current_count"]);
+        Assert.Equal("1", ended["fires_occured_count"]);
+        Assert.DoesNotContain(log, l => l.StartsWith("Error") || l.StartsWith("Exception"));
+    }
+}
