@@ -1097,7 +1097,7 @@ public sealed class CaptainsCabinLogic
       if (isPlayerVictorious)
       {
         // The loop runs from the end because ReplaceWithLast moves the last ship into slot i.
-        // Iterating backwards means no ship gets skipped. The six parallel lists must stay
+        // Iterating backwards means no ship gets skipped. The seven parallel lists must stay
         // index-aligned, so all of them are updated together.
         for (int i = mapInstance.aiShipsNavPoint.Count - 1; i >= 0; --i)
         {
@@ -1114,6 +1114,7 @@ public sealed class CaptainsCabinLogic
           mapState.aiShips.ReplaceWithLast(i);
           mapState.aiShipsNavPoint.ReplaceWithLast(i);
           mapState.aiShipsMoveTowardsPlayer.ReplaceWithLast(i);
+          mapState.aiShipsHasMetPlayer.ReplaceWithLast(i);
         }
       }
     }

@@ -139,6 +139,8 @@ public class Chest : MonoBehaviour {
     }
 
     void GiveLoot() {
-
+        // A treasure chest is a point-of-interest gold find; it reaches the session as an
+        // encounter's loot does.
+        GameData.session.Add(EncounterUtils.RandomizeLoot(GameData.session, new TetraMath.Random(), GameParameters.LootTable.poiGoldLoot));
     }
 }

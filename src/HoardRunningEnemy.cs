@@ -226,7 +226,7 @@ public class HoardRunningEnemy : MonoBehaviour, HoardSwordController.ISwordHitta
     {
         // This counter goes up on every call, including the ragdoll-off call made on spawn and on
         // deactivate.
-        PrototypeSwordFightWaveManager.enemyHitCount++;
+        HoardWaveManager.enemyHitCount++;
         canMove = !flag;
         anim.enabled = canMove;
         foreach (Rigidbody rb in rigidbodies)

@@ -166,7 +166,7 @@ public class HoardThrowerEnemy : MonoBehaviour, BarrelExplodable.IExplodable
     /// </summary>
     public void DeflectThrownObject()
     {
-        PrototypeSwordFightWaveManager.thrownSwordHitCount++;
+        HoardWaveManager.thrownSwordHitCount++;
 
         LeanTween.cancel(gameObject);
 

@@ -244,6 +244,18 @@ public class HoardWaveManager : MonoBehaviour
 	}
 
 	/// <summary>
+	/// The player is hurt as in the prototype mode: a thrown bottle or a runner's sword entering
+	/// the player's collider on this object. There is no blocking here.
+	/// </summary>
+	void OnTriggerEnter(Collider col)
+	{
+		if(col.gameObject.name == "ThrowerSword" || col.gameObject.name == "SwordCollider")
+		{
+			HealthMinus(col.transform.position);
+		}
+	}
+
+	/// <summary>
 	/// Pooled rolling barrel. A sword hit or a nearby blast makes it explode, and that explosion
 	/// can chain to other explodables.
 	/// </summary>

@@ -226,7 +226,7 @@ public class PlayerSword2 : MonoBehaviour
             {
                 var collider = other.contacts[0].otherCollider;
                 var go = collider.gameObject;
-                var enemyCollider = go.GetComponent<SwordEnemyCollider>();
+                var enemyCollider = go.GetComponent<SwordFightingTest.SwordEnemyCollider>();
                 var swordEnemy = go.GetComponentInParent<SwordEnemy>();
 
                 if (enemyCollider != null)
@@ -240,7 +240,7 @@ public class PlayerSword2 : MonoBehaviour
                     var enemyBlocked = Mathf.Abs(slashDot) < 0.75f;
                     DebugText.Print("hit enemy, enemy blocked " + enemyBlocked);
 
-                    var ps = enemyCollider.type == SwordEnemyCollider.Type.Sword ? sparks : blood;
+                    var ps = enemyCollider.type == SwordFightingTest.SwordEnemyCollider.Type.Sword ? sparks : blood;
                     ps.transform.position = other.contacts[0].point;
                     ps.Play();
                 }

@@ -300,7 +300,7 @@ public class PlayerSword3 : MonoBehaviour
         {
             var collider = other.contacts[0].otherCollider;
             var go = collider.gameObject;
-            var enemyCollider = go.GetComponent<SwordEnemyCollider>();
+            var enemyCollider = go.GetComponent<SwordFightingTest.SwordEnemyCollider>();
             var swordEnemy = go.GetComponentInParent<SwordEnemy>();
 
             if (enemyCollider != null && swordEnemy != null)
@@ -314,7 +314,7 @@ public class PlayerSword3 : MonoBehaviour
                 }
 
                 // Blocked with sword or hit a body part?
-                if (enemyCollider.type == SwordEnemyCollider.Type.Sword)
+                if (enemyCollider.type == SwordFightingTest.SwordEnemyCollider.Type.Sword)
                 {
                     bool validResult;
                     float dotProduct;

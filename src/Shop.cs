@@ -363,8 +363,8 @@ public class Shop : MonoBehaviour {
 		                 .AddParameter("player_ammo_purchased", this.purchaseDelta.inventoryAmount[Inventory.CargoType.Ammo])
 		                 .AddParameter("player_food_purchased", this.purchaseDelta.inventoryAmount[Inventory.CargoType.Food])
 		                 .AddParameter("player_spellcharge_purchased", this.purchaseDelta.inventoryAmount[Inventory.CargoType.SpellCharge])
-		                 .AddParameter("player_cannon_purchased", this.purchaseDelta.inventoryAmount.Count(kv => kv.Key.mainType == Inventory.MainType.Cannon))
-		                 .AddParameter("player_voodoo_purchased", this.purchaseDelta.inventoryAmount.Count(kv => kv.Key.mainType == Inventory.MainType.Voodoo))
+		                 .AddParameter("player_cannon_purchased", this.purchaseDelta.inventoryAmount.Count(kv => kv.Key.mainType == Inventory.MainType.Cannon && kv.Value > 0))
+		                 .AddParameter("player_voodoo_purchased", this.purchaseDelta.inventoryAmount.Count(kv => kv.Key.mainType == Inventory.MainType.Voodoo && kv.Value > 0))
 		                 .Submit();
 	}
 

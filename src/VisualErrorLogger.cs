@@ -44,7 +44,7 @@ public class VisualErrorLogger
 
 		private void ReparentToCamera()
 		{
-			Transform camera = TButt.TBCameraRig.instance.GetTBCenter();
+			Transform camera = TButt.TBCameraRig.instance != null ? TButt.TBCameraRig.instance.GetTBCenter() : null;
 			if(camera != null) 
 			{
 				// worldPositionStays is false, so the local offset from Awake becomes an offset

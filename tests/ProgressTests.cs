@@ -68,9 +68,25 @@ public class ProgressTests : GameTest
             camera.AddComponent<Camera>();
         }
 
-        var pointerPrefab = new GameObject("GvrControllerPointer");
-        pointerPrefab.AddComponent<GvrTrackedController>();
-        new GameObject("Laser").AddComponent<GvrLaserPointer>().transform.SetParent(pointerPrefab.transform);
+        // The prefab's laser (with its reticle) and the inventory panel the controller carries.
+        var prefabs = new GameObject("Prefabs");
+        prefabs.SetActive(false);
+        var pointerPrefab = Child(prefabs, "GvrControllerPointer");
+        pointerPrefab.AddComponent<GvrTrackedController>().ArmModel = pointerPrefab.AddComponent<CommonSceneSetup.FakeArmModel>();
+        var laser = Child(pointerPrefab, "Laser");
+        laser.AddComponent<GvrLaserPointer>();
+        laser.AddComponent<GvrLaserVisual>();
+        laser.AddComponent<LineRenderer>();
+        Child(laser, "Reticle");
+        var panel = Child(pointerPrefab, "InventoryTooltip");
+        panel.AddComponent<CanvasGroup>();
+        var tooltip = panel.AddComponent<ControllerInventoryTooltip>();
+        tooltip.textfieldHealth = Text(panel, "Health");
+        tooltip.textfieldGold = Text(panel, "Gold");
+        tooltip.textfieldFood = Text(panel, "Food");
+        tooltip.textfieldAmmo = Text(panel, "Ammo");
+        tooltip.textfieldCrew = Text(panel, "Crew");
+        tooltip.textfieldSpellCharge = Text(panel, "SpellCharge");
 
         var root = new GameObject("CommonSceneSetup");
         root.SetActive(false);
@@ -105,9 +121,19 @@ public class ProgressTests : GameTest
         TetraScenes.LoadCaptainsCabin();
         Assert.True(TBDaydreamController.disableInteractions);
         Assert.True(TetraScenes.IsChangingScene);
-        Player.Step(30);
-        Assert.NotEqual(TetraScenes.CaptainsCabin, SceneManager.GetActiveScene().path);
-        Player.Step(20);
+        var loadingText = setup.GetComponentInChildren<TextMeshProUGUI>(true);
+        string tip = null;
+        int frames = 0;
+        while (SceneManager.GetActiveScene().path != TetraScenes.CaptainsCabin && frames < 60)
+        {
+            if (loadingText.gameObject.activeInHierarchy)
+                tip = loadingText.text;
+            Player.Step(1);
+            frames++;
+        }
+        // The fade to black takes its 0.6 s before the load.
+        Assert.InRange(frames, 36, 45);
+        Assert.StartsWith("Tip: ", tip);
         Assert.Equal(TetraScenes.CaptainsCabin, SceneManager.GetActiveScene().path);
         Assert.True(setup == null);
         Assert.True(TBDaydreamController.disableInteractions);
@@ -120,5 +146,493 @@ public class ProgressTests : GameTest
         Assert.False(TBDaydreamController.disableInteractions);
         Assert.False(TetraScenes.IsChangingScene);
         Assert.DoesNotContain(log, l => l.StartsWith("Error: ") || l.StartsWith("Locale"));
+    }
+
+    private static TextMeshProUGUI Text(GameObject parent, string name)
+    {
+        return Child(parent, name).AddComponent<TextMeshProUGUI>();
+    }
+
+    // A button as the scenes hold it: its background image and label as children, a collider on
+    // the UI layer to point at.
+    private static GuiButton Button(GameObject parent, string name, Vector3 position)
+    {
+        var go = Child(parent, name);
+        go.transform.position = position;
+        go.layer = LayerMask.NameToLayer("UI");
+        go.AddComponent<BoxCollider>();
+        Child(go, "Background").AddComponent<UnityEngine.UI.Image>();
+        Text(go, "Label");
+        return go.AddComponent<GuiButton>();
+    }
+
+    private static ShipSelectGameOverGUI GameOverGui(GameObject parent, string name)
+    {
+        var go = Child(parent, name);
+        var gui = go.AddComponent<ShipSelectGameOverGUI>();
+        gui.description = Text(go, "Description");
+        gui.xpText = Text(go, "XP");
+        gui.xpShadow = Text(go, "XPShadow");
+        gui.guiComponent = go.AddComponent<GuiComponentScaleIn>();
+        gui.closeButton = Button(go, "Close", new Vector3(0, 5, 5));
+        return gui;
+    }
+
+    private class ShipSelectScene
+    {
+        public shipselect.ShipSelect select;
+        public GameObject[] linedUpShips;
+        public InteractiveObject[] ships;
+        public ShipSelectStatsGUI stats;
+        public GuiPopup overview;
+        public ShipSelectGameOverGUI gameOver, badEnding, goodEnding;
+        public TextMeshProUGUI xp;
+    }
+
+    // The harbour scene: the common setup, then ShipSelect with its panels and one lined-up ship,
+    // pointer target and inspect model per id, side by side 10 units ahead.
+    private static ShipSelectScene BuildShipSelect(params TetraPlayerShipId[] shipIds)
+    {
+        BuildCommonSceneSetup();
+        new GameObject("UiSounds").AddComponent<UiSounds>();
+        var scene = new ShipSelectScene();
+        var root = new GameObject("ShipSelect");
+        root.SetActive(false);
+        root.AddComponent<shipselect.ShipSelectSounds>();
+        var select = scene.select = root.AddComponent<shipselect.ShipSelect>();
+        select.pointerRaycaster = root.AddComponent<GvrPointerPhysicsRaycaster>();
+        select.fxShipDisappear = Child(root, "FXShipDisappear");
+        select.fadeSprite = Child(root, "Fade");
+        select.logo = Child(root, "Logo");
+        select.firstGameScreen = Child(root, "FirstGame");
+        select.difficultyController = Child(root, "Difficulty");
+        select.getXPEffectPrefab = Child(root, "XPSparkle");
+        select.XPChestTrans = Child(root, "XPChest").transform;
+        scene.xp = Text(root, "XPAmount");
+        select.changeGoldstashAmount = scene.xp.gameObject.AddComponent<GuiChangeText>();
+        select.changeGoldstashAmount.text = scene.xp;
+
+        var overview = Child(Child(root, "OverviewHolder"), "Overview");
+        scene.overview = select.shipOverviewPopup = overview.AddComponent<GuiPopup>();
+        scene.overview.guiController = overview.AddComponent<TetraUi.GuiController>();
+        scene.overview.heading = Text(overview, "Heading");
+        scene.overview.description = Text(overview, "Description");
+
+        var statsGo = Child(root, "Stats");
+        statsGo.AddComponent<TetraUi.GuiController>();
+        var stats = scene.stats = select.shipSelectGui = statsGo.AddComponent<ShipSelectStatsGUI>();
+        stats.title = Text(statsGo, "Title");
+        stats.description = Text(statsGo, "Description");
+        stats.perksText = Text(statsGo, "Perks");
+        stats.unlockPredicates = new GameObject[3];
+        stats.checkMarks = new GameObject[3];
+        stats.unlockTexts = new TextMeshProUGUI[3];
+        for (int i = 0; i < 3; i++)
+        {
+            stats.unlockPredicates[i] = Child(statsGo, "Goal" + i);
+            stats.checkMarks[i] = Child(stats.unlockPredicates[i], "Check");
+            stats.unlockTexts[i] = Text(stats.unlockPredicates[i], "Text");
+        }
+        stats.priceHolder = Child(statsGo, "Price");
+        stats.priceText = Text(stats.priceHolder, "Text");
+        stats.outOfMoneyHolder = Child(statsGo, "OutOfMoney");
+        stats.outOfMoneyText = Text(stats.outOfMoneyHolder, "Text");
+        stats.bottomFiller = Child(statsGo, "Filler").AddComponent<UnityEngine.UI.LayoutElement>();
+        stats.button = Button(statsGo, "Button", new Vector3(0, -3, 5));
+        stats.buttonText = stats.button.GetComponentInChildren<TextMeshProUGUI>(true);
+
+        scene.gameOver = select.gameOverGui = GameOverGui(root, "GameOver");
+        scene.badEnding = select.victoryBadEndingGui = GameOverGui(root, "VictoryBad");
+        scene.goodEnding = select.victoryGoodEndingGui = GameOverGui(root, "VictoryGood");
+
+        int count = shipIds.Length;
+        scene.linedUpShips = select.linedUpShips = new GameObject[count];
+        scene.ships = select.uiInteractiveShips = new InteractiveObject[count];
+        select.uiInspectShips = new GameObject[count];
+        select.shipDefinitions = new shipview.ShipDefinition[count];
+        for (int i = 0; i < count; i++)
+        {
+            var lined = scene.linedUpShips[i] = Child(root, "LinedUp" + shipIds[i]);
+            var ship = Child(lined, "Ship");
+            Child(ship, "Locked");
+            Child(ship, "Unlocked");
+            Child(ship, "POIExclamationMark");
+            lined.transform.position = new Vector3(4 * (i - 1), 0, 10);
+            lined.layer = LayerMask.NameToLayer("SelectableObject");
+            lined.AddComponent<BoxCollider>().size = new Vector3(2, 2, 2);
+            scene.ships[i] = lined.AddComponent<InteractiveObject>();
+            select.uiInspectShips[i] = Child(root, "Inspect" + shipIds[i]);
+            select.shipDefinitions[i] = select.uiInspectShips[i].AddComponent<shipview.ShipDefinition>();
+            select.shipDefinitions[i].shipId = shipIds[i];
+        }
+        root.SetActive(true);
+        return scene;
+    }
+
+    // The player points the controller at an object: the pointer reports it, and the next frame
+    // sees it.
+    private static void PointAt(GameObject target)
+    {
+        GvrPointerInputModule.Pointer.CurrentRaycastResult = new UnityEngine.EventSystems.RaycastResult { gameObject = target, worldPosition = target.transform.position };
+        Player.Step(1);
+    }
+
+    private static void Click()
+    {
+        TBDaydreamController.Press(TBAVRInputType.ClickButton);
+        Player.Step(1);
+        TBDaydreamController.Release(TBAVRInputType.ClickButton);
+        Player.Step(1);
+    }
+
+    private static bool Active(GameObject lined, string child)
+    {
+        return Find.ChildByName(lined, "Ship/" + child).activeSelf;
+    }
+
+    [Fact]
+    public void PlayerUnlocksAShipInTheHarbourAndSetsSailWithIt()
+    {
+        var session = GameData.session;
+        session.ResetPersistentData();
+        session.OnFinishedTutorial();
+        GDPRDialogStatus.OnPlayerAccepted();
+        // The Little Hauler's goals, met with the Wreck, and its price.
+        session.PlayerShipId = TetraPlayerShipId.Wreck;
+        session.OnReachEncounter(EncounterType.Port);
+        session.OnBattleVictory(EncounterFaction.Pirate, 4);
+        session.OnCargoPurchase(Inventory.CargoType.Food, 15);
+        session.GoldstashPersistent = 100;
+        GameData.ResetPlaythrough(PlaythroughResetState.Reset);
+
+        var scene = BuildShipSelect(TetraPlayerShipId.Wreck, TetraPlayerShipId.LittleHauler, TetraPlayerShipId.BlackNelly);
+        Player.Step(2);
+        Assert.True(scene.select.logo.activeSelf);
+        Assert.True(scene.select.firstGameScreen.activeSelf);
+        Assert.False(scene.linedUpShips[0].activeSelf);
+
+        Click();
+        Assert.False(scene.select.logo.activeSelf);
+        Assert.True(Active(scene.linedUpShips[0], "Unlocked"));
+        Assert.True(Active(scene.linedUpShips[1], "Locked"));
+        Assert.True(Active(scene.linedUpShips[1], "POIExclamationMark"));
+        Assert.True(Active(scene.linedUpShips[2], "Locked"));
+        Assert.False(Active(scene.linedUpShips[2], "POIExclamationMark"));
+
+        PointAt(scene.linedUpShips[1]);
+        Assert.True(scene.overview.gameObject.activeSelf);
+        Assert.Equal("Little Hauler", scene.overview.heading.text);
+        Click();
+        Assert.False(scene.overview.gameObject.activeSelf);
+        Assert.True(scene.stats.gameObject.activeSelf);
+        Assert.Equal("Unlock", scene.stats.buttonText.text);
+        Assert.Equal("Reach a port 1 times with any ship (1/1)", scene.stats.unlockTexts[0].text);
+        Assert.Equal("Sink 1 pirate ships with any ship (1/1)", scene.stats.unlockTexts[1].text);
+        Assert.Equal("Buy 15 food with any ship (15/15)", scene.stats.unlockTexts[2].text);
+        Assert.All(scene.stats.checkMarks, c => Assert.True(c.activeSelf));
+
+        PointAt(scene.stats.button.gameObject);
+        Click();
+        Assert.True(session.HasUnlockedShip(TetraPlayerShipId.LittleHauler));
+        Assert.True(Active(scene.linedUpShips[1], "Unlocked"));
+        Assert.False(Active(scene.linedUpShips[1], "POIExclamationMark"));
+        Assert.Equal("Play", scene.stats.buttonText.text);
+
+        // The panel moves its button below the goals: the player points at it again.
+        PointAt(scene.stats.button.gameObject);
+        Click();
+        Assert.Equal(TetraPlayerShipId.LittleHauler, session.PlayerShipId);
+        Assert.True(session.HasGamePerk(TetraModifier.Perk.LittleHauler));
+        Assert.True(session.HasGamePerk(TetraModifier.Perk.GameDifficultyDesignersCut));
+        Assert.InRange(session.GetInventoryAmount(Inventory.CargoType.Food),
+            GameParameters.TweakData.initialFoodCountMin + GameParameters.TweakData.shipPerk_LittleHauler_FoodAdd,
+            GameParameters.TweakData.initialFoodCountMax + GameParameters.TweakData.shipPerk_LittleHauler_FoodAdd);
+        Assert.Equal("Captain", session.CrewMemberData[0].name);
+        Player.Step(45);
+        Assert.Equal(TetraScenes.CaptainsCabin, SceneManager.GetActiveScene().path);
+        Assert.DoesNotContain(log, l => l.StartsWith("Error: ") || l.StartsWith("Locale"));
+    }
+
+    [Fact]
+    public void OnlyAWonOrLostVoyageBanksItsGoldAndABrokenSaveFallsBackToAFreshStart()
+    {
+        var session = GameData.session;
+        session.ResetPersistentData();
+        session.ChangeInventoryAmount(Inventory.CargoType.Gold, 25);
+        session.ChangeInventoryAmount(Inventory.CargoType.Gold, -10);
+        Assert.Equal(25, session.GoldstashPending);
+        GameData.ResetPlaythrough(PlaythroughResetState.Reset);
+        Assert.Equal(0, session.GoldstashPersistent);
+        session.ChangeInventoryAmount(Inventory.CargoType.Gold, 30);
+        GameData.ResetPlaythrough(PlaythroughResetState.PlayerWon);
+        Assert.Equal(30, session.GoldstashPersistent);
+        Assert.Equal(0, session.GoldstashPending);
+        Assert.Equal(30, NextRun().GoldstashPersistent);
+
+        PlayerPrefs.SetString("TetraGameDataPersistent", "{ not json");
+        var next = NextRun();
+        Assert.Contains(log, l => l.StartsWith("Error: [GameDataLoadSave::TryLoadGameDataPersistent] FAIL"));
+        Assert.Equal(0, next.GoldstashPersistent);
+        Assert.False(next.HasPlayedTutorial());
+        Assert.True(next.HasUnlockedShip(TetraPlayerShipId.Wreck));
+        session.ResetPersistentData();
+    }
+
+    [Fact]
+    public void RemovingAPerkTakesBackExactlyItsModifiers()
+    {
+        var session = GameData.session;
+        GameData.ResetPlaythrough(PlaythroughResetState.Reset);
+        session.AddGamePerk(TetraModifier.Perk.GameDifficultyEasy);
+        session.AddGamePerk(TetraModifier.Perk.GameDifficultyNormal);
+        Assert.Equal(16f, (float)session.CalcModiferMul(10f, TetraModifier.ModifierType.FoodMul), 3);
+
+        session.RemoveGamePerk(TetraModifier.Perk.GameDifficultyEasy);
+        Assert.False(session.HasGamePerk(TetraModifier.Perk.GameDifficultyEasy));
+        Assert.Equal(12f, (float)session.CalcModiferMul(10f, TetraModifier.ModifierType.FoodMul), 3);
+        // Easy's -0.5 fire risk is taken back from Normal's -0.25 as well.
+        Assert.Equal(7.5f, (float)session.CalcModiferMul(10f, TetraModifier.ModifierType.FireRiskMul), 3);
+    }
+
+    [Fact]
+    public void UnlockGoalsCountAnyShipAndAnyFactionAndSayWhatIsLeft()
+    {
+        var session = GameData.session;
+        session.ResetPersistentData();
+        var seaLion = GameData.PlayerShips[TetraPlayerShipId.SeaLion].shipUnlockPredicates;
+        var dragon = GameData.PlayerShips[TetraPlayerShipId.Dragon].shipUnlockPredicates;
+        var dreadKnot = GameData.PlayerShips[TetraPlayerShipId.DreadKnot].shipUnlockPredicates;
+        int toSink = GameParameters.TweakData.shipUnlock_SeaLion_Goal2_shipsToSink;
+        Assert.Equal("Sink " + toSink + " enemy ships with any ship (0/" + toSink + ")", seaLion[1].CalcUnlockString(session));
+
+        // Sinkings of every faction with every ship count towards "any ship, any faction".
+        for (int i = 0; i < toSink; i++)
+        {
+            session.PlayerShipId = i % 2 == 0 ? TetraPlayerShipId.Wreck : TetraPlayerShipId.LittleHauler;
+            session.OnBattleVictory(i % 3 == 0 ? EncounterFaction.Navy : EncounterFaction.Civilian, 5);
+        }
+        Assert.True(seaLion[1].Evaluate(session));
+        Assert.Equal("Sink " + toSink + " enemy ships with any ship (" + toSink + "/" + toSink + ")", seaLion[1].CalcUnlockString(session));
+
+        // A goal naming a ship counts that ship only; a repair must beat its share.
+        session.PlayerShipId = TetraPlayerShipId.LittleHauler;
+        session.OnRepairShip(0.95f);
+        Assert.False(dragon[1].Evaluate(session));
+        session.PlayerShipId = TetraPlayerShipId.Wreck;
+        session.OnRepairShip(GameParameters.TweakData.shipUnlock_Dragon_Goal2_healthToRepair);
+        Assert.False(dragon[1].Evaluate(session));
+        session.OnRepairShip(0.95f);
+        Assert.True(dragon[1].Evaluate(session));
+
+        // Fewest shots: wins so far fired 5, so a win without firing is still to come.
+        Assert.False(dreadKnot[1].Evaluate(session));
+        session.OnBattleVictory(EncounterFaction.Pirate, 0);
+        Assert.True(dreadKnot[1].Evaluate(session));
+        Assert.Equal("Win a battle firing no more than 0 shots", dreadKnot[1].CalcUnlockString(session));
+        Assert.DoesNotContain(log, l => l.StartsWith("Locale"));
+    }
+
+    [Fact]
+    public void HarbourShowsHowTheLastVoyageEndedAndCountsUpTheBankedExperience()
+    {
+        var session = GameData.session;
+        GDPRDialogStatus.OnPlayerAccepted();
+        var cases = new[] {
+            (PlaythroughGameOverReason.LoseFoodDrained, "YOUR CREW STARVED AT SEA\nThe experience from this voyage is yours to keep."),
+            (PlaythroughGameOverReason.WinGhostShipDefeatedWithKraken, "YOU AND THE KRAKEN SENT THE GHOST SHIP TO THE DEEP"),
+            (PlaythroughGameOverReason.WinOrloggDefeated, "YOU DEFEATED THE ORLOGG"),
+        };
+        foreach (var (reason, text) in cases)
+        {
+            Player.Reset();
+            session.ResetPersistentData();
+            session.GoldstashPersistent = 5;
+            session.PlayerShipId = TetraPlayerShipId.Wreck;
+            session.ChangeInventoryAmount(Inventory.CargoType.Gold, 30);
+            session.GameOverReason = reason;
+
+            var scene = BuildShipSelect(TetraPlayerShipId.Wreck);
+            Player.Step(2);
+            var shown = reason == PlaythroughGameOverReason.LoseFoodDrained ? scene.gameOver
+                : reason == PlaythroughGameOverReason.WinOrloggDefeated ? scene.badEnding : scene.goodEnding;
+            Assert.True(shown.gameObject.activeSelf);
+            Assert.Equal(text, shown.description.text);
+            Assert.Equal("30 XP", shown.xpShadow.text);
+            Assert.False(scene.select.firstGameScreen.activeSelf);
+            Assert.Equal(35, session.GoldstashPersistent);
+            Assert.Equal(PlaythroughGameOverReason.NotFinished, session.GameOverReason);
+        }
+        Assert.Equal(35, NextRun().GoldstashPersistent);
+
+        // The count-up waits for the title to be clicked away.
+        var xp = FindXPText();
+        for (int k = 0; k < 30; k++) { Player.Step(1); System.Console.WriteLine("DBG " + k + " " + typeof(shipselect.ShipSelect).GetField("showingTitleScreen", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(GameObject.FindObjectOfType<shipselect.ShipSelect>()) + " " + xp.text + " " + TButt.TBDaydreamController.GetButtonUp(TBAVRInputType.ClickButton) + Input.GetMouseButtonUp(0) + " " + GameObject.FindObjectsOfType<shipselect.ShipSelect>().Length); }
+        Assert.Equal("<sprite name=\"UIXPIcon\"> 5", xp.text);
+        Click();
+        Player.Step(80);
+        Assert.Equal("<sprite name=\"UIXPIcon\"> 35", xp.text);
+        Assert.Contains(log, l => l.Contains("'FireWorlsXpSound'"));
+    }
+
+    private static TextMeshProUGUI FindXPText()
+    {
+        return GameObject.Find("XPAmount").GetComponent<TextMeshProUGUI>();
+    }
+
+    [Fact]
+    public void AShipTooDearCannotBeUnlockedAndAnUnknownEndingCountsAsALoss()
+    {
+        var session = GameData.session;
+        session.ResetPersistentData();
+        session.OnFinishedTutorial();
+        GDPRDialogStatus.OnPlayerAccepted();
+        session.PlayerShipId = TetraPlayerShipId.Wreck;
+        session.ChangeInventoryAmount(Inventory.CargoType.Gold, 20);
+        session.GameOverReason = (PlaythroughGameOverReason)99;
+
+        var scene = BuildShipSelect(TetraPlayerShipId.LittleHauler);
+        Player.Step(2);
+        Assert.Contains(log, l => l == "Error: [ShipSelect::Start] Invalid GameOverReason '99'");
+        Assert.True(scene.gameOver.gameObject.activeSelf);
+        Assert.Equal(20, session.GoldstashPersistent);
+
+        Click();
+        Assert.False(Active(scene.linedUpShips[0], "POIExclamationMark"));
+        PointAt(scene.linedUpShips[0]);
+        Click();
+        Assert.True(scene.stats.outOfMoneyHolder.activeSelf);
+        Assert.False(scene.stats.button.GetButtonIsEnabled());
+        Assert.Equal("Reach a port 1 times with any ship (0/1)", scene.stats.unlockTexts[0].text);
+        Assert.All(scene.stats.checkMarks, c => Assert.False(c.activeSelf));
+
+        PointAt(scene.stats.button.gameObject);
+        Click();
+        Assert.False(session.HasUnlockedShip(TetraPlayerShipId.LittleHauler));
+        Assert.True(Active(scene.linedUpShips[0], "Locked"));
+        Assert.True(scene.stats.gameObject.activeSelf);
+    }
+
+    // The onboarding scene: the common setup, the intro with its animators and the consent window
+    // whose two buttons sit 3 units ahead on the layer the intro's ray picks.
+    private class OnboardingScene
+    {
+        public Intro intro;
+        public GDPRWindow gdpr;
+        public GameObject controller;
+        public GameObject hidden;
+    }
+
+    private static OnboardingScene BuildOnboarding()
+    {
+        BuildCommonSceneSetup();
+        var scene = new OnboardingScene();
+        scene.controller = new GameObject("ControllerRay");
+        var raycaster = scene.controller.AddComponent<GvrPointerPhysicsRaycaster>();
+
+        var introGo = new GameObject("Intro");
+        introGo.SetActive(false);
+        scene.intro = introGo.AddComponent<Intro>();
+        scene.intro.controllerRaycaster = raycaster;
+        scene.intro.introAnim = Child(introGo, "IntroAnim").AddComponent<Animator>();
+        scene.intro.tutAnim = Child(introGo, "TutAnim").AddComponent<Animator>();
+        scene.intro.tutSkipIntroObj = Child(introGo, "SkipIntro");
+        introGo.SetActive(true);
+
+        var gdprGo = new GameObject("GDPR");
+        gdprGo.SetActive(false);
+        var gdpr = scene.gdpr = gdprGo.AddComponent<GDPRWindow>();
+        gdpr.windowRoot = Child(gdprGo, "Window");
+        gdpr.checkMark = Button(gdpr.windowRoot, "CheckMark", new Vector3(0, 0, 3));
+        gdpr.acceptButton = Button(gdpr.windowRoot, "Accept", new Vector3(3, 0, 3));
+        gdpr.checkMark.gameObject.layer = gdpr.acceptButton.gameObject.layer = LayerMask.NameToLayer("IgnorePointerRay");
+        gdpr.checkMarkGo = Child(gdpr.checkMark.gameObject, "Tick");
+        gdpr.checkMarkPulsate = gdpr.checkMark.gameObject.AddComponent<PulsateScale>();
+        scene.hidden = new GameObject("Logo");
+        gdpr.hideWhenWindowOpen = new List<GameObject> { scene.hidden };
+        gdprGo.SetActive(true);
+        return scene;
+    }
+
+    // The controller's ray runs straight ahead from where it is held.
+    private static void AimAt(GameObject controller, GameObject target)
+    {
+        controller.transform.position = new Vector3(target.transform.position.x, target.transform.position.y, 0);
+        Player.Step(1);
+    }
+
+    [Fact]
+    public void ConsentIsGivenByTickingThenAcceptingAndOnlyThenDoesTheIntroStart()
+    {
+        PlayerPrefs.DeleteKey("GDPR_User_viewed");
+        var scene = BuildOnboarding();
+        Player.Step(2);
+        var gdpr = scene.gdpr;
+        Assert.True(gdpr.windowRoot.activeSelf);
+        Assert.False(scene.hidden.activeSelf);
+        Assert.False(scene.intro.introAnim.enabled);
+
+        // Accepting before ticking the box does nothing.
+        AimAt(scene.controller, gdpr.acceptButton.gameObject);
+        Click();
+        Assert.True(gdpr.windowRoot.activeSelf);
+        Assert.False(GDPRDialogStatus.HasAccepted());
+
+        AimAt(scene.controller, gdpr.checkMark.gameObject);
+        Click();
+        Assert.True(gdpr.checkMarkGo.activeSelf);
+        Assert.True(gdpr.acceptButton.GetButtonIsEnabled());
+        Assert.False(scene.intro.introAnim.enabled);
+
+        AimAt(scene.controller, gdpr.acceptButton.gameObject);
+        Click();
+        Assert.True(GDPRDialogStatus.HasAccepted());
+        Assert.False(gdpr.windowRoot.activeSelf);
+        Assert.True(scene.hidden.activeSelf);
+        Assert.True(scene.intro.introAnim.enabled);
+        Assert.False(GameObject.FindObjectOfType<GvrLaserVisual>(), "the laser is off during the intro");
+        Assert.Contains(log, l => l == "MasterAudio: PlaySound 'SoundFXOnboardingIntro'");
+
+        // The next start keeps the window closed.
+        Player.Reset();
+        scene = BuildOnboarding();
+        Player.Step(2);
+        Assert.False(scene.gdpr.windowRoot.activeSelf);
+        Assert.True(scene.intro.introAnim.enabled);
+    }
+
+    [Fact]
+    public void HarbourTitleWaitsForConsent()
+    {
+        PlayerPrefs.DeleteKey("GDPR_User_viewed");
+        GameData.session.GameOverReason = PlaythroughGameOverReason.NotFinished;
+        var scene = BuildShipSelect(TetraPlayerShipId.Wreck);
+        Player.Step(2);
+        Assert.False(scene.select.logo.activeSelf);
+        Click();
+        Assert.False(scene.linedUpShips[0].activeSelf);
+
+        GDPRDialogStatus.OnPlayerAccepted();
+        Player.Step(10);
+        Assert.False(scene.select.logo.activeSelf);
+        Player.Step(15);
+        Assert.True(scene.select.logo.activeSelf);
+        Click();
+        Assert.True(scene.linedUpShips[0].activeSelf);
+    }
+
+    [Fact]
+    public void TryTutorialBattle()
+    {
+        var built = ShipViewScene.Build(new ShipViewScene.Setup { playedTutorial = false });
+        BuildCommonSceneSetup(withCamera: false);
+        var tut = built.root.GetComponent<ShipViewTutorialInteraction>();
+        System.Console.WriteLine("TUT " + (tut != null) + " state " + (tut != null ? tut.currentState.ToString() : "") + " errors: " + string.Join(" | ", built.errors));
+        Player.Step(30);
+        tut.currentState = ShipViewTutorialInteraction.ShipViewTutorialState.GhostShipsTurn;
+        shipview.ShipViewGameLogic.PlayerHealth = 0;
+        var sw = System.Diagnostics.Stopwatch.StartNew();
+        int f = 0;
+        while (SceneManager.GetActiveScene().path != TetraScenes.ShipSelection && f < 1200) { Player.Step(1); f++; }
+        System.Console.WriteLine("TUT frames " + f + " ms " + sw.ElapsedMilliseconds + " state " + tut + " scene " + SceneManager.GetActiveScene().path + " tut " + GameData.session.HasPlayedTutorial() + " errors: " + string.Join(" | ", built.errors));
     }
 }

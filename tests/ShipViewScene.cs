@@ -90,6 +90,9 @@ public static class ShipViewScene
             }
         };
 
+        // Rolls (enemy crew, manoeuvres, hits) repeat from run to run.
+        UnityEngine.Random.InitState(7);
+
         // Session as the voyage leaves it on entering the scene.
         GameData.session.ResetPersistentData();
         if (setup.playedTutorial) {
@@ -201,6 +204,13 @@ public static class ShipViewScene
         Popup(gui, "GuiMarooned");
         built.logic = logicGo.AddComponent<ShipViewGameLogic>();
 
+        // Floating hit texts.
+        var hitGui = new GameObject("HitDamageGUI").AddComponent<HitDamageGUI>();
+        hitGui.hitGuiHolder = hitGui.transform;
+        hitGui.theGuiPrefab = Child(holder, "HitText");
+        Child(hitGui.theGuiPrefab, "Text").AddComponent<TextMeshProUGUI>();
+        Child(hitGui.theGuiPrefab, "Shadow").AddComponent<TextMeshProUGUI>();
+
         // The scene wakes inside a frame, so the additive ship scene loads at its end, after
         // every Awake, as the engine does.
         var loader = new GameObject("SceneLoad").AddComponent<ActivateOnUpdate>();
@@ -303,6 +313,8 @@ public static class ShipViewScene
         Child(image, "Text").AddComponent<TextMeshProUGUI>();
         tooltip.AddComponent<Tooltip>();
         prefabs.tooltip = tooltip;
+        // The tutorial's tooltip is the same kind of prefab.
+        prefabs.tutorialTooltip = tooltip;
 
         // The room customization popup is opened in management mode only.
         prefabs.customizeRoomGui.SetActive(false);
@@ -345,6 +357,11 @@ public static class ShipViewScene
             Child(ship, "SeaMonsterRamPoint");
             Child(ship, "HPHolder").transform.localPosition = new Vector3(0, 8, 0);
             Child(ship, "GraphicsHolder");
+            // The model's hull collider, which the player's aim ray must meet for a shot to hit.
+            var hull = Child(ship, "Hull");
+            hull.layer = LayerMask.NameToLayer("Enemy");
+            hull.tag = "Hull";
+            hull.AddComponent<BoxCollider>().size = new Vector3(16, 8, 4);
             Resources.Provide(path, ship);
         }
         foreach (string name in new[] { "Regular", "HeavyDuty", "Mega", "Fire", "Mortar", "SailSlasher", "Shotgun", "Bait", "MachineGun" }) {

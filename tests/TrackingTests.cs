@@ -158,7 +158,7 @@ public class TrackingTests : GameTest
         Tracking.Track("rg_open").AddParameter("n", 1);
         Tracking.TrackingEvent second = Tracking.Track("rg_second").AddParameter("n", 2);
         second.Submit();
-        // Submitting twice: both failures are logged, nothing is thrown.
+        // Submitting twice fails in HTTPTracking, whose URL is gone; MultiTracker logs it and goes on.
         second.Submit();
         List<string> got = StepUntilReceived(1);
 
@@ -201,6 +201,7 @@ public class TrackingTests : GameTest
     [Fact]
     public void ShipViewTrackingReportsABattleStartAndItsStatsOnTeardown()
     {
+        ShipViewMode.ChangeMode(ShipViewMode.Mode.Management);
         StartHttpTracking();
         Tracking.RegisterTracker(new ErrorCheckingTracker());
         GameData.session.ShipHealthCapacity = 2f;
@@ -208,7 +209,6 @@ public class TrackingTests : GameTest
         log.Clear();
 
         // Outside battle nothing is sent, neither at start nor at teardown.
-        ShipViewMode.ChangeMode(ShipViewMode.Mode.Management);
         ShipViewTracking.StartNewShipViewSession("SeaLion", "None", false, 4, 2f, 0f, 10, 2);
         var calm = new GameObject("ShipView").AddComponent<ShipViewTracking>();
         Player.Step(1);
@@ -220,6 +220,9 @@ public class TrackingTests : GameTest
         ShipViewTracking.StartNewShipViewSession("SeaLion", "EasyPirate", true, 4, 2f, 5f, 10, 2);
         var tracking = new GameObject("ShipView").AddComponent<ShipViewTracking>();
         Player.Step(1);
+        // A cannon room re-equipped with voodoo reports the old cannon and the new voodoo.
+        tracking.OnChangeRoom(2, shipview.RoomType.Cannon, Inventory.CannonType.Fire_E_Fire, Inventory.VoodooType.Invalid,
+            new shipview.ShipLayout.RoomDefinition { type = shipview.RoomType.Voodoo, voodooType = Inventory.VoodooType.GasCloud });
         tracking.OnFireStarted();
         tracking.OnAmmoUsed();
         tracking.OnAmmoUsed();
@@ -227,15 +230,20 @@ public class TrackingTests : GameTest
         tracking.OnCrewMemberDied();
         tracking.OnBattleOver(true, 1.5f, 0f);
         UnityEngine.Object.Destroy(tracking.gameObject);
-        List<string> got = StepUntilReceived(2);
+        List<string> got = StepUntilReceived(4);
 
-        Assert.Equal(2, got.Count);
-        Dictionary<string, string> started = Query(got[0]);
+        Assert.Equal(4, got.Count);
+        Assert.Equal("rg_shipview_mode_Battle", Query(got[0])["event_name"]);
+        Dictionary<string, string> started = Query(got[1]);
         Assert.Equal("rg_shipview_started", started["event_name"]);
         Assert.Equal("EasyPirate", started["enemy_ship_table_id"]);
         Assert.Equal("500", started["current_enemy_ship_start_hp"]);
         Assert.Equal("200", started["current_player_ship_hp"]);
-        Dictionary<string, string> ended = Query(got[1]);
+        Dictionary<string, string> changed = Query(got[2]);
+        Assert.Equal("rg_shipview_change_room", changed["event_name"]);
+        Assert.Equal("Fire_E_Fire", changed["from_room"]);
+        Assert.Equal("GasCloud", changed["to_room"]);
+        Dictionary<string, string> ended = Query(got[3]);
         Assert.Equal("rg_shipview_ended", ended["event_name"]);
         Assert.Equal("True", ended["was_victory"]);
         Assert.Equal("150", ended["player_ship_current_hp"]);
@@ -245,5 +253,243 @@ public class TrackingTests : GameTest
         Assert.Equal("3", ended["player_crew_current_count"]);
         Assert.Equal("1", ended["fires_occured_count"]);
         Assert.DoesNotContain(log, l => l.StartsWith("Error") || l.StartsWith("Exception"));
+    }
+}
+
+public class DebugAidTests : GameTest
+{
+    readonly List<string> log = new List<string>();
+
+    public DebugAidTests()
+    {
+        Application.logMessageReceived += Record;
+    }
+
+    public override void Dispose()
+    {
+        Application.logMessageReceived -= Record;
+        // A scene change left unfinished keeps the controller locked for whoever runs next.
+        TButt.TBDaydreamController.disableInteractions = false;
+        base.Dispose();
+    }
+
+    void Record(string text, string trace, LogType type)
+    {
+        log.Add(type + ": " + text);
+    }
+
+    static GameObject Child(GameObject parent, string name)
+    {
+        var child = new GameObject(name);
+        child.transform.SetParent(parent.transform, false);
+        return child;
+    }
+
+    /// <summary>The camera, controller pointer and loading screen that every VR scene holds.</summary>
+    static void BuildCommonScene()
+    {
+        var camera = new GameObject("Main Camera");
+        camera.tag = "MainCamera";
+        camera.AddComponent<Camera>();
+        var prefabs = new GameObject("Prefabs");
+        prefabs.SetActive(false);
+        GameObject pointer = Child(prefabs, "GvrControllerPointer");
+        Child(pointer, "Laser").AddComponent<GvrLaserPointer>();
+        pointer.AddComponent<GvrTrackedController>();
+        pointer.AddComponent<CommonSceneSetup.FakeArmModel>();
+        var setup = new GameObject("CommonSceneSetup");
+        setup.SetActive(false);
+        Child(Child(Child(Child(setup, "VRSetup"), "LoadingScreen"), "Canvas"), "Text").AddComponent<LocalizedText>();
+        setup.AddComponent<CommonSceneSetup>().controllerPointerPrefab = pointer;
+        setup.SetActive(true);
+    }
+
+    static string ScenePath
+    {
+        get { return UnityEngine.SceneManagement.SceneManager.GetActiveScene().path; }
+    }
+
+    static void Touch()
+    {
+        TButt.TBDaydreamController.Press(TButt.TBAVRInputType.ClickButton);
+        TButt.TBDaydreamController.Release(TButt.TBAVRInputType.ClickButton);
+        Player.Step(10);
+    }
+
+    [Fact]
+    public void AppButtonOrNReloadsTheSceneAndSoDoesAClickWithClickReload()
+    {
+        UnityEngine.SceneManagement.SceneManager.LoadScene(TetraScenes.CaptainsCabin);
+        int loads = 0;
+        UnityEngine.SceneManagement.SceneManager.sceneLoaded += (scene, mode) => loads++;
+        new GameObject("Debug").AddComponent<ReloadSceneApp>();
+        Player.Step(2);
+        Assert.Equal(0, loads);
+
+        TButt.TBDaydreamController.Press(TButt.TBAVRInputType.AppButton);
+        Player.Step(1);
+        TButt.TBDaydreamController.Release(TButt.TBAVRInputType.AppButton);
+        Assert.Equal(1, loads);
+        Assert.Equal(TetraScenes.CaptainsCabin, ScenePath);
+        Assert.Null(GameObject.FindObjectOfType<ReloadSceneApp>());
+
+        new GameObject("Debug").AddComponent<ReloadSceneApp>();
+        Player.Step(1);
+        Input.Press(KeyCode.N);
+        Player.Step(1);
+        Input.Release(KeyCode.N);
+        Assert.Equal(2, loads);
+
+        new GameObject("Debug").AddComponent<ClickReload>();
+        Player.Step(1);
+        TButt.TBDaydreamController.Press(TButt.TBAVRInputType.ClickButton);
+        Player.Step(1);
+        TButt.TBDaydreamController.Release(TButt.TBAVRInputType.ClickButton);
+        Assert.Equal(3, loads);
+        Assert.Equal(TetraScenes.CaptainsCabin, ScenePath);
+    }
+
+    [Fact]
+    public void FiveQuickTouchesGoToTheShipViewBattleAndAPauseStartsTheCountAgain()
+    {
+        UnityEngine.SceneManagement.SceneManager.LoadScene(TetraScenes.CaptainsCabin);
+        ShipViewMode.ChangeMode(ShipViewMode.Mode.Management);
+        BuildCommonScene();
+        new GameObject("Debug").AddComponent<FiveTouchToGoToShipView>();
+        Player.Step(60);
+
+        for (int i = 0; i < 4; i++) {
+            Touch();
+        }
+        Player.Step(60);
+        for (int i = 0; i < 4; i++) {
+            Touch();
+        }
+        Assert.True(ShipViewMode.IsInManagement());
+
+        Touch();
+        Assert.True(ShipViewMode.IsInBattle());
+        Player.Step(120);
+        Assert.Equal(TetraScenes.ShipView, ScenePath);
+    }
+
+    [Fact]
+    public void DebugTextShowsKeywordLinesFirstThenTheNewestLinesAndClears()
+    {
+        // Without a DebugText in the scene the callers' prints go nowhere.
+        DebugText.Print("lost");
+        DebugText.Clear();
+
+        var go = new GameObject("DebugText");
+        go.SetActive(false);
+        var text = Child(go, "Text").AddComponent<UnityEngine.UI.Text>();
+        var debugText = go.AddComponent<DebugText>();
+        debugText.textField = text;
+        debugText.numLines = 4;
+        go.SetActive(true);
+        Assert.False(text.gameObject.activeSelf);
+
+        DebugText.Print("Hit object without rigidbody!!");
+        DebugText.Print("12.5", "deltaRot");
+        DebugText.Print("Camera at offset {0}", -0.1f);
+        DebugText.Print("13", "deltaRot");
+        DebugText.Print("Found no clear paths!");
+        Assert.True(text.gameObject.activeSelf);
+        // One keyword line and the separator leave room for three ring slots, newest first.
+        Assert.Equal("deltaRot: 13\n~~~\nFound no clear paths!\nCamera at offset -0.1\nHit object without rigidbody!!\n", text.text);
+
+        DebugText.Clear("deltaRot");
+        Assert.Equal("Found no clear paths!\nCamera at offset -0.1\nHit object without rigidbody!!\n", text.text);
+        DebugText.Clear();
+        Assert.Equal("", text.text);
+
+        // A second DebugText in the scene is refused.
+        var second = new GameObject("DebugText2");
+        second.AddComponent<DebugText>();
+        Assert.Contains("Exception: Exception: Only one DebugText instance allowed in each scene!", log);
+    }
+
+    /// <summary>
+    /// The error box prefab is not shipped: a placeholder with the children the boxes fill stands
+    /// in at its Resources path, and the logger is set up afresh to find it.
+    /// </summary>
+    static void EnableVisualErrorLogger()
+    {
+        var holder = new GameObject("Assets");
+        holder.SetActive(false);
+        GameObject prefab = Child(holder, "VisualErrorLogger");
+        GameObject panel = Child(prefab, "Panel");
+        Child(panel, "ErrorText").AddComponent<UnityEngine.UI.Text>();
+        Child(panel, "Stacktrace").AddComponent<UnityEngine.UI.Text>();
+        Resources.Provide("VisualErrorLogger", prefab);
+        SetVisualErrorLogger(null);
+        VisualErrorLogger.Enable();
+    }
+
+    static void SetVisualErrorLogger(object instance)
+    {
+        typeof(VisualErrorLogger).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, instance);
+    }
+
+    static string BoxText(VisualErrorLogger.ErrorLogInstance box, int field)
+    {
+        return box.transform.GetChild(0).GetChild(field).GetComponent<UnityEngine.UI.Text>().text;
+    }
+
+    [Fact]
+    public void ErrorsShowAsBoxesBeforeTheEyeThatCloseOldestFirst()
+    {
+        var rig = new GameObject("CameraHolder").AddComponent<TButt.TBCameraRig>();
+        EnableVisualErrorLogger();
+        try {
+            Debug.LogWarning("only a warning");
+            Debug.LogError("first");
+            try {
+                throw new InvalidOperationException("second");
+            } catch (InvalidOperationException e) {
+                Debug.LogException(e);
+            }
+            var boxes = new List<VisualErrorLogger.ErrorLogInstance>(UnityEngine.Object.FindObjectsOfType<VisualErrorLogger.ErrorLogInstance>());
+            boxes.Sort((a, b) => BoxText(a, 0).CompareTo(BoxText(b, 0)));
+            Assert.Equal(2, VisualErrorLogger.NumberOfVisibleErrorBoxes);
+            Assert.Equal(new[] { "first", "InvalidOperationException: second" }, boxes.ConvertAll(b => BoxText(b, 0)));
+            Assert.Contains("ErrorsShowAsBoxesBeforeTheEyeThatCloseOldestFirst", BoxText(boxes[1], 1));
+            // Each box sits a little offset from the one before, in front of the eye.
+            Assert.Same(rig.GetTBCenter(), boxes[1].transform.parent);
+            Assert.Equal(0.005f, boxes[1].transform.localPosition.x, 5);
+
+            TButt.TBDaydreamController.Press(TButt.TBAVRInputType.AppButton);
+            TButt.TBDaydreamController.Release(TButt.TBAVRInputType.AppButton);
+            Player.Step(1);
+            Assert.Equal(1, VisualErrorLogger.NumberOfVisibleErrorBoxes);
+            Assert.True(boxes[0] == null);
+            Input.Press(KeyCode.Backspace);
+            Input.Release(KeyCode.Backspace);
+            Player.Step(1);
+            Assert.Equal(0, VisualErrorLogger.NumberOfVisibleErrorBoxes);
+        } finally {
+            VisualErrorLogger.Disable();
+            SetVisualErrorLogger(null);
+        }
+        Debug.LogError("after disable");
+        Assert.Equal(0, VisualErrorLogger.NumberOfVisibleErrorBoxes);
+    }
+
+    [Fact]
+    public void AnErrorBeforeTheCameraRigExistsMakesOneBoxThatMovesBeforeTheEyeLater()
+    {
+        // As at the program's start: no rig has been set up yet.
+        typeof(TButt.TBCameraRig).GetProperty("instance").SetValue(null, null);
+        EnableVisualErrorLogger();
+        try {
+            Debug.LogError("early");
+            Assert.Equal(1, VisualErrorLogger.NumberOfVisibleErrorBoxes);
+            var rig = new GameObject("CameraHolder").AddComponent<TButt.TBCameraRig>();
+            Player.Step(1);
+            Assert.Same(rig.GetTBCenter(), UnityEngine.Object.FindObjectOfType<VisualErrorLogger.ErrorLogInstance>().transform.parent);
+        } finally {
+            VisualErrorLogger.Disable();
+            SetVisualErrorLogger(null);
+        }
     }
 }

@@ -7,12 +7,14 @@ namespace EvbeDex
 {
 	/// <summary>
 	/// Shows the localized string of a key in the text component on the same GameObject, with
-	/// {0}, {1} ... replaced by the template arguments. The key is set in the scene or through
-	/// ShowString; until there is one, the text keeps what it holds.
+	/// {0}, {1} ... replaced by the template arguments. The key is set in the scene; until there is
+	/// one or a string is shown, the text keeps what it holds.
 	/// </summary>
 	public class LocalizedText : MonoBehaviour
 	{
 		public string key;
+
+		string shownString;
 
 		readonly List<string> templateArguments = new List<string> ();
 
@@ -21,9 +23,13 @@ namespace EvbeDex
 			Refresh ();
 		}
 
-		public void ShowString (string key)
+		/// <summary>
+		/// Shows a string that is already localized, such as a loading tip, in place of the key's.
+		/// </summary>
+		public void ShowString (string text)
 		{
-			this.key = key;
+			key = null;
+			shownString = text;
 			Refresh ();
 		}
 
@@ -42,10 +48,12 @@ namespace EvbeDex
 		/// </summary>
 		void Refresh ()
 		{
-			if (string.IsNullOrEmpty (key)) {
+			string text = shownString;
+			if (!string.IsNullOrEmpty (key)) {
+				text = Locale.Instance.GetString (key);
+			} else if (text == null) {
 				return;
 			}
-			string text = Locale.Instance.GetString (key);
 			for (int i = 0; i < templateArguments.Count; i++) {
 				text = text.Replace ("{" + i + "}", templateArguments [i]);
 			}

@@ -109,16 +109,21 @@ namespace UnityEngine
             return (T)AddComponent(typeof(T));
         }
 
+        // Types being added here, so two components that require each other add each other once.
+        private readonly HashSet<Type> adding = new HashSet<Type>();
+
         public Component AddComponent(Type componentType)
         {
+            adding.Add(componentType);
             foreach (RequireComponent require in componentType.GetCustomAttributes(typeof(RequireComponent), true))
             {
                 Type needed = require.m_Type0;
-                if (!needed.IsAbstract && GetComponent(needed) == null)
+                if (!needed.IsAbstract && GetComponent(needed) == null && !adding.Contains(needed))
                 {
                     AddComponent(needed);
                 }
             }
+            adding.Remove(componentType);
             if (typeof(Transform).IsAssignableFrom(componentType))
             {
                 if (!componentType.IsInstanceOfType(transform))
@@ -225,13 +230,10 @@ namespace UnityEngine
             return found.ToArray();
         }
 
-        // Depth first, this object first; inactive objects only when asked for.
+        // Depth first, this object first; inactive children only when asked for. As in the engine,
+        // the object asked is searched whatever its own state.
         private bool Collect(Type type, bool includeInactive, IList results, bool firstOnly)
         {
-            if (!includeInactive && !activeInHierarchy)
-            {
-                return false;
-            }
             foreach (Component c in components)
             {
                 if (type.IsInstanceOfType(c))
@@ -245,6 +247,10 @@ namespace UnityEngine
             }
             foreach (Transform child in transform.children)
             {
+                if (!includeInactive && !child.gameObject.activeInHierarchy)
+                {
+                    continue;
+                }
                 if (child.gameObject.Collect(type, includeInactive, results, firstOnly) && firstOnly)
                 {
                     return true;

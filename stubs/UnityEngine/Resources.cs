@@ -18,6 +18,10 @@ namespace UnityEngine
             this.data = data;
         }
 
+        public TextAsset(string text) : this("", Encoding.UTF8.GetBytes(text))
+        {
+        }
+
         public string text
         {
             get { return Encoding.UTF8.GetString(data); }

@@ -201,6 +201,8 @@ namespace narrative.engine {
             }
 
             Debug.LogFormat ("[narrative::player::NarrativeEnginePlayer::Play] Play narrative '{0}'", narrative.name);
+            // The idle and crew pickers prefer what was played least recently.
+            GetComponent <NarrativeEnginePlayerData> ().narrativeHistoryBuffer.Add (narrative);
 
             yield return PlayFromNode (narrative, startNode);
 
