@@ -8,6 +8,10 @@ public static class Program
 {
     public static int Main(string[] args)
     {
+        // Analytics, if a scene sends any, stay on this machine.
+        if (Environment.GetEnvironmentVariable("GAME_TRACKING_URL") == null)
+            Environment.SetEnvironmentVariable("GAME_TRACKING_URL", "http://127.0.0.1:9/events/");
+
         var start = new GameObject("Entrypoint");
         start.AddComponent<Entrypoint>();
 

@@ -95,6 +95,7 @@ public sealed class GameDataSession
 		playthrough.gamePerks.Clear();
 		
 		playthrough.playerShipLayoutCustomization.Clear();
+		playthrough.brokenRooms.Clear();
 		
 		playthrough.hasSeenVoodoo.Clear();	
 		

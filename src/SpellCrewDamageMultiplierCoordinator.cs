@@ -39,8 +39,7 @@ public class SpellCrewDamageMultiplierCoordinator : EvbeDex.SingletonBehavior<Sp
         {
             shipview.CrewMember crewMemeber = currentCrew[idx];
             crewMemeber.damageMultiplier = newCrewDamageMultiplier;
-            // The skin shows for any positive multiplier, including 1 when no stations are active.
-            crewMemeber.ChangeProtectiveSkin(newCrewDamageMultiplier > 0);
+            crewMemeber.ChangeProtectiveSkin(numActiveStations > 0);
         }
         
         lastNumActiveStations = numActiveStations;

@@ -49,9 +49,7 @@ public class SpellCrewMovementSpeedCoordinator : EvbeDex.SingletonBehavior<Spell
 
             member.moveSpeedMultiplier= moveSpeedMultiplier;
 
-            // Any multiplier above zero, including the default 1 when no station is active, sets
-            // fastBySpell to true.
-            if(moveSpeedMultiplier > 0)
+            if(numActiveStations > 0)
             {
                 member.fastBySpell = true;
             }

@@ -179,8 +179,7 @@ public class SpellExtinguishFireCoordinator : EvbeDex.SingletonBehavior<SpellExt
 
     private float GetTimeAlive(int numActiveStations)
     {
-        // This duration is read from the gas cloud setting, not a rain setting.
-        var times = ShipViewSettings.Instance.spellGasCloudGasDuration;
+        var times = ShipViewSettings.Instance.spellRainSaverDuration;
 
 
         return times;

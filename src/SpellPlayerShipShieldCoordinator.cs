@@ -78,9 +78,7 @@ public class SpellPlayerShipShieldCoordinator : EvbeDex.SingletonBehavior<SpellP
             }
 
             this.timeLeft = this.GetTimeAlive(numActiveStations);
-            // Hits add up with every change in count, and they are never reset when the shield
-            // ends.
-            this.hits += this.GetAmountOfHits(numActiveStations);
+            this.hits = this.GetAmountOfHits(numActiveStations);
         }
 
         this.lastNumActiveStations = numActiveStations;

@@ -1,35 +1,48 @@
+using System;
 using System.Linq;
 using shipview;
 using TButt;
+using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using TMPro;
 using Xunit;
-using Xunit.Abstractions;
 
+/// <summary>
+/// The ship view after the set-up: damage, fire, repair, passing out and melee; voodoo spells and
+/// the sea monster; the end of a battle; management mode.
+/// </summary>
 public class BattleEndTests : GameTest
 {
-    readonly ITestOutputHelper output;
-    public BattleEndTests(ITestOutputHelper output) { this.output = output; }
-
     public override void Dispose()
     {
         GvrPointerInputModule.Pointer.CurrentRaycastResult = new RaycastResult();
         base.Dispose();
     }
 
+    /// <summary>
+    /// The ship view as a fresh voyage enters it, with the camera rig the pointer casts from and
+    /// the ship definition among the resources, where the session reads the layout.
+    /// </summary>
     static ShipViewScene.Built Build(ShipViewScene.Setup setup = null)
     {
         GameData.session.ResetPlaythroughData(PlaythroughResetState.Reset);
         var scene = ShipViewScene.Build(setup);
         new GameObject("CameraRig").AddComponent<TBCameraRig>();
-        // The game keeps its ship definitions among its resources; the session reads the layout there.
         Resources.Provide(ShipViewResourceManager.pathPlayerShipInsides + "/" + TetraPlayerShipId.SeaLion, scene.builder.fallbackShipDefinition);
         return scene;
     }
 
-    // The camera rig, controller pointer and loading screen that every VR scene holds.
+    /// <summary>A battle whose enemy sleeps, so no stray cannonball changes what a test reads.</summary>
+    static ShipViewScene.Built QuietBattle(ShipViewScene.Setup setup = null)
+    {
+        var scene = Build(setup);
+        scene.enemy.isSleeping = true;
+        return scene;
+    }
+
+    /// <summary>The loading screen and controller pointer that every VR scene holds; scene changes fade through it.</summary>
     static void CommonScene()
     {
         var prefabs = new GameObject("CommonPrefabs");
@@ -45,6 +58,30 @@ public class BattleEndTests : GameTest
         text.AddComponent<EvbeDex.LocalizedText>();
         setup.AddComponent<CommonSceneSetup>().controllerPointerPrefab = pointer;
         setup.SetActive(true);
+        new GameObject("UiSounds").AddComponent<UiSounds>();
+    }
+
+    static void StepUntil(Func<bool> done, int maxFrames)
+    {
+        for (int i = 0; i < maxFrames && !done(); i++) {
+            Player.Step(1);
+        }
+    }
+
+    static CrewMember Member(ShipViewScene.Built scene, string name)
+    {
+        return scene.crew.GetAllCrew().First(m => m.memberName == name);
+    }
+
+    /// <summary>The animation event of a swing's hitting frame, sent by the member's animator.</summary>
+    static void SwingLands(CrewMember member)
+    {
+        member.GetComponentInChildren<AnimationCallbacks>().SendMessage("ApplyDamage");
+    }
+
+    static GameObject Popup(ShipViewScene.Built scene, string name)
+    {
+        return EvbeDex.Find.ChildByName(scene.logic.gameObject, "GUI/" + name);
     }
 
     static void PointAt(GameObject target)
@@ -53,39 +90,65 @@ public class BattleEndTests : GameTest
         Player.Step(1);
     }
 
-    static GameObject VoodooPrefab(ShipViewScene.Built scene, Inventory.VoodooType type)
+    static void Click()
+    {
+        TBDaydreamController.Press(TBAVRInputType.ClickButton);
+        Player.Step(1);
+        TBDaydreamController.Release(TBAVRInputType.ClickButton);
+        Player.Step(1);
+    }
+
+    static void Hold(int frames)
+    {
+        TBDaydreamController.Press(TBAVRInputType.ClickButton);
+        Player.Step(frames);
+        TBDaydreamController.Release(TBAVRInputType.ClickButton);
+        Player.Step(1);
+    }
+
+    /// <summary>A totem prefab named as the ship looks it up ("Voodoo" + type), with its spell.</summary>
+    static GameObject VoodooPrefab(ShipViewScene.Built scene, Inventory.VoodooType type, Type spell)
     {
         var go = ShipViewScene.Child(scene.prefabHolder, "Voodoo" + type);
-        ShipViewScene.Child(go, "CannonActive");
-        ShipViewScene.Child(go, "CannonDestroyed1");
-        ShipViewScene.Child(go, "CannonDestroyed2");
-        ShipViewScene.Child(go, "DudeGraphicsHighlighted");
-        ShipViewScene.Child(go, "DudeGraphicsSelected");
-        ShipViewScene.Child(go, "UIOutOfCharges");
+        foreach (string name in new[] { "CannonActive", "CannonDestroyed1", "CannonDestroyed2", "DudeGraphicsHighlighted", "DudeGraphicsSelected", "UIOutOfCharges", "SpellActivated" }) {
+            ShipViewScene.Child(go, name);
+        }
         ProgressMeter cooldown = null;
-        foreach (string meter in new[] { "GUIReloadCannonMeter", "GUICooldownMeter" }) {
-            var m = ShipViewScene.Child(go, meter);
-            m.AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null);
-            cooldown = m.AddComponent<ProgressMeter>();
+        foreach (string name in new[] { "GUIReloadCannonMeter", "GUICooldownMeter" }) {
+            var meter = ShipViewScene.Child(go, name);
+            meter.AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null);
+            cooldown = meter.AddComponent<ProgressMeter>();
         }
         go.AddComponent<BoxCollider>();
-        go.AddComponent<SpellSpawnSeaMonster>();
+        go.AddComponent(spell);
         go.AddComponent<VisualVoodoo>().cooldownProgressMeter = cooldown;
         return go;
+    }
+
+    /// <summary>Turns a room into a voodoo room, as the equip picker does, and returns its totem.</summary>
+    static VisualVoodoo InstallVoodoo(ShipViewScene.Built scene, int room, Inventory.VoodooType type, Type spell)
+    {
+        scene.prefabs.voodooPrefabs = scene.prefabs.voodooPrefabs.Append(VoodooPrefab(scene, type, spell)).ToArray();
+        scene.ship.ChangeRoom(room, RoomType.Voodoo, null, type);
+        return scene.ship.rooms[room].stations.OfType<VoodooStation>().Single().GetVisualVoodoo();
     }
 
     static GameObject KrakenPrefab(ShipViewScene.Built scene)
     {
         var go = ShipViewScene.Child(scene.prefabHolder, "SeaMonster");
-        var model = ShipViewScene.Child(go, "Model");
-        var controller = new RuntimeAnimatorController();
-        controller.animationClips = new[] { new AnimationClip { name = "Swim", length = 2 }, new AnimationClip { name = "Attack", length = 1 }, new AnimationClip { name = "Swim2", length = 1 } };
-        var animator = model.AddComponent<Animator>();
-        animator.runtimeAnimatorController = controller;
+        var animator = ShipViewScene.Child(go, "Model").AddComponent<Animator>();
+        animator.runtimeAnimatorController = new RuntimeAnimatorController {
+            animationClips = new[] { new AnimationClip { name = "Swim", length = 1 }, new AnimationClip { name = "Attack", length = 1 }, new AnimationClip { name = "Swim2", length = 1 } }
+        };
         var monster = go.AddComponent<SeaMonster>();
         monster.animator = animator;
         monster.seaMonsterShadowTransform = ShipViewScene.Child(go, "Shadow").transform;
         return go;
+    }
+
+    static string MonsterState(SeaMonster monster)
+    {
+        return typeof(SeaMonster).GetField("myState", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(monster).ToString();
     }
 
     static GuiButton Button(GameObject parent, string name)
@@ -97,7 +160,7 @@ public class BattleEndTests : GameTest
         return go.AddComponent<GuiButton>();
     }
 
-    /// <summary>The equip picker of management mode, as the scene's prefab holds it, put in place of the blank one.</summary>
+    /// <summary>The equip picker as the scene's prefab holds it, in place of the blank one.</summary>
     static GuiManagementView EquipPicker(ShipViewScene.Built scene)
     {
         new GameObject("UiSounds").AddComponent<UiSounds>();
@@ -113,6 +176,8 @@ public class BattleEndTests : GameTest
         view.heading = ShipViewScene.Child(go, "Heading").AddComponent<TextMeshProUGUI>();
         view.noItemsText = ShipViewScene.Child(go, "NoItems").AddComponent<TextMeshProUGUI>();
         view.backgroundScaler = ShipViewScene.Child(go, "Background").AddComponent<RectTransform>();
+        view.leftTabUnselected.transform.localPosition = new Vector3(-3, 6, 0);
+        view.rightTabUnselected.transform.localPosition = new Vector3(3, 6, 0);
         var items = ShipViewScene.Child(go, "Items");
         items.transform.localPosition = new Vector3(0, 3, 0);
         var item = ShipViewScene.Child(items, "ItemButton0");
@@ -130,77 +195,515 @@ public class BattleEndTests : GameTest
         return view;
     }
 
-    static void Click()
+    static GuiButton[] ShownItems(GuiManagementView picker)
     {
-        TBDaydreamController.Press(TBAVRInputType.ClickButton);
-        Player.Step(1);
-        TBDaydreamController.Release(TBAVRInputType.ClickButton);
-        Player.Step(1);
+        return picker.GetComponentsInChildren<GuiButton>().Where(b => b.name.StartsWith("ItemButton")).OrderBy(b => b.transform.localPosition.x).ToArray();
+    }
+
+    /// <summary>The room's cog, with the collider the pointer finds it by.</summary>
+    static GameObject Cog(ShipViewScene.Built scene, int index)
+    {
+        var cog = scene.ship.GetCogButton(index);
+        cog.layer = LayerMask.NameToLayer("SelectableObject");
+        if (cog.GetComponent<BoxCollider>() == null) {
+            cog.AddComponent<BoxCollider>();
+        }
+        return cog;
+    }
+
+    static CannonDefinition EnemyCannon(float fireChance)
+    {
+        var definition = new GameObject("EnemyCannon").AddComponent<CannonDefinition>();
+        definition.chanceToCauseFire = fireChance;
+        return definition;
     }
 
     [Fact]
-    public void ExploreManagement()
+    public void EnemyHitSetsTheRoomOnFireAndTheCrewPutsItOut()
+    {
+        var scene = QuietBattle();
+        scene.settings.passedOutCrewMemberChance = 0;
+        scene.settings.riskOfRoomDisabledOnCannonballHit = 0;
+        var pow = Member(scene, "Pow");
+        var fire = scene.ship.rooms[0].visualRoom.fire;
+        Player.Step(120);
+        float health = ShipViewGameLogic.PlayerHealth;
+
+        scene.ship.HandleRoomHit(0, scene.ship.GetTransformOfRoomNumber(0), EnemyCannon(1f));
+
+        Assert.True(ShipViewGameLogic.PlayerHealth < health);
+        Assert.True(fire.IsBurning);
+        Assert.True(scene.ship.IsShipBurning());
+        Assert.True(pow.health < 1f);
+        StepUntil(() => pow.visual.Animation == CrewAnimationState.PutOutFire, 300);
+        Assert.Equal(CrewAnimationState.PutOutFire, pow.visual.Animation);
+        StepUntil(() => !fire.IsBurning, 600);
+        Assert.False(fire.IsBurning);
+        Assert.False(scene.ship.IsShipBurning());
+        Assert.False(scene.ship.rooms[0].isDestroyed);
+        Assert.Empty(scene.errors);
+    }
+
+    [Fact]
+    public void FireInAWreckedRoomSpreadsToBothNeighboursOnItsDeckOnly()
+    {
+        // The crew waits below, out of the fire's way.
+        var setup = new ShipViewScene.Setup();
+        setup.crew[0].assignedRoom = 4;
+        setup.crew[1].assignedRoom = 5;
+        var scene = QuietBattle(setup);
+        scene.settings.FireSpreadChange0To100 = 100;
+        scene.ship.CannonballDestroyRoom(1);
+        scene.ship.StartFireInRoom(1, 1f);
+
+        Player.Step(60);
+        Assert.False(scene.ship.rooms[0].visualRoom.fire.IsBurning);
+        Player.Step((int)(scene.settings.fireSpreadtime * 60));
+        // Room 0 is the leftmost room of the deck and is reached as well as room 2.
+        Assert.True(scene.ship.rooms[0].visualRoom.fire.IsBurning);
+        Assert.True(scene.ship.rooms[2].visualRoom.fire.IsBurning);
+        Assert.False(scene.ship.rooms[3].visualRoom.fire.IsBurning);
+        Assert.Empty(scene.errors);
+    }
+
+    [Fact]
+    public void BrokenRoomCostsHealthOnceAndRepairGivesItBack()
+    {
+        // Left broken by an earlier voyage; a new voyage starts whole.
+        GameData.session.SetBrokenRooms(new System.Collections.Generic.List<int> { 3 });
+        var scene = QuietBattle();
+        var pow = Member(scene, "Pow");
+        var cannon = scene.ship.rooms[0].stations.OfType<CannonStation>().First();
+        Player.Step(60);
+        float health = ShipViewGameLogic.PlayerHealth;
+
+        scene.ship.CannonballDestroyRoom(0);
+        scene.ship.CannonballDestroyRoom(0);
+
+        Assert.Equal(health - scene.settings.roomBreaksDamage, ShipViewGameLogic.PlayerHealth, 4);
+        Assert.True(cannon.IsDestroyed);
+        Assert.Equal(new[] { 0 }, scene.ship.GetBrokenRooms());
+        StepUntil(() => pow.visual.Animation == CrewAnimationState.Repair, 300);
+        Assert.Equal(CrewAnimationState.Repair, pow.visual.Animation);
+        StepUntil(() => !scene.ship.rooms[0].isDestroyed, 60 * 12);
+        Assert.Equal(1f, scene.ship.rooms[0].health);
+        Assert.False(cannon.IsDestroyed);
+        Assert.Empty(scene.ship.GetBrokenRooms());
+        Assert.Equal(health, ShipViewGameLogic.PlayerHealth, 4);
+        Assert.Empty(scene.errors);
+    }
+
+    [Fact]
+    public void PassedOutMemberIsWokenByAShipmateOrSleepsItOff()
+    {
+        var scene = QuietBattle();
+        scene.settings.passedOutCrewMemberChance = 1;
+        scene.settings.riskOfRoomDisabledOnCannonballHit = 0;
+        var pow = Member(scene, "Pow");
+        var cap = Member(scene, "Cap");
+        Player.Step(60);
+
+        scene.ship.HandleRoomHit(0, scene.ship.GetTransformOfRoomNumber(0), EnemyCannon(0f));
+        pow.PassOut();
+        Assert.True(pow.IsPassedOut);
+        Assert.Equal(CrewAnimationState.PassedOutFall, pow.visual.Animation);
+        // Alone in the room he lies there.
+        Player.Step(60 * 5);
+        Assert.True(pow.IsPassedOut);
+
+        scene.crew.Assign(cap, 0);
+        StepUntil(() => !pow.IsPassedOut, 60 * 10);
+        Assert.False(pow.IsPassedOut);
+        Assert.Equal(CrewAnimationState.PassedOutRevive, cap.visual.Animation);
+        Assert.Null(pow.wakeUpStation);
+
+        // Without help the faint lasts its full time.
+        scene.settings.passedOutCrewMemberDuration = 2;
+        cap.PassOut();
+        Assert.True(cap.IsPassedOut);
+        Player.Step(60 * 2 + 2);
+        Assert.False(cap.IsPassedOut);
+        Assert.Empty(scene.errors);
+    }
+
+    [Fact]
+    public void MeleeDamageLandsOnlyOnTheSwingsHittingFrame()
+    {
+        var scene = QuietBattle();
+        var pow = Member(scene, "Pow");
+        scene.crew.SpawnIntruder(1, 0, CrewMember.typeBerserk, false);
+        var intruder = scene.crew.GetIntruders()[0];
+        float intruderHealth = intruder.health;
+        StepUntil(() => pow.visual.Animation == CrewAnimationState.Swashbuckling1, 600);
+
+        // Swinging alone hurts nobody.
+        Player.Step(120);
+        Assert.Equal(1f, pow.health);
+        Assert.Equal(intruderHealth, intruder.health);
+
+        for (int i = 0; i < 20 && !intruder.IsDead; i++) {
+            SwingLands(pow);
+            SwingLands(intruder);
+            Player.Step(36);
+        }
+        Assert.True(intruder.IsDead);
+        Assert.True(pow.health < 1f);
+        Assert.Equal(1, pow.killCount);
+        StepUntil(() => scene.crew.CanSpawnIntruders(), 300);
+        Assert.False(scene.crew.HasIntrudersOnBoard());
+        Assert.Empty(scene.errors);
+    }
+
+    [Fact]
+    public void ChargedSeaMonsterTotemSummonsTheKrakenThatRamsTheEnemy()
+    {
+        var scene = QuietBattle();
+        scene.prefabs.seaMonster = KrakenPrefab(scene);
+        scene.settings.spellSeaMonsterDuration = 2;
+        scene.settings.spellSeaMonsterAppearTime = 1;
+        scene.settings.spellSeaMonsterComeBackTime = 1;
+        scene.settings.spellSeaMonsterDisappearTime = 1;
+        var totem = InstallVoodoo(scene, 0, Inventory.VoodooType.SpawnSeaMonster, typeof(SpellSpawnSeaMonster));
+        SetSpellCharges(2);
+        Player.Step(2);
+        float enemyHealth = scene.enemy.GetHealth();
+        int summoned = GameData.session.ShipUnlockData.numKrakenSummoned[TetraPlayerShipId.SeaLion];
+
+        PointAt(totem.gameObject);
+        Hold((int)(60 * scene.settings.spellSeaMonsterChargeTime) + 5);
+
+        Assert.True(totem.spell.IsSpellActive());
+        Assert.Equal(1, GameData.session.GetInventoryAmount(Inventory.CargoType.SpellCharge));
+        Player.Step(2);
+        var monster = UnityEngine.Object.FindObjectOfType<SeaMonster>();
+        Assert.Equal("Appearing", MonsterState(monster));
+        Assert.Equal(summoned + 1, GameData.session.ShipUnlockData.numKrakenSummoned[TetraPlayerShipId.SeaLion]);
+        StepUntil(() => MonsterState(monster) == "Attacking", 60 * 10);
+        StepUntil(() => scene.enemy.GetHealth() < enemyHealth, 60 * 10);
+        Assert.Equal(enemyHealth - scene.settings.spellSeaMonsterHitDamage, scene.enemy.GetHealth(), 4);
+        StepUntil(() => !totem.spell.IsSpellActive(), 60 * 10);
+        Assert.False(totem.spell.IsSpellActive());
+        Assert.False(monster.gameObject.activeSelf);
+        Assert.Empty(scene.errors);
+    }
+
+    [Fact]
+    public void TotemFiresOnlyWhenHeldFullyWithChargesLeftAndCooledDown()
+    {
+        var scene = QuietBattle();
+        scene.prefabs.seaMonster = KrakenPrefab(scene);
+        var totem = InstallVoodoo(scene, 0, Inventory.VoodooType.SpawnSeaMonster, typeof(SpellSpawnSeaMonster));
+        SetSpellCharges(2);
+        int full = (int)(60 * scene.settings.spellSeaMonsterChargeTime) + 5;
+        PointAt(totem.gameObject);
+
+        // Let go too early: the charge is dropped.
+        Hold(full / 2);
+        Hold(full / 2);
+        Assert.False(totem.spell.IsSpellActive());
+        Assert.Equal(2, GameData.session.GetInventoryAmount(Inventory.CargoType.SpellCharge));
+
+        Hold(full);
+        Assert.True(totem.spell.IsSpellActive());
+        Assert.Equal(1, GameData.session.GetInventoryAmount(Inventory.CargoType.SpellCharge));
+        // Still cooling down: holding again spends nothing.
+        Hold(full);
+        Assert.Equal(1, GameData.session.GetInventoryAmount(Inventory.CargoType.SpellCharge));
+
+        // No charges left: past the cooldown, a full hold does nothing either.
+        GameData.session.ChangeInventoryAmount(Inventory.CargoType.SpellCharge, -1);
+        Player.Step((int)(60 * scene.settings.spellSeaMonsterCooldown) + 5);
+        Hold(full);
+        Assert.Equal(0, GameData.session.GetInventoryAmount(Inventory.CargoType.SpellCharge));
+        Assert.Empty(scene.errors);
+    }
+
+    static void SetSpellCharges(int charges)
+    {
+        GameData.session.ChangeInventoryAmount(Inventory.CargoType.SpellCharge, charges - GameData.session.GetInventoryAmount(Inventory.CargoType.SpellCharge));
+    }
+
+    [Fact]
+    public void ShieldTotemTakesItsNumberOfHitsEachTimeItIsRaised()
+    {
+        var scene = QuietBattle();
+        var totem = InstallVoodoo(scene, 0, Inventory.VoodooType.PlayerShipShield, typeof(SpellPlayerShipShield));
+        var shield = SpellPlayerShipShieldCoordinator.Instance;
+        SetSpellCharges(2);
+        int full = (int)(60 * scene.settings.spellPlayerShipShieldChargeTime) + 5;
+        PointAt(totem.gameObject);
+
+        for (int raised = 0; raised < 2; raised++) {
+            Hold(full);
+            Player.Step(1);
+            Assert.True(shield.HasShieldAlready());
+            // The enemy's balls that strike the shield; the one after the last it holds breaks it.
+            for (int hit = 0; hit < scene.settings.spellPlayerShipShieldAmountOfHits; hit++) {
+                Assert.True(shield.HitShield());
+            }
+            Assert.False(shield.HitShield());
+            Assert.False(totem.spell.IsSpellActive());
+            Player.Step((int)(60 * scene.settings.spellPlayerShipShieldCooldown) + 5);
+            Assert.False(shield.HasShieldAlready());
+        }
+        Assert.Empty(scene.errors);
+    }
+
+    [Fact]
+    public void RainTotemPutsOutFiresForTheRainsOwnDuration()
+    {
+        // The crew waits below, away from the burning deck.
+        var setup = new ShipViewScene.Setup();
+        setup.crew[0].assignedRoom = 4;
+        setup.crew[1].assignedRoom = 5;
+        var scene = QuietBattle(setup);
+        var rain = ShipViewScene.Child(scene.prefabHolder, "Rain");
+        ShipViewScene.Child(rain, "Rain").AddComponent<ParticleSystem>();
+        scene.prefabs.rain = rain;
+        scene.settings.spellRainSaverDuration = 3;
+        scene.settings.spellGasCloudGasDuration = 60;
+        var totem = InstallVoodoo(scene, 3, Inventory.VoodooType.RainSaver, typeof(SpellExtinguishFire));
+        SetSpellCharges(1);
+        var fire = scene.ship.rooms[1].visualRoom.fire;
+        scene.ship.StartFireInRoom(1, 0.15f);
+
+        PointAt(totem.gameObject);
+        Hold((int)(60 * scene.settings.spellRainSaverChargeTime) + 5);
+        Assert.True(totem.spell.IsSpellActive());
+        Player.Step(60 * 2);
+        Assert.False(fire.IsBurning);
+        Player.Step(60 * 2);
+        Assert.False(totem.spell.IsSpellActive());
+        Assert.Empty(scene.errors);
+    }
+
+    [Fact]
+    public void PassiveSpellsLastWhileTheirRoomStandsAndEndWithIt()
+    {
+        var scene = QuietBattle();
+        scene.prefabs.goldSkinOnCrew = new Material((Shader)null) { name = "Gold" };
+        scene.prefabs.normalSkinOnCrew = new Material((Shader)null) { name = "Normal" };
+        var skin = InstallVoodoo(scene, 3, Inventory.VoodooType.CrewDamageMultiplier, typeof(SpellPassiveWithCoordinator));
+        var speed = InstallVoodoo(scene, 5, Inventory.VoodooType.CrewMovementSpeed, typeof(SpellPassiveWithCoordinator));
+        var pow = Member(scene, "Pow");
+        var mesh = pow.GetComponentInChildren<MeshRenderer>();
+        Player.Step(2);
+
+        Assert.True(skin.spell.IsSpellActive());
+        Assert.Equal(scene.settings.spellCrewDamageMultiplier[0], pow.damageMultiplier);
+        Assert.Equal("Gold", mesh.material.name);
+        Assert.Equal(scene.settings.spellCrewMovementSpeed[0], pow.moveSpeedMultiplier);
+        Assert.True(pow.fastBySpell);
+
+        scene.ship.CannonballDestroyRoom(3);
+        scene.ship.CannonballDestroyRoom(5);
+        Player.Step(2);
+
+        Assert.False(skin.spell.IsSpellActive());
+        Assert.False(speed.spell.IsSpellActive());
+        Assert.Equal(1f, pow.damageMultiplier);
+        Assert.Equal("Normal", mesh.material.name);
+        Assert.Equal(1f, pow.moveSpeedMultiplier);
+        Assert.False(pow.fastBySpell);
+        Assert.Empty(scene.errors);
+    }
+
+    [Fact]
+    public void SinkingTheEnemyWinsAndOpensManagement()
+    {
+        var scene = Build();
+        var encounter = GameData.session.EncounterQueue.Peek();
+
+        scene.enemy.ApplyDamage(scene.enemy.GetHealth(), false);
+
+        Assert.True(ShipViewMode.IsInBattleCleanUp());
+        Assert.Equal(BattleOutcome.PlayerVictory, encounter.battleOutcome);
+        Assert.False(Popup(scene, "GuiBattleWonSimple").activeSelf);
+        Player.Step(60 * 8 + 10);
+        Assert.True(ShipViewMode.IsInManagement());
+        Assert.True(Popup(scene, "GuiBattleWonSimple").activeSelf);
+        Assert.False(Popup(scene, "GuiBattleWonRenard").activeSelf);
+        Assert.Null(EnemyShip.GetInstance());
+        Assert.True(scene.ship.GetCogButton(0).activeSelf);
+        Assert.Same(encounter, GameData.session.EncounterQueue.Peek());
+        Assert.Equal(PlaythroughGameOverReason.None, GameData.session.GameOverReason);
+        Assert.Empty(scene.errors);
+    }
+
+    [Fact]
+    public void VictoryWaitsUntilTheLastFireIsOut()
+    {
+        var setup = new ShipViewScene.Setup();
+        setup.crew[1].assignedRoom = 5;
+        var scene = Build(setup);
+        scene.ship.StartFireInRoom(0, 0.5f);
+
+        scene.enemy.ApplyDamage(scene.enemy.GetHealth(), false);
+        Player.Step(60 * 9);
+        Assert.True(ShipViewMode.IsInBattleCleanUp());
+        Assert.False(Popup(scene, "GuiBattleWonSimple").activeSelf);
+
+        scene.crew.Assign(Member(scene, "Pow"), 0);
+        StepUntil(() => !scene.ship.IsShipBurning(), 60 * 20);
+        Player.Step(1);
+        Assert.True(ShipViewMode.IsInManagement());
+        Assert.True(Popup(scene, "GuiBattleWonSimple").activeSelf);
+        Assert.Empty(scene.errors);
+    }
+
+    [Fact]
+    public void OrloggSunkByTheKrakenEndsTheVoyage()
+    {
+        var scene = Build();
+        CommonScene();
+        var encounter = GameData.session.EncounterQueue.Peek();
+        encounter.encounterType = EncounterType.Orlogg;
+
+        scene.enemy.ApplyDamage(scene.enemy.GetHealth(), true);
+
+        Assert.Equal(BattleOutcome.PlayerVictory | BattleOutcome.Orlogg | BattleOutcome.WithKraken, encounter.battleOutcome);
+        Assert.Equal(PlaythroughGameOverReason.WinOrloggDefeatedWithKraken, GameData.session.GameOverReason);
+        Player.Step(60 * 8 + 10);
+        Assert.False(ShipViewMode.IsInManagement());
+        Assert.True(Popup(scene, "GuiBattleWonRenard").activeSelf);
+        Assert.False(Popup(scene, "GuiBattleWonSimple").activeSelf);
+        Assert.Same(encounter, GameData.session.EncounterQueue.Peek());
+        StepUntil(() => SceneManager.GetActiveScene().name == "ShipSelect", 60 * 7);
+        Assert.Equal("ShipSelect", SceneManager.GetActiveScene().name);
+        Assert.Empty(scene.errors);
+    }
+
+    [Fact]
+    public void SunkShipMaroonsThePlayerOnceAndReturnsToShipSelection()
+    {
+        var scene = Build();
+        CommonScene();
+        var cannon = EnemyCannon(0f);
+        cannon.fromEnemyDamage = 100;
+
+        scene.ship.HandleRoomHit(4, scene.ship.GetTransformOfRoomNumber(4), cannon);
+
+        Assert.Equal(0f, ShipViewGameLogic.PlayerHealth);
+        Assert.True(ShipViewMode.IsInGameOver());
+        Assert.Equal(PlaythroughGameOverReason.LoseShipDestroyed, GameData.session.GameOverReason);
+        Assert.Equal(BattleOutcome.AiVictory, GameData.session.EncounterQueue.Peek().battleOutcome);
+        var marooned = Popup(scene, "GuiMarooned");
+        Assert.True(marooned.activeSelf);
+        // A later loss in the same battle changes nothing.
+        scene.logic.OnPlayerLost(PlaythroughGameOverReason.LoseCaptainDied);
+        Assert.Equal(PlaythroughGameOverReason.LoseShipDestroyed, GameData.session.GameOverReason);
+        StepUntil(() => SceneManager.GetActiveScene().name == "ShipSelect", 60 * 5);
+        Assert.Equal("ShipSelect", SceneManager.GetActiveScene().name);
+        Assert.Empty(scene.errors);
+    }
+
+    [Fact]
+    public void CaptainsDeathLosesTheBattleAndTheDeadLeaveTheRoster()
+    {
+        var setup = new ShipViewScene.Setup();
+        setup.crew.Add(new CrewMemberData { templateID = "powderMonkey", name = "Mate", assignedRoom = 5, health = 1f });
+        var scene = QuietBattle(setup);
+        var marooned = Popup(scene, "GuiMarooned").GetComponent<GuiPopup>();
+        marooned.description = ShipViewScene.Child(marooned.gameObject, "Text").AddComponent<TextMeshProUGUI>();
+
+        Member(scene, "Pow").ApplyDamage(2);
+        Player.Step(60 * 2 + 10);
+        Assert.False(ShipViewMode.IsInGameOver());
+        Assert.Equal(new[] { "Cap", "Mate" }, GameData.session.CrewMemberData.Select(c => c.name));
+
+        Member(scene, "Cap").ApplyDamage(2);
+        Player.Step(60 * 2 + 10);
+        Assert.True(ShipViewMode.IsInGameOver());
+        Assert.Equal(PlaythroughGameOverReason.LoseCaptainDied, GameData.session.GameOverReason);
+        Assert.Equal("YOUR CAPTAIN DIED", marooned.description.text);
+        Assert.Equal(new[] { "Mate" }, GameData.session.CrewMemberData.Select(c => c.name));
+        Assert.Empty(scene.errors);
+    }
+
+    [Fact]
+    public void CogOpensTheEquipPickerAndTheChosenCannonReplacesTheOld()
     {
         var scene = Build(new ShipViewScene.Setup { mode = ShipViewMode.Mode.Management });
         var picker = EquipPicker(scene);
         GameData.session.ChangeInventoryAmount(Inventory.CannonType.Fire_E_Fire, 2);
-        GameData.session.ChangeInventoryAmount(Inventory.VoodooType.SpawnSeaMonster, 1);
-        Player.Step(2);
-        var cog = scene.ship.GetCogButton(0);
-        cog.layer = LayerMask.NameToLayer("SelectableObject");
-        cog.AddComponent<BoxCollider>();
-        output.WriteLine("cog active " + cog.activeInHierarchy + " pos " + cog.transform.position);
-        PointAt(cog);
+
+        PointAt(Cog(scene, 0));
         Click();
-        output.WriteLine("picker shown " + picker.gameObject.activeSelf + " heading " + picker.heading.text + " cannon tab " + picker.IsOnCannonTab());
-        var buttons = picker.GetComponentsInChildren<GuiButton>(true).Where(b => b.name.StartsWith("ItemButton")).ToList();
-        foreach (var b in buttons.Where(b => b.gameObject.activeSelf)) output.WriteLine(" item " + b.name + " pos " + b.transform.position + " enabled " + b.GetButtonIsEnabled());
-        var target = buttons.First(b => b.gameObject.activeSelf && b.GetButtonIsEnabled());
-        PointAt(target.gameObject);
+
+        Assert.True(picker.gameObject.activeSelf);
+        Assert.True(picker.IsOnCannonTab());
+        Assert.Equal("Cannons", picker.heading.text);
+        // The equipped cannon is listed but cannot be chosen again.
+        var items = ShownItems(picker);
+        Assert.Equal(2, items.Length);
+        Assert.Single(items, b => !b.GetButtonIsEnabled());
+        PointAt(items.Single(b => !b.GetButtonIsEnabled()).gameObject);
         Click();
-        Player.Step(2);
-        output.WriteLine("room0 " + scene.ship.rooms[0].settings.type + " " + scene.ship.rooms[0].settings.cannonType + " inv fire " + GameData.session.GetInventoryAmount(Inventory.CannonType.Fire_E_Fire) + " inv reg " + GameData.session.GetInventoryAmount(Inventory.CannonType.Regular_E_Regular) + " custom " + GameData.session.PlayerShipLayoutCustomization.Count + " cannons " + scene.ship.GetStationsOfType(StationType.Cannon).Count);
-        foreach (var e in scene.errors) output.WriteLine("ERR " + e);
+        Assert.Equal(Inventory.CannonType.Regular_E_Regular, scene.ship.rooms[0].settings.cannonType);
+
+        PointAt(items.Single(b => b.GetButtonIsEnabled()).gameObject);
+        Click();
+
+        Assert.Equal(Inventory.CannonType.Fire_E_Fire, scene.ship.rooms[0].settings.cannonType);
+        Assert.Equal(1, GameData.session.GetInventoryAmount(Inventory.CannonType.Fire_E_Fire));
+        Assert.Equal(1, GameData.session.GetInventoryAmount(Inventory.CannonType.Regular_E_Regular));
+        var location = scene.ship.rooms[0].location;
+        Assert.Equal(Inventory.CannonType.Fire_E_Fire, GameData.session.PlayerShipLayoutCustomization[location].cannonType);
+        Assert.Equal(2, scene.ship.rooms[0].stations.OfType<CannonStation>().Count());
+        Assert.Empty(scene.errors);
     }
 
     [Fact]
-    public void ExploreSeaMonster()
+    public void VoodooChosenOnItsTabTurnsTheCannonRoomIntoATotemRoom()
     {
-        var scene = Build();
-        scene.prefabs.voodooPrefabs = new[] { VoodooPrefab(scene, Inventory.VoodooType.SpawnSeaMonster) };
+        var scene = Build(new ShipViewScene.Setup { mode = ShipViewMode.Mode.Management });
+        var picker = EquipPicker(scene);
         scene.prefabs.seaMonster = KrakenPrefab(scene);
-        scene.ship.ChangeRoom(0, RoomType.Voodoo, null, Inventory.VoodooType.SpawnSeaMonster);
-        Player.Step(2);
-        var voodoo = scene.ship.GetStationsOfType(StationType.VoodooStation).Cast<VoodooStation>().Last().GetVisualVoodoo();
-        int charges = GameData.session.GetInventoryAmount(Inventory.CargoType.SpellCharge);
-        output.WriteLine("charges " + charges + " layer " + voodoo.gameObject.layer);
-        PointAt(voodoo.gameObject);
-        TBDaydreamController.Press(TBAVRInputType.ClickButton);
-        for (int i = 0; i < 5; i++) {
-            Player.Step(20);
-            output.WriteLine(i + " active " + voodoo.spell.IsSpellActive() + " charges " + GameData.session.GetInventoryAmount(Inventory.CargoType.SpellCharge));
-        }
-        TBDaydreamController.Release(TBAVRInputType.ClickButton);
-        float hp = scene.enemy.GetHealth();
-        for (int i = 0; i < 40; i++) {
-            Player.Step(60);
-            var monster = Object.FindObjectOfType<SeaMonster>();
-            output.WriteLine(i + " active " + voodoo.spell.IsSpellActive() + " monster " + (monster == null ? "none" : monster.gameObject.activeSelf + " " + typeof(SeaMonster).GetField("myState", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(monster) + " " + monster.transform.localPosition) + " enemy hp " + scene.enemy.GetHealth());
-        }
-        foreach (var e in scene.errors) output.WriteLine("ERR " + e);
+        scene.prefabs.voodooPrefabs = new[] { VoodooPrefab(scene, Inventory.VoodooType.SpawnSeaMonster, typeof(SpellSpawnSeaMonster)) };
+        GameData.session.ChangeInventoryAmount(Inventory.VoodooType.SpawnSeaMonster, 1);
+
+        PointAt(Cog(scene, 0));
+        Click();
+        PointAt(picker.leftTabUnselected.gameObject);
+        Click();
+        Assert.False(picker.IsOnCannonTab());
+        Assert.Equal("Voodoo", picker.heading.text);
+        PointAt(ShownItems(picker).Single().gameObject);
+        Click();
+
+        Assert.Equal(RoomType.Voodoo, scene.ship.rooms[0].settings.type);
+        Assert.Single(scene.ship.rooms[0].stations.OfType<VoodooStation>());
+        Assert.Empty(scene.ship.rooms[0].stations.OfType<CannonStation>());
+        Assert.Equal(0, GameData.session.GetInventoryAmount(Inventory.VoodooType.SpawnSeaMonster));
+        Assert.Equal(1, GameData.session.GetInventoryAmount(Inventory.CannonType.Regular_E_Regular));
+        Assert.Empty(scene.errors);
     }
 
     [Fact]
-    public void ExploreLoss()
+    public void CabinButtonAppearsAfterTheWinAndLeavesForTheCabin()
     {
-        var scene = Build();
+        var scene = QuietBattle();
         CommonScene();
-        var cap = scene.crew.GetAllCrew().First(m => m.isCaptain);
-        cap.ApplyDamage(5);
-        Player.Step(200);
-        output.WriteLine("gameover " + ShipViewMode.IsInGameOver() + " reason " + GameData.session.GameOverReason + " marooned " + EvbeDex.Find.ChildByName(scene.logic.gameObject, "GUI/GuiMarooned").activeSelf + " outcome " + GameData.session.EncounterQueue.Peek().battleOutcome);
-        Player.Step(400);
-        output.WriteLine("scene " + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
-        foreach (var e in scene.errors) output.WriteLine("ERR " + e);
+        var go = new GameObject("CaptainsCabinButton");
+        var group = go.AddComponent<CanvasGroup>();
+        var back = ShipViewScene.Child(go, "BackButton").AddComponent<Button>();
+        go.AddComponent<CaptainsCabinButton>();
+        scene.ship.CannonballDestroyRoom(3);
+        Assert.False(go.activeSelf);
+
+        scene.enemy.ApplyDamage(scene.enemy.GetHealth(), false);
+        StepUntil(() => ShipViewMode.IsInManagement(), 60 * 9);
+        Assert.True(go.activeSelf);
+        Player.Step(100);
+        Assert.Equal(1f, group.alpha);
+
+        // The click the pointer's event system sends to the button.
+        back.onClick.Invoke();
+        StepUntil(() => SceneManager.GetActiveScene().name == "CaptainsCabin", 120);
+        Assert.Equal("CaptainsCabin", SceneManager.GetActiveScene().name);
+        var broken = new System.Collections.Generic.List<int>();
+        GameData.session.GetBrokenRooms(broken);
+        Assert.Equal(new[] { 3 }, broken);
+        Assert.Empty(scene.errors);
     }
 }

@@ -1,7 +1,9 @@
+using System.Collections.Generic;
 using System.Linq;
 using shipview;
 using TButt;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 
 public class BattleTests : GameTest
@@ -11,7 +13,7 @@ public class BattleTests : GameTest
     {
         bool early = false, late = false;
         SceneBuilder.AddCallbackOnSceneReady(() => early = true);
-        var scene = ShipViewScene.Build();
+        var scene = Build();
 
         Assert.True(SceneBuilder.SceneIsReady);
         Assert.True(early);
@@ -31,23 +33,96 @@ public class BattleTests : GameTest
         Assert.Empty(scene.errors);
     }
 
-    [Fact]
-    public void CrewOrderWalksMemberDownTheLadderToWorkInTheCabin()
+    public override void Dispose()
     {
-        var scene = ShipViewScene.Build();
+        GvrPointerInputModule.Pointer.CurrentRaycastResult = new RaycastResult();
+        base.Dispose();
+    }
+
+    /// <summary>The player's head (the rig centre), in front of the ship looking at it.</summary>
+    static void AddRig()
+    {
+        new GameObject("CameraHolder").AddComponent<TBCameraRig>().transform.position = new Vector3(6, 3, -20);
+        Player.Step(1);
+    }
+
+    /// <summary>The VR pointer lands on the object's collider (its centre), then a frame.</summary>
+    static void PointAt(Component target)
+    {
+        GvrPointerInputModule.Pointer.CurrentRaycastResult = new RaycastResult { gameObject = target.gameObject, worldPosition = target.GetComponent<Collider>().bounds.center };
+        Player.Step(1);
+    }
+
+    static RoomNumber RoomCollider(int room)
+    {
+        return Object.FindObjectsOfType<RoomNumber>().First(r => r.roomNumber == room);
+    }
+
+    /// <summary>Point at the member and click, then at the room and click, as the player orders.</summary>
+    static void Order(CrewMember member, int room)
+    {
+        PointAt(member);
+        Click();
+        PointAt(RoomCollider(room));
+        Click();
+    }
+
+    [Fact]
+    public void CrewOrderByPointerClicksWalksMembersDownTheLadderToTheCabin()
+    {
+        var scene = Build();
+        AddRig();
+        var cap = scene.crew.GetAllCrew().First(m => m.isCaptain);
         var pow = scene.crew.GetAllCrew().First(m => m.memberName == "Pow");
 
-        // The order ShipInteraction.SelectRoom gives for a click on the cabin below.
-        scene.crew.Assign(pow, 4);
+        // Rooms answer the pointer only once a member is picked: one is not lit, and a click on
+        // it orders nobody.
+        PointAt(RoomCollider(4));
+        Assert.False(scene.interaction.IsSelectingRoom());
+        Click();
+        Assert.Equal(new[] { 1, 0 }, new[] { cap.assignedRoom, pow.assignedRoom });
+        PointAt(pow);
+        Click();
+        PointAt(RoomCollider(4));
+        Assert.True(scene.interaction.IsSelectingRoom());
+        Click();
+        Assert.False(scene.interaction.IsSelectingRoom());
+        Order(cap, 4);
+        Assert.Equal(new[] { 4, 4 }, new[] { cap.assignedRoom, pow.assignedRoom });
+
         Player.Step(600);
         Assert.Equal(4, scene.ship.GetRoomContainingNode(pow.navigationAgent.toNode));
+        // The cabin's stations take only the captain; others stand by in the room.
+        var cabinNodes = scene.ship.GetStationsOfType(StationType.CaptainsCabin).Select(s => s.nodeNumber).ToList();
+        Assert.Contains(cap.navigationAgent.toNode, cabinNodes);
+        Assert.DoesNotContain(pow.navigationAgent.toNode, cabinNodes);
+        Assert.Empty(scene.errors);
+    }
+
+    [Fact]
+    public void OrderIntoAFullRoomIsRefusedAndEndsTheSelection()
+    {
+        var setup = new ShipViewScene.Setup();
+        foreach (string template in new[] { "carpenter", "runner", "fatGuy" }) {
+            setup.crew.Add(new CrewMemberData { templateID = template, name = template, assignedRoom = 4, health = 1f });
+        }
+        var scene = Build(setup);
+        AddRig();
+        var pow = scene.crew.GetAllCrew().First(m => m.memberName == "Pow");
+
+        Order(pow, 4);
+        Assert.Equal(0, pow.assignedRoom);
+        Assert.Equal(3, scene.crew.GetAssignedNumberInRoom(4));
+        Assert.False(scene.interaction.IsSelectingRoom());
+        Player.Step(120);
+        Assert.Equal(0, scene.ship.GetRoomContainingNode(pow.navigationAgent.toNode));
         Assert.Empty(scene.errors);
     }
 
     [Fact]
     public void PlayerVolleyTakesAmmoFromTheHoldAndFires()
     {
-        var scene = ShipViewScene.Build();
+        var scene = Build();
         // The enemy is incapacitated (the voodoo spell's state): it holds its fire, and the captain
         // at the wheel wins the manoeuvre rolls, so it sails into the aligned lane that the aim
         // reaches; the side lanes are out of reach by design.
@@ -74,7 +149,8 @@ public class BattleTests : GameTest
         TBDaydreamController.SetRotation(Quaternion.Euler(40 + 40 * t, 0, 0));
         Player.Step(1);
         Click();
-        Player.Step(180);
+        // The ball flies about five seconds at this distance.
+        Player.Step(300);
         Assert.DoesNotContain(cannons, c => c.IsReadyToShoot());
         Assert.True(scene.enemy.GetHealth() < hp);
         Assert.Equal(ammo - 1, GameData.session.GetInventoryAmount(Inventory.CargoType.Ammo));
@@ -92,15 +168,51 @@ public class BattleTests : GameTest
     }
 
     [Fact]
-    public void EnemyCannonsHitRoomsAndIntrudersBoard()
+    public void EnemyCannonsHitRoomsAndSplashOnAMissWhileASmallCrewStaysAboard()
     {
-        var scene = ShipViewScene.Build();
-        Player.Step(60 * 40);
+        var scene = Build();
+        var sounds = new List<string>();
+        Application.LogCallback listen = (text, trace, type) => sounds.Add(text);
+        Application.logMessageReceived += listen;
+        for (int i = 0; i < 40 && !(ShipViewGameLogic.PlayerHealth < 1f && sounds.Any(t => t.Contains("'WaterSplash'"))); i++) {
+            Player.Step(60);
+        }
+        Application.logMessageReceived -= listen;
         Assert.True(ShipViewGameLogic.PlayerHealth < 1f);
-
-        scene.crew.SpawnIntruder(2, 2, 0, false);
-        Assert.Equal(2, scene.crew.GetNumberOfIntrudersOnBoard());
+        Assert.Contains(sounds, t => t.Contains("'WaterSplash'"));
+        // Three hands, all kept to sail and shoot: this pirate never boards.
+        Assert.Equal(3, scene.enemyAI.crewMembers.Count);
+        Assert.Equal(0, scene.crew.GetNumberOfIntrudersOnBoard());
         Assert.Empty(scene.errors);
     }
 
+    [Fact]
+    public void EnemyAISendsBoardersOfARolledKindThroughTheEntryRoom()
+    {
+        // The dice (seeds) that give each kind of wave.
+        foreach (var (seed, kind) in new[] { (2, CrewMember.typeThief), (0, CrewMember.typeBerserk), (3, CrewMember.typeAssassin) }) {
+            Player.Reset();
+            var scene = Build(new ShipViewScene.Setup { enemy = TetraAiShipType.VeryHardPirate });
+            UnityEngine.Random.InitState(seed);
+            for (int i = 0; i < 120 && scene.crew.GetNumberOfIntrudersOnBoard() == 0; i++) {
+                Player.Step(10);
+            }
+            // All in: two of its eight go, after the first boarding time, into the medbay that
+            // the layout marks as the entry.
+            var boarders = scene.crew.GetAllCrew().Where(m => m.IsIntruder).ToList();
+            Assert.Equal(2, boarders.Count);
+            Assert.All(boarders, m => Assert.Equal(kind, m.type));
+            Assert.All(boarders, m => Assert.Equal(2, scene.ship.GetRoomContainingNode(m.navigationAgent.fromNode)));
+            Assert.Equal(2, scene.enemyAI.crewMembers.Count(c => c.isCurrentlyIntruding));
+            Assert.True(Time.time >= scene.settings.enemyFirstintrusionMinimumTime - 1);
+            Assert.Empty(scene.errors);
+        }
+    }
+
+    /// <summary>The ship view as a fresh voyage enters it.</summary>
+    static ShipViewScene.Built Build(ShipViewScene.Setup setup = null)
+    {
+        GameData.session.ResetPlaythroughData(PlaythroughResetState.Reset);
+        return ShipViewScene.Build(setup);
+    }
 }

@@ -14,6 +14,8 @@ public abstract class GameTest : IDisposable
     static GameTest()
     {
         Environment.SetEnvironmentVariable("GAME_PLAYERPREFS", Path.Combine(Path.GetTempPath(), "game-tests-" + Environment.ProcessId + ".json"));
+        // No test sends analytics off this machine; a test that reads them starts its own listener.
+        Environment.SetEnvironmentVariable("GAME_TRACKING_URL", "http://127.0.0.1:9/events/");
     }
 
     protected GameTest()

@@ -6,6 +6,10 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
+/// <summary>
+/// Jobs 2 to 6: progress kept between runs, the harbour (ship selection and unlocking), consent,
+/// onboarding and the tutorial battle, and the faded scene change.
+/// </summary>
 public class ProgressTests : GameTest
 {
     // What the game logs while a test runs, errors prefixed "Error: ".
@@ -36,25 +40,24 @@ public class ProgressTests : GameTest
         return new GameDataSession();
     }
 
-    [Fact]
-    public void FinishedTutorialBankedGoldAndUnlocksAreSeenByTheNextRun()
+    private static GameObject Child(GameObject parent, string name)
     {
-        var session = GameData.session;
-        session.ResetPersistentData();
-        GameData.ResetPlaythrough(PlaythroughResetState.Reset);
-        session.PlayerShipId = TetraPlayerShipId.Wreck;
-        session.ChangeInventoryAmount(Inventory.CargoType.Gold, 40);
-        session.OnCargoPurchase(Inventory.CargoType.Food, 7);
-        session.AddUnlockedShip(TetraPlayerShipId.LittleHauler);
-        session.OnFinishedTutorial();
-        GameData.ResetPlaythrough(PlaythroughResetState.PlayerLost);
+        var child = new GameObject(name);
+        child.transform.SetParent(parent.transform);
+        return child;
+    }
 
-        var next = NextRun();
-        Assert.True(next.HasPlayedTutorial());
-        Assert.Equal(40, next.GoldstashPersistent);
-        Assert.True(next.HasUnlockedShip(TetraPlayerShipId.LittleHauler));
-        Assert.True(next.HasUnlockedShip(TetraPlayerShipId.Wreck));
-        Assert.Equal(7, next.ShipUnlockData.numCargoPurchased[TetraPlayerShipId.Wreck][Inventory.CargoType.Food]);
+    private static TextMeshProUGUI Text(GameObject parent, string name)
+    {
+        return Child(parent, name).AddComponent<TextMeshProUGUI>();
+    }
+
+    private static void Click()
+    {
+        TBDaydreamController.Press(TBAVRInputType.ClickButton);
+        Player.Step(1);
+        TBDaydreamController.Release(TBAVRInputType.ClickButton);
+        Player.Step(1);
     }
 
     // What a scene holds for CommonSceneSetup: a main camera, the controller pointer prefab and the
@@ -102,57 +105,6 @@ public class ProgressTests : GameTest
         return setup;
     }
 
-    private static GameObject Child(GameObject parent, string name)
-    {
-        var child = new GameObject(name);
-        child.transform.SetParent(parent.transform);
-        return child;
-    }
-
-    [Fact]
-    public void SceneChangeFadesOutLoadsAndTheNextSceneFadesInAndFreesInput()
-    {
-        GameData.session.OnFinishedTutorial();
-        var setup = BuildCommonSceneSetup();
-        Player.Step(60);
-        Assert.False(TBDaydreamController.disableInteractions);
-        Assert.Equal(0f, GlobalFading.Instance.alpha);
-
-        TetraScenes.LoadCaptainsCabin();
-        Assert.True(TBDaydreamController.disableInteractions);
-        Assert.True(TetraScenes.IsChangingScene);
-        var loadingText = setup.GetComponentInChildren<TextMeshProUGUI>(true);
-        string tip = null;
-        int frames = 0;
-        while (SceneManager.GetActiveScene().path != TetraScenes.CaptainsCabin && frames < 60)
-        {
-            if (loadingText.gameObject.activeInHierarchy)
-                tip = loadingText.text;
-            Player.Step(1);
-            frames++;
-        }
-        // The fade to black takes its 0.6 s before the load.
-        Assert.InRange(frames, 36, 45);
-        Assert.StartsWith("Tip: ", tip);
-        Assert.Equal(TetraScenes.CaptainsCabin, SceneManager.GetActiveScene().path);
-        Assert.True(setup == null);
-        Assert.True(TBDaydreamController.disableInteractions);
-
-        BuildCommonSceneSetup();
-        Assert.NotNull(GameObject.Find("GvrControllerPointer(Clone)"));
-        Assert.Equal("Main Camera", TBCameraRig.instance.GetActiveCameraObject().name);
-        Assert.Same(TBCameraRig.instance.GetTBCenter(), Camera.main.transform.parent);
-        Player.Step(60);
-        Assert.False(TBDaydreamController.disableInteractions);
-        Assert.False(TetraScenes.IsChangingScene);
-        Assert.DoesNotContain(log, l => l.StartsWith("Error: ") || l.StartsWith("Locale"));
-    }
-
-    private static TextMeshProUGUI Text(GameObject parent, string name)
-    {
-        return Child(parent, name).AddComponent<TextMeshProUGUI>();
-    }
-
     // A button as the scenes hold it: its background image and label as children, a collider on
     // the UI layer to point at.
     private static GuiButton Button(GameObject parent, string name, Vector3 position)
@@ -182,7 +134,6 @@ public class ProgressTests : GameTest
     {
         public shipselect.ShipSelect select;
         public GameObject[] linedUpShips;
-        public InteractiveObject[] ships;
         public ShipSelectStatsGUI stats;
         public GuiPopup overview;
         public ShipSelectGameOverGUI gameOver, badEnding, goodEnding;
@@ -247,7 +198,7 @@ public class ProgressTests : GameTest
 
         int count = shipIds.Length;
         scene.linedUpShips = select.linedUpShips = new GameObject[count];
-        scene.ships = select.uiInteractiveShips = new InteractiveObject[count];
+        select.uiInteractiveShips = new InteractiveObject[count];
         select.uiInspectShips = new GameObject[count];
         select.shipDefinitions = new shipview.ShipDefinition[count];
         for (int i = 0; i < count; i++)
@@ -260,7 +211,7 @@ public class ProgressTests : GameTest
             lined.transform.position = new Vector3(4 * (i - 1), 0, 10);
             lined.layer = LayerMask.NameToLayer("SelectableObject");
             lined.AddComponent<BoxCollider>().size = new Vector3(2, 2, 2);
-            scene.ships[i] = lined.AddComponent<InteractiveObject>();
+            select.uiInteractiveShips[i] = lined.AddComponent<InteractiveObject>();
             select.uiInspectShips[i] = Child(root, "Inspect" + shipIds[i]);
             select.shipDefinitions[i] = select.uiInspectShips[i].AddComponent<shipview.ShipDefinition>();
             select.shipDefinitions[i].shipId = shipIds[i];
@@ -277,17 +228,122 @@ public class ProgressTests : GameTest
         Player.Step(1);
     }
 
-    private static void Click()
-    {
-        TBDaydreamController.Press(TBAVRInputType.ClickButton);
-        Player.Step(1);
-        TBDaydreamController.Release(TBAVRInputType.ClickButton);
-        Player.Step(1);
-    }
-
     private static bool Active(GameObject lined, string child)
     {
         return Find.ChildByName(lined, "Ship/" + child).activeSelf;
+    }
+
+    // The onboarding scene: the common setup, the intro with its animators and the consent window
+    // whose two buttons sit 3 units ahead on the layer the intro's ray picks.
+    private class OnboardingScene
+    {
+        public Intro intro;
+        public GDPRWindow gdpr;
+        public GameObject controller;
+        public GameObject hidden;
+    }
+
+    private static OnboardingScene BuildOnboarding()
+    {
+        BuildCommonSceneSetup();
+        var scene = new OnboardingScene();
+        scene.controller = new GameObject("ControllerRay");
+        var raycaster = scene.controller.AddComponent<GvrPointerPhysicsRaycaster>();
+
+        var introGo = new GameObject("Intro");
+        introGo.SetActive(false);
+        scene.intro = introGo.AddComponent<Intro>();
+        scene.intro.controllerRaycaster = raycaster;
+        scene.intro.introAnim = Child(introGo, "IntroAnim").AddComponent<Animator>();
+        scene.intro.tutAnim = Child(introGo, "TutAnim").AddComponent<Animator>();
+        scene.intro.tutSkipIntroObj = Child(introGo, "SkipIntro");
+        introGo.SetActive(true);
+
+        var gdprGo = new GameObject("GDPR");
+        gdprGo.SetActive(false);
+        var gdpr = scene.gdpr = gdprGo.AddComponent<GDPRWindow>();
+        gdpr.windowRoot = Child(gdprGo, "Window");
+        gdpr.checkMark = Button(gdpr.windowRoot, "CheckMark", new Vector3(0, 0, 3));
+        gdpr.acceptButton = Button(gdpr.windowRoot, "Accept", new Vector3(3, 0, 3));
+        gdpr.checkMark.gameObject.layer = gdpr.acceptButton.gameObject.layer = LayerMask.NameToLayer("IgnorePointerRay");
+        gdpr.checkMarkGo = Child(gdpr.checkMark.gameObject, "Tick");
+        gdpr.checkMarkPulsate = gdpr.checkMark.gameObject.AddComponent<PulsateScale>();
+        scene.hidden = new GameObject("Logo");
+        gdpr.hideWhenWindowOpen = new List<GameObject> { scene.hidden };
+        gdprGo.SetActive(true);
+        return scene;
+    }
+
+    // The controller's ray runs straight ahead from where it is held.
+    private static void AimAt(GameObject controller, GameObject target)
+    {
+        controller.transform.position = new Vector3(target.transform.position.x, target.transform.position.y, 0);
+        Player.Step(1);
+    }
+
+    [Fact]
+    public void FinishedTutorialBankedGoldAndUnlocksAreSeenByTheNextRun()
+    {
+        var session = GameData.session;
+        session.ResetPersistentData();
+        GameData.ResetPlaythrough(PlaythroughResetState.Reset);
+        session.PlayerShipId = TetraPlayerShipId.Wreck;
+        session.ChangeInventoryAmount(Inventory.CargoType.Gold, 40);
+        session.OnCargoPurchase(Inventory.CargoType.Food, 7);
+        session.AddUnlockedShip(TetraPlayerShipId.LittleHauler);
+        // A fitting as the ship view records it: the Dragon's goal asks for these on Black Nelly.
+        session.ShipUnlockData.inventoryConfigs[TetraPlayerShipId.BlackNelly].Add(new Inventory.InventoryType[] { Inventory.CannonType.Fire_E_Fire, Inventory.VoodooType.GasCloud });
+        session.OnFinishedTutorial();
+        GameData.ResetPlaythrough(PlaythroughResetState.PlayerLost);
+
+        var next = NextRun();
+        Assert.True(next.HasPlayedTutorial());
+        Assert.Equal(40, next.GoldstashPersistent);
+        Assert.True(next.HasUnlockedShip(TetraPlayerShipId.LittleHauler));
+        Assert.True(next.HasUnlockedShip(TetraPlayerShipId.Wreck));
+        Assert.Equal(7, next.ShipUnlockData.numCargoPurchased[TetraPlayerShipId.Wreck][Inventory.CargoType.Food]);
+        Assert.True(GameData.PlayerShips[TetraPlayerShipId.Dragon].shipUnlockPredicates[0].Evaluate(next));
+    }
+
+    [Fact]
+    public void OnlyAWonOrLostVoyageBanksItsGoldAndABrokenSaveFallsBackToAFreshStart()
+    {
+        var session = GameData.session;
+        session.ResetPersistentData();
+        session.ChangeInventoryAmount(Inventory.CargoType.Gold, 25);
+        session.ChangeInventoryAmount(Inventory.CargoType.Gold, -10);
+        Assert.Equal(25, session.GoldstashPending);
+        GameData.ResetPlaythrough(PlaythroughResetState.Reset);
+        Assert.Equal(0, session.GoldstashPersistent);
+        session.ChangeInventoryAmount(Inventory.CargoType.Gold, 30);
+        GameData.ResetPlaythrough(PlaythroughResetState.PlayerWon);
+        Assert.Equal(30, session.GoldstashPersistent);
+        Assert.Equal(0, session.GoldstashPending);
+        Assert.Equal(30, NextRun().GoldstashPersistent);
+
+        PlayerPrefs.SetString("TetraGameDataPersistent", "{ not json");
+        var next = NextRun();
+        Assert.Contains(log, l => l.StartsWith("Error: [GameDataLoadSave::TryLoadGameDataPersistent] FAIL"));
+        Assert.Equal(0, next.GoldstashPersistent);
+        Assert.False(next.HasPlayedTutorial());
+        Assert.True(next.HasUnlockedShip(TetraPlayerShipId.Wreck));
+        session.ResetPersistentData();
+    }
+
+    [Fact]
+    public void RemovingAPerkTakesBackExactlyItsModifiers()
+    {
+        var session = GameData.session;
+        GameData.ResetPlaythrough(PlaythroughResetState.Reset);
+        session.AddGamePerk(TetraModifier.Perk.GameDifficultyEasy);
+        session.AddGamePerk(TetraModifier.Perk.GameDifficultyNormal);
+        Assert.Equal(16f, (float)session.CalcModiferMul(10f, TetraModifier.ModifierType.FoodMul), 3);
+
+        session.RemoveGamePerk(TetraModifier.Perk.GameDifficultyEasy);
+        Assert.False(session.HasGamePerk(TetraModifier.Perk.GameDifficultyEasy));
+        Assert.Equal(12f, (float)session.CalcModiferMul(10f, TetraModifier.ModifierType.FoodMul), 3);
+        // Easy's -0.5 fire risk is taken back from Normal's -0.25 as well.
+        Assert.Equal(7.5f, (float)session.CalcModiferMul(10f, TetraModifier.ModifierType.FireRiskMul), 3);
     }
 
     [Fact]
@@ -354,85 +410,6 @@ public class ProgressTests : GameTest
     }
 
     [Fact]
-    public void OnlyAWonOrLostVoyageBanksItsGoldAndABrokenSaveFallsBackToAFreshStart()
-    {
-        var session = GameData.session;
-        session.ResetPersistentData();
-        session.ChangeInventoryAmount(Inventory.CargoType.Gold, 25);
-        session.ChangeInventoryAmount(Inventory.CargoType.Gold, -10);
-        Assert.Equal(25, session.GoldstashPending);
-        GameData.ResetPlaythrough(PlaythroughResetState.Reset);
-        Assert.Equal(0, session.GoldstashPersistent);
-        session.ChangeInventoryAmount(Inventory.CargoType.Gold, 30);
-        GameData.ResetPlaythrough(PlaythroughResetState.PlayerWon);
-        Assert.Equal(30, session.GoldstashPersistent);
-        Assert.Equal(0, session.GoldstashPending);
-        Assert.Equal(30, NextRun().GoldstashPersistent);
-
-        PlayerPrefs.SetString("TetraGameDataPersistent", "{ not json");
-        var next = NextRun();
-        Assert.Contains(log, l => l.StartsWith("Error: [GameDataLoadSave::TryLoadGameDataPersistent] FAIL"));
-        Assert.Equal(0, next.GoldstashPersistent);
-        Assert.False(next.HasPlayedTutorial());
-        Assert.True(next.HasUnlockedShip(TetraPlayerShipId.Wreck));
-        session.ResetPersistentData();
-    }
-
-    [Fact]
-    public void RemovingAPerkTakesBackExactlyItsModifiers()
-    {
-        var session = GameData.session;
-        GameData.ResetPlaythrough(PlaythroughResetState.Reset);
-        session.AddGamePerk(TetraModifier.Perk.GameDifficultyEasy);
-        session.AddGamePerk(TetraModifier.Perk.GameDifficultyNormal);
-        Assert.Equal(16f, (float)session.CalcModiferMul(10f, TetraModifier.ModifierType.FoodMul), 3);
-
-        session.RemoveGamePerk(TetraModifier.Perk.GameDifficultyEasy);
-        Assert.False(session.HasGamePerk(TetraModifier.Perk.GameDifficultyEasy));
-        Assert.Equal(12f, (float)session.CalcModiferMul(10f, TetraModifier.ModifierType.FoodMul), 3);
-        // Easy's -0.5 fire risk is taken back from Normal's -0.25 as well.
-        Assert.Equal(7.5f, (float)session.CalcModiferMul(10f, TetraModifier.ModifierType.FireRiskMul), 3);
-    }
-
-    [Fact]
-    public void UnlockGoalsCountAnyShipAndAnyFactionAndSayWhatIsLeft()
-    {
-        var session = GameData.session;
-        session.ResetPersistentData();
-        var seaLion = GameData.PlayerShips[TetraPlayerShipId.SeaLion].shipUnlockPredicates;
-        var dragon = GameData.PlayerShips[TetraPlayerShipId.Dragon].shipUnlockPredicates;
-        var dreadKnot = GameData.PlayerShips[TetraPlayerShipId.DreadKnot].shipUnlockPredicates;
-        int toSink = GameParameters.TweakData.shipUnlock_SeaLion_Goal2_shipsToSink;
-        Assert.Equal("Sink " + toSink + " enemy ships with any ship (0/" + toSink + ")", seaLion[1].CalcUnlockString(session));
-
-        // Sinkings of every faction with every ship count towards "any ship, any faction".
-        for (int i = 0; i < toSink; i++)
-        {
-            session.PlayerShipId = i % 2 == 0 ? TetraPlayerShipId.Wreck : TetraPlayerShipId.LittleHauler;
-            session.OnBattleVictory(i % 3 == 0 ? EncounterFaction.Navy : EncounterFaction.Civilian, 5);
-        }
-        Assert.True(seaLion[1].Evaluate(session));
-        Assert.Equal("Sink " + toSink + " enemy ships with any ship (" + toSink + "/" + toSink + ")", seaLion[1].CalcUnlockString(session));
-
-        // A goal naming a ship counts that ship only; a repair must beat its share.
-        session.PlayerShipId = TetraPlayerShipId.LittleHauler;
-        session.OnRepairShip(0.95f);
-        Assert.False(dragon[1].Evaluate(session));
-        session.PlayerShipId = TetraPlayerShipId.Wreck;
-        session.OnRepairShip(GameParameters.TweakData.shipUnlock_Dragon_Goal2_healthToRepair);
-        Assert.False(dragon[1].Evaluate(session));
-        session.OnRepairShip(0.95f);
-        Assert.True(dragon[1].Evaluate(session));
-
-        // Fewest shots: wins so far fired 5, so a win without firing is still to come.
-        Assert.False(dreadKnot[1].Evaluate(session));
-        session.OnBattleVictory(EncounterFaction.Pirate, 0);
-        Assert.True(dreadKnot[1].Evaluate(session));
-        Assert.Equal("Win a battle firing no more than 0 shots", dreadKnot[1].CalcUnlockString(session));
-        Assert.DoesNotContain(log, l => l.StartsWith("Locale"));
-    }
-
-    [Fact]
     public void HarbourShowsHowTheLastVoyageEndedAndCountsUpTheBankedExperience()
     {
         var session = GameData.session;
@@ -442,6 +419,7 @@ public class ProgressTests : GameTest
             (PlaythroughGameOverReason.WinGhostShipDefeatedWithKraken, "YOU AND THE KRAKEN SENT THE GHOST SHIP TO THE DEEP"),
             (PlaythroughGameOverReason.WinOrloggDefeated, "YOU DEFEATED THE ORLOGG"),
         };
+        ShipSelectScene scene = null;
         foreach (var (reason, text) in cases)
         {
             Player.Reset();
@@ -451,7 +429,7 @@ public class ProgressTests : GameTest
             session.ChangeInventoryAmount(Inventory.CargoType.Gold, 30);
             session.GameOverReason = reason;
 
-            var scene = BuildShipSelect(TetraPlayerShipId.Wreck);
+            scene = BuildShipSelect(TetraPlayerShipId.Wreck);
             Player.Step(2);
             var shown = reason == PlaythroughGameOverReason.LoseFoodDrained ? scene.gameOver
                 : reason == PlaythroughGameOverReason.WinOrloggDefeated ? scene.badEnding : scene.goodEnding;
@@ -465,18 +443,12 @@ public class ProgressTests : GameTest
         Assert.Equal(35, NextRun().GoldstashPersistent);
 
         // The count-up waits for the title to be clicked away.
-        var xp = FindXPText();
-        for (int k = 0; k < 30; k++) { Player.Step(1); System.Console.WriteLine("DBG " + k + " " + typeof(shipselect.ShipSelect).GetField("showingTitleScreen", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(GameObject.FindObjectOfType<shipselect.ShipSelect>()) + " " + xp.text + " " + TButt.TBDaydreamController.GetButtonUp(TBAVRInputType.ClickButton) + Input.GetMouseButtonUp(0) + " " + GameObject.FindObjectsOfType<shipselect.ShipSelect>().Length); }
-        Assert.Equal("<sprite name=\"UIXPIcon\"> 5", xp.text);
+        Player.Step(30);
+        Assert.Equal("<sprite name=\"UIXPIcon\"> 5", scene.xp.text);
         Click();
         Player.Step(80);
-        Assert.Equal("<sprite name=\"UIXPIcon\"> 35", xp.text);
+        Assert.Equal("<sprite name=\"UIXPIcon\"> 35", scene.xp.text);
         Assert.Contains(log, l => l.Contains("'FireWorlsXpSound'"));
-    }
-
-    private static TextMeshProUGUI FindXPText()
-    {
-        return GameObject.Find("XPAmount").GetComponent<TextMeshProUGUI>();
     }
 
     [Fact]
@@ -512,52 +484,46 @@ public class ProgressTests : GameTest
         Assert.True(scene.stats.gameObject.activeSelf);
     }
 
-    // The onboarding scene: the common setup, the intro with its animators and the consent window
-    // whose two buttons sit 3 units ahead on the layer the intro's ray picks.
-    private class OnboardingScene
+    [Fact]
+    public void UnlockGoalsCountAnyShipAndAnyFactionAndSayWhatIsLeft()
     {
-        public Intro intro;
-        public GDPRWindow gdpr;
-        public GameObject controller;
-        public GameObject hidden;
-    }
+        var session = GameData.session;
+        session.ResetPersistentData();
+        var seaLion = GameData.PlayerShips[TetraPlayerShipId.SeaLion].shipUnlockPredicates;
+        var dragon = GameData.PlayerShips[TetraPlayerShipId.Dragon].shipUnlockPredicates;
+        var dreadKnot = GameData.PlayerShips[TetraPlayerShipId.DreadKnot].shipUnlockPredicates;
+        int toSink = GameParameters.TweakData.shipUnlock_SeaLion_Goal2_shipsToSink;
+        Assert.Equal("Sink " + toSink + " enemy ships with any ship (0/" + toSink + ")", seaLion[1].CalcUnlockString(session));
+        // Every goal of the roster has its text, with nothing left unfilled.
+        foreach (var ship in GameData.PlayerShips.Values)
+            foreach (var goal in ship.shipUnlockPredicates)
+                Assert.DoesNotContain("{", goal.CalcUnlockString(session));
 
-    private static OnboardingScene BuildOnboarding()
-    {
-        BuildCommonSceneSetup();
-        var scene = new OnboardingScene();
-        scene.controller = new GameObject("ControllerRay");
-        var raycaster = scene.controller.AddComponent<GvrPointerPhysicsRaycaster>();
+        // Sinkings of every faction with every ship count towards "any ship, any faction".
+        for (int i = 0; i < toSink; i++)
+        {
+            session.PlayerShipId = i % 2 == 0 ? TetraPlayerShipId.Wreck : TetraPlayerShipId.LittleHauler;
+            session.OnBattleVictory(i % 3 == 0 ? EncounterFaction.Navy : EncounterFaction.Civilian, 5);
+        }
+        Assert.True(seaLion[1].Evaluate(session));
+        Assert.Equal("Sink " + toSink + " enemy ships with any ship (" + toSink + "/" + toSink + ")", seaLion[1].CalcUnlockString(session));
 
-        var introGo = new GameObject("Intro");
-        introGo.SetActive(false);
-        scene.intro = introGo.AddComponent<Intro>();
-        scene.intro.controllerRaycaster = raycaster;
-        scene.intro.introAnim = Child(introGo, "IntroAnim").AddComponent<Animator>();
-        scene.intro.tutAnim = Child(introGo, "TutAnim").AddComponent<Animator>();
-        scene.intro.tutSkipIntroObj = Child(introGo, "SkipIntro");
-        introGo.SetActive(true);
+        // A goal naming a ship counts that ship only; a repair must beat its share.
+        session.PlayerShipId = TetraPlayerShipId.LittleHauler;
+        session.OnRepairShip(0.95f);
+        Assert.False(dragon[1].Evaluate(session));
+        session.PlayerShipId = TetraPlayerShipId.Wreck;
+        session.OnRepairShip(GameParameters.TweakData.shipUnlock_Dragon_Goal2_healthToRepair);
+        Assert.False(dragon[1].Evaluate(session));
+        session.OnRepairShip(0.95f);
+        Assert.True(dragon[1].Evaluate(session));
 
-        var gdprGo = new GameObject("GDPR");
-        gdprGo.SetActive(false);
-        var gdpr = scene.gdpr = gdprGo.AddComponent<GDPRWindow>();
-        gdpr.windowRoot = Child(gdprGo, "Window");
-        gdpr.checkMark = Button(gdpr.windowRoot, "CheckMark", new Vector3(0, 0, 3));
-        gdpr.acceptButton = Button(gdpr.windowRoot, "Accept", new Vector3(3, 0, 3));
-        gdpr.checkMark.gameObject.layer = gdpr.acceptButton.gameObject.layer = LayerMask.NameToLayer("IgnorePointerRay");
-        gdpr.checkMarkGo = Child(gdpr.checkMark.gameObject, "Tick");
-        gdpr.checkMarkPulsate = gdpr.checkMark.gameObject.AddComponent<PulsateScale>();
-        scene.hidden = new GameObject("Logo");
-        gdpr.hideWhenWindowOpen = new List<GameObject> { scene.hidden };
-        gdprGo.SetActive(true);
-        return scene;
-    }
-
-    // The controller's ray runs straight ahead from where it is held.
-    private static void AimAt(GameObject controller, GameObject target)
-    {
-        controller.transform.position = new Vector3(target.transform.position.x, target.transform.position.y, 0);
-        Player.Step(1);
+        // Fewest shots: wins so far fired 5, so a win without firing is still to come.
+        Assert.False(dreadKnot[1].Evaluate(session));
+        session.OnBattleVictory(EncounterFaction.Pirate, 0);
+        Assert.True(dreadKnot[1].Evaluate(session));
+        Assert.Equal("Win a battle firing no more than 0 shots", dreadKnot[1].CalcUnlockString(session));
+        Assert.DoesNotContain(log, l => l.StartsWith("Locale"));
     }
 
     [Fact]
@@ -621,18 +587,154 @@ public class ProgressTests : GameTest
     }
 
     [Fact]
-    public void TryTutorialBattle()
+    public void OnboardingMapSailsToTheGhostShipAndTheLostTutorialBattleReturnsToTheHarbour()
     {
+        GameData.session.ResetPersistentData();
+        GDPRDialogStatus.OnPlayerAccepted();
+        var scene = BuildOnboarding();
+        var mapGo = new GameObject("OnboardingTutorial");
+        mapGo.SetActive(false);
+        var map = mapGo.AddComponent<OnboardingTutorial>();
+        map.controllerRaycaster = scene.controller.GetComponent<GvrPointerPhysicsRaycaster>();
+        map.tutAnim = Child(mapGo, "TutAnim").AddComponent<Animator>();
+        map.NavEmpty = Child(mapGo, "NavEmpty");
+        map.NavGhostShip = Child(mapGo, "NavGhostShip");
+        foreach (var nav in new[] { map.NavEmpty, map.NavGhostShip })
+        {
+            nav.layer = LayerMask.NameToLayer("IgnorePointerRay");
+            nav.AddComponent<BoxCollider>();
+        }
+        map.NavEmpty.transform.position = new Vector3(-2, 0, 5);
+        map.NavGhostShip.transform.position = new Vector3(2, 0, 5);
+        mapGo.SetActive(true);
+        Player.Step(2);
+        Assert.Contains(log, l => l.Contains("rg_tutorial_started"));
+
+        AimAt(scene.controller, map.NavEmpty);
+        Assert.Equal(new[] { "HoverEmpty" }, map.tutAnim.triggers);
+        Click();
+        Assert.Contains("GoToEmpty", map.tutAnim.triggers);
+        Assert.Contains(log, l => l == "MasterAudio: PlaySound 'ShipSoundsailing'");
+        // Looking away now lets go of the ghost ship, the next target.
+        scene.controller.transform.position = new Vector3(0, 5, 0);
+        Player.Step(1);
+        Assert.Equal("UnHoverGhost", map.tutAnim.triggers[map.tutAnim.triggers.Count - 1]);
+        AimAt(scene.controller, map.NavGhostShip);
+        Click();
+        Assert.Contains("GoToGhostShip", map.tutAnim.triggers);
+
+        // The map animation ends by calling LoadTutorial.
+        map.LoadTutorial();
+        Player.Step(45);
+        Assert.Equal(TetraScenes.ShipView, SceneManager.GetActiveScene().path);
+        Assert.True(ShipViewMode.IsInBattle());
+
+        // The ship view of a player new to the game runs its tutorial. Its battle steps are the
+        // battle's own; here the player's ship goes down while the ghost ship has its turn.
         var built = ShipViewScene.Build(new ShipViewScene.Setup { playedTutorial = false });
         BuildCommonSceneSetup(withCamera: false);
-        var tut = built.root.GetComponent<ShipViewTutorialInteraction>();
-        System.Console.WriteLine("TUT " + (tut != null) + " state " + (tut != null ? tut.currentState.ToString() : "") + " errors: " + string.Join(" | ", built.errors));
+        var tutorial = built.root.GetComponent<ShipViewTutorialInteraction>();
         Player.Step(30);
-        tut.currentState = ShipViewTutorialInteraction.ShipViewTutorialState.GhostShipsTurn;
+        Assert.Equal(ShipViewTutorialInteraction.ShipViewTutorialState.ShouldClickCaptain, tutorial.currentState);
+        tutorial.currentState = ShipViewTutorialInteraction.ShipViewTutorialState.GhostShipsTurn;
         shipview.ShipViewGameLogic.PlayerHealth = 0;
-        var sw = System.Diagnostics.Stopwatch.StartNew();
-        int f = 0;
-        while (SceneManager.GetActiveScene().path != TetraScenes.ShipSelection && f < 1200) { Player.Step(1); f++; }
-        System.Console.WriteLine("TUT frames " + f + " ms " + sw.ElapsedMilliseconds + " state " + tut + " scene " + SceneManager.GetActiveScene().path + " tut " + GameData.session.HasPlayedTutorial() + " errors: " + string.Join(" | ", built.errors));
+        Player.Step(1);
+        Assert.Equal(ShipViewTutorialInteraction.ShipViewTutorialState.Defeated, tutorial.currentState);
+        Player.Step(400);
+        Assert.Equal(TetraScenes.ShipView, SceneManager.GetActiveScene().path);
+        Player.Step(150);
+        Assert.Equal(TetraScenes.ShipSelection, SceneManager.GetActiveScene().path);
+        Assert.Contains(log, l => l.Contains("rg_tutorial_ghostship_battle_finished"));
+        // The tutorial counts as played once its map in the captain's cabin is sailed.
+        Assert.False(GameData.session.HasPlayedTutorial());
+        Assert.Empty(built.errors);
+    }
+
+    [Fact]
+    public void TitleScreenFadesInBlinksItsPromptAndAClickSetsSail()
+    {
+        GameData.session.GameOverReason = PlaythroughGameOverReason.LoseFoodDrained;
+        BuildCommonSceneSetup();
+        var holder = new GameObject("Holder");
+        var canvas = Child(holder, "Canvas");
+        var prompt = Child(canvas, "ClickToStartText");
+        prompt.AddComponent<UnityEngine.UI.Text>();
+        var fader = Child(canvas, "Fader").AddComponent<CanvasGroup>();
+        fader.alpha = 1;
+        new GameObject("TitleScreen").AddComponent<TitleScreen>();
+        Player.Step(2);
+        Assert.False(prompt.activeSelf);
+        Assert.Equal(PlaythroughGameOverReason.NotFinished, GameData.session.GameOverReason);
+
+        Player.Step(160);
+        Assert.Equal(0f, fader.alpha);
+        Assert.False(prompt.activeSelf);
+        Player.Step(30);
+        Assert.True(prompt.activeSelf);
+        Player.Step(60);
+        Assert.False(prompt.activeSelf);
+
+        Click();
+        Player.Step(45);
+        Assert.Equal(TetraScenes.CaptainsCabin, SceneManager.GetActiveScene().path);
+    }
+
+    [Fact]
+    public void SceneChangeFadesOutLoadsAndTheNextSceneFadesInAndFreesInput()
+    {
+        GameData.session.OnFinishedTutorial();
+        var setup = BuildCommonSceneSetup();
+        Player.Step(60);
+        Assert.False(TBDaydreamController.disableInteractions);
+        Assert.Equal(0f, GlobalFading.Instance.alpha);
+
+        TetraScenes.LoadCaptainsCabin();
+        Assert.True(TBDaydreamController.disableInteractions);
+        Assert.True(TetraScenes.IsChangingScene);
+        var loadingText = setup.GetComponentInChildren<TextMeshProUGUI>(true);
+        string tip = null;
+        int frames = 0;
+        while (SceneManager.GetActiveScene().path != TetraScenes.CaptainsCabin && frames < 60)
+        {
+            if (loadingText.gameObject.activeInHierarchy)
+                tip = loadingText.text;
+            Player.Step(1);
+            frames++;
+        }
+        // The fade to black takes its 0.6 s before the load.
+        Assert.InRange(frames, 36, 45);
+        Assert.StartsWith("Tip: ", tip);
+        Assert.Equal(TetraScenes.CaptainsCabin, SceneManager.GetActiveScene().path);
+        Assert.True(setup == null);
+        Assert.True(TBDaydreamController.disableInteractions);
+
+        BuildCommonSceneSetup();
+        Assert.NotNull(GameObject.Find("GvrControllerPointer(Clone)"));
+        Assert.Equal("Main Camera", TBCameraRig.instance.GetActiveCameraObject().name);
+        Assert.Same(TBCameraRig.instance.GetTBCenter(), Camera.main.transform.parent);
+        Player.Step(60);
+        Assert.False(TBDaydreamController.disableInteractions);
+        Assert.False(TetraScenes.IsChangingScene);
+        Assert.DoesNotContain(log, l => l.StartsWith("Error: ") || l.StartsWith("Locale"));
+    }
+
+    [Fact]
+    public void ASceneWithoutCameraStillFadesInAndANewPlayerSeesNoTips()
+    {
+        GameData.session.ResetPersistentData();
+        TBDaydreamController.disableInteractions = true;
+        var setup = BuildCommonSceneSetup(withCamera: false);
+        Assert.Contains(log, l => l == "Error: The scene has no main camera");
+        Assert.Null(GameObject.Find("GvrControllerPointer(Clone)"));
+        Player.Step(60);
+        Assert.False(TBDaydreamController.disableInteractions);
+
+        var loadingText = setup.GetComponentInChildren<TextMeshProUGUI>(true);
+        TetraScenes.LoadShipSelection();
+        Player.Step(39);
+        Assert.True(loadingText.gameObject.activeInHierarchy);
+        Assert.Equal("Loading", loadingText.text);
+        Player.Step(5);
+        Assert.Equal(TetraScenes.ShipSelection, SceneManager.GetActiveScene().path);
     }
 }

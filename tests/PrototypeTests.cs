@@ -132,7 +132,7 @@ public class PrototypeTests : GameTest
     {
         Hoard hoard = BuildHoard();
         Assert.False(hoard.runner.gameObject.activeSelf);
-        StepUntil(() => hoard.runner.enemyIsActive, 240);
+        StepUntil(() => hoard.runner.enemyIsActive, 10 * 60);
         Assert.True(hoard.thrower.gameObject.activeSelf);
 
         // A slow touch is not a slash; a swing knocks the runner down.

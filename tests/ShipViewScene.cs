@@ -285,6 +285,7 @@ public static class ShipViewScene
             }
         }
         prefabs.voodooPrefabs = new GameObject[0];
+        Child(prefabs.mortarClusterGlowFX, "Glow").AddComponent<ParticleSystem>();
         prefabs.intruder = CrewModel(holder, "Intruder");
         prefabs.intruderSkeleton = CrewModel(holder, "IntruderSkeleton");
         Child(prefabs.customizeRoomButton, "Cog");
@@ -323,6 +324,11 @@ public static class ShipViewScene
     static GameObject CrewModel(GameObject holder, string name)
     {
         var go = Child(holder, name);
+        // The body collider that the pointer's ray picks the member by.
+        go.layer = LayerMask.NameToLayer("SelectableObject");
+        var body = go.AddComponent<BoxCollider>();
+        body.center = new Vector3(0, 0.9f, 0);
+        body.size = new Vector3(0.6f, 1.8f, 0.6f);
         var model = Child(go, "Model");
         model.AddComponent<Animator>();
         model.AddComponent<AnimationCallbacks>();

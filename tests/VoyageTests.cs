@@ -85,10 +85,9 @@ public class VoyageTests : GameTest
         return current;
     }
 
-    private static GameObject Button(GameObject parent, string name, Vector3 position)
+    private static GameObject Button(GameObject parent, string name)
     {
         GameObject button = Child(parent, name);
-        button.transform.localPosition = position;
         button.layer = LayerMask.NameToLayer("SelectableObject");
         button.AddComponent<BoxCollider>().size = new Vector3(10, 10, 1);
         button.AddComponent<Image>();
@@ -211,7 +210,7 @@ public class VoyageTests : GameTest
         GameObject[] holders = { Child(panel, "Bottom"), Child(panel, "Left"), Child(panel, "Right") };
         for (int i = 0; i < holders.Length; i++)
         {
-            Child(Button(holders[i], "Button", Vector3.zero), "ButtonIcon").AddComponent<Image>();
+            Child(Button(holders[i], "Button"), "ButtonIcon").AddComponent<Image>();
             Child(holders[i], "Description/Text").AddComponent<TMPro.TextMeshProUGUI>();
         }
         holders[1].transform.localPosition = new Vector3(-40, 0, 0);
@@ -228,7 +227,7 @@ public class VoyageTests : GameTest
         sicknessPopup = popup.AddComponent<GuiPopup>();
         sicknessPopup.guiController = popup.AddComponent<TetraUi.GuiController>();
         sicknessPopup.description = Child(popup, "Text").AddComponent<TMPro.TextMeshProUGUI>();
-        sicknessPopup.button = Button(popup, "Button", Vector3.zero).GetComponent<GuiButton>();
+        sicknessPopup.button = Button(popup, "Button").GetComponent<GuiButton>();
 
         TetraMapGeneratorSettings settings = new GameObject("MapSettings").AddComponent<TetraMapGeneratorSettings>();
         settings.poiPrefabQuestionMark = Child(prefabs, "QuestionMark");
@@ -310,7 +309,7 @@ public class VoyageTests : GameTest
     private GameObject ChoiceButton(string text)
     {
         GameObject holder = new[] { gui.buttonBottom, gui.buttonLeft, gui.buttonRight }
-            .FirstOrDefault(h => h.activeSelf && Text(h, "Description/Text").StartsWith(text));
+            .FirstOrDefault(h => h.activeSelf && (Text(h, "Description/Text") ?? "").StartsWith(text));
         return holder == null ? null : Child(holder, "Button");
     }
 
@@ -449,7 +448,11 @@ public class VoyageTests : GameTest
         // Points of interest, ports and open-water fill on every kind of map.
         foreach (TetraMapType map in new[] { TetraMapType.Invalid, TetraMapType.Tutorial, TetraMapType.TradersHaven, TetraMapType.PiratesCove })
         {
-            List<EncounterType> types = new List<EncounterType> { EncounterType.Invalid, EncounterType.Port };
+            List<EncounterType> types = new List<EncounterType> { EncounterType.Invalid };
+            if (map != TetraMapType.PiratesCove)
+            {
+                types.Add(EncounterType.Port);
+            }
             if (map == TetraMapType.Invalid)
             {
                 types.AddRange(GameData.encounterTypePoiArray);
@@ -457,12 +460,6 @@ public class VoyageTests : GameTest
             foreach (EncounterType type in types)
             {
                 EncounterData.EncounterDataEntry row = EncounterUtils.RandomizeNonShipEncounter(rng, map, type);
-                // The cove has no port.
-                if (map == TetraMapType.PiratesCove && type == EncounterType.Port)
-                {
-                    Assert.Null(row);
-                    continue;
-                }
                 Assert.NotNull(GameData.encounters4Factory.CreateNonShipEncounter(Session, row));
             }
             if (map == TetraMapType.Tutorial || map == TetraMapType.PiratesCove)
@@ -474,6 +471,8 @@ public class VoyageTests : GameTest
             }
         }
         Assert.DoesNotContain(log, l => l.StartsWith("Error") || l.Contains("Locale: no string"));
+        // The cove has no port.
+        Assert.Null(EncounterUtils.RandomizeNonShipEncounter(rng, TetraMapType.PiratesCove, EncounterType.Port));
 
         // A choice that leads to a missing row drops the whole encounter.
         EncounterData.EncounterDataEntry broken = new EncounterData.EncounterDataEntry
@@ -602,5 +601,104 @@ public class VoyageTests : GameTest
         Assert.Equal(TetraAiShipType.EasyNavy, state.aiShips.Single().shipType);
         Assert.Equal(new[] { 1006u }, state.aiShipsNavPoint);
         Assert.Equal(new[] { false }, state.aiShipsHasMetPlayer);
+    }
+
+    [Fact]
+    public void APortOpensTheShopWithItsTraderAndCountsTheRepairOnReturn()
+    {
+        Session.ShipHealthAmount = 0.5f * Session.ShipHealthCapacity;
+        Session.EncounterQueue.Enqueue(GameData.encounters4Factory.CreateNonShipEncounter(Session, Row(8)));
+        Cabin();
+        WaitForScene(TetraScenes.Port);
+        Assert.Same(LootTable.portTraderRegular, Session.portLootTable);
+
+        // Repaired at the port's yard, then back to the cabin.
+        Session.ShipHealthAmount = 0.8f * Session.ShipHealthCapacity;
+        Cabin();
+        Assert.True(StepUntil(() => !Session.EncounterQueue.Any()));
+        Assert.Equal(0.3f, Session.ShipUnlockData.shipRepairHpMax[TetraPlayerShipId.Wreck], 3);
+    }
+
+    [Fact]
+    public void ASwordFightPaysByTheLevelWonAndNothingOnDefeat()
+    {
+        Encounter won = GameData.encounters4Factory.CreateNonShipEncounter(Session, Row(7));
+        Encounter lost = GameData.encounters4Factory.CreateNonShipEncounter(Session, Row(7));
+        Session.EncounterQueue.Enqueue(won);
+        Session.EncounterQueue.Enqueue(lost);
+        int gold = Amount(Inventory.CargoType.Gold);
+        Cabin();
+        WaitForScene(TetraScenes.SwordFight);
+
+        // The fight writes its outcome into the waiting encounter, as its end screen does.
+        won.swordFightOutcome = SwordFightOutcome.PlayerVictoryLevel2;
+        Cabin();
+        Assert.True(StepUntil(() => gui.gameObject.activeSelf));
+        Assert.Equal("Victory", gui.titleText.text);
+        int shown = int.Parse(ShownLoot().Single());
+        Assert.InRange(shown, 40, 45);
+        Choose("Arrr!");
+        Assert.True(StepUntil(() => Session.EncounterQueue.Peek() == lost));
+        Assert.Equal(gold + shown, Amount(Inventory.CargoType.Gold));
+
+        WaitForScene(TetraScenes.SwordFight);
+        lost.swordFightOutcome = SwordFightOutcome.PlayerDefeatLevel1;
+        Cabin();
+        Assert.True(StepUntil(() => gui.gameObject.activeSelf));
+        Assert.Equal("Defeat", gui.titleText.text);
+        Assert.Empty(ShownLoot());
+        Choose("Arrr!");
+        Assert.True(StepUntil(() => !Session.EncounterQueue.Any()));
+        Assert.Equal(gold + shown, Amount(Inventory.CargoType.Gold));
+    }
+
+    [Fact]
+    public void ARiskyWreckThatFailsStillPaysButSickensASailor()
+    {
+        // The wreck's own rows, with a table whose risk is certain.
+        EncounterData.EncounterDataEntry wreck = Row(6);
+        EncounterData.EncounterDataEntry certain = new EncounterData.EncounterDataEntry
+        {
+            id = wreck.id, encounterType = wreck.encounterType, narrativeEntry = wreck.narrativeEntry, title = wreck.title,
+            choiceText = wreck.choiceText, choiceText1 = wreck.choiceText1, choiceLocation1 = wreck.choiceLocation1,
+            choiceSubEncounter1 = wreck.choiceSubEncounter1, choiceText2 = wreck.choiceText2, choiceLocation2 = wreck.choiceLocation2,
+            choiceSubEncounter2 = wreck.choiceSubEncounter2, choiceSubEncounter3 = wreck.choiceSubEncounter3,
+            lootGain = new LootTable.LootTableEntry { PGold = 1, deltaGoldMin = 5, deltaGoldMax = 5, pRiskOfSickness = 1 },
+        };
+        EncounterFactory factory = new EncounterFactory(new[] { certain, Row(901), Row(903), Row(904) });
+        int gold = Amount(Inventory.CargoType.Gold);
+        Session.EncounterQueue.Enqueue(factory.CreateNonShipEncounter(Session, certain));
+        Cabin();
+
+        Assert.True(StepUntil(() => ChoiceButton("Search it") != null));
+        Assert.Contains("100", Text(gui.buttonRight, "Description/Text"));
+        Choose("Search it");
+        Assert.True(StepUntil(() => gui.gameObject.activeSelf && gui.titleText.text == "Bad luck!"));
+        Assert.Equal(new[] { "+5" }, ShownLoot());
+        Choose("Arrr!");
+        Assert.True(StepUntil(() => !Session.EncounterQueue.Any()));
+        Assert.Equal(gold + 5, Amount(Inventory.CargoType.Gold));
+        Assert.Single(Session.CrewMemberData, c => c.sickForNumNodes > 0);
+    }
+
+    [Fact]
+    public void GivingInIsOutOfReachWhenTheTollCannotBePaid()
+    {
+        Session.SetInventoryAmount(Inventory.CargoType.Food, 0);
+        Session.EncounterQueue.Enqueue(GameData.encounters4Factory.CreateShipEncounter(Session, Row(112), TetraAiShipType.EasyNavy));
+        Cabin();
+        Assert.True(StepUntil(() => gui.gameObject.activeSelf));
+        Assert.Equal("Give in", Text(gui.buttonLeft, "Description/Text"));
+        Assert.False(Child(gui.buttonLeft, "Button").GetComponent<GuiButton>().GetButtonIsEnabled());
+
+        // Pressing it anyway changes nothing.
+        Click(Child(gui.buttonLeft, "Button"));
+        Player.Step(30);
+        Assert.True(gui.gameObject.activeSelf);
+        Assert.Single(Session.EncounterQueue);
+        Assert.Equal(0, Amount(Inventory.CargoType.Food));
+
+        Choose("To battle!");
+        WaitForScene(TetraScenes.ShipView);
     }
 }

@@ -227,7 +227,7 @@ namespace shipview
 						if (Random.Range(0, 100) < ShipViewSettings.Instance.FireSpreadChange0To100 || isTutorialComplete)
 						{
 							//Left
-							if ((roomIndex - 1 > 0) )
+							if ((roomIndex - 1 >= 0) )
 							{
 								if (ship.rooms[roomIndex].location.row == ship.rooms[roomIndex - 1].location.row || isTutorialComplete)
 								{

@@ -94,6 +94,15 @@ namespace TButt
             }
         }
 
+        // Frames count from 0 again in a new world, so what was pressed in the old one is dropped.
+        internal static void Reset()
+        {
+            held.Clear();
+            downFrame.Clear();
+            upFrame.Clear();
+            rotation = Quaternion.identity;
+        }
+
         // The device is read at the start of a frame, so a press shows in the frame after it.
         private static int NextFrame()
         {

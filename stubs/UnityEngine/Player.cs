@@ -151,6 +151,7 @@ namespace UnityEngine
             Time.Reset();
             SceneManagement.SceneManager.Reset();
             Input.Reset();
+            TButt.TBDaydreamController.Reset();
             Resources.Reset();
         }
     }
