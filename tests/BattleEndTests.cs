@@ -6,12 +6,11 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
 /// The ship view after the set-up: damage, fire, repair, passing out and melee; voodoo spells and
-/// the sea monster; the end of a battle; management mode.
+/// the sea monster; the end of a battle.
 /// </summary>
 public class BattleEndTests : GameTest
 {
@@ -25,7 +24,7 @@ public class BattleEndTests : GameTest
     /// The ship view as a fresh voyage enters it, with the camera rig the pointer casts from and
     /// the ship definition among the resources, where the session reads the layout.
     /// </summary>
-    static ShipViewScene.Built Build(ShipViewScene.Setup setup = null)
+    internal static ShipViewScene.Built Build(ShipViewScene.Setup setup = null)
     {
         GameData.session.ResetPlaythroughData(PlaythroughResetState.Reset);
         var scene = ShipViewScene.Build(setup);
@@ -35,7 +34,7 @@ public class BattleEndTests : GameTest
     }
 
     /// <summary>A battle whose enemy sleeps, so no stray cannonball changes what a test reads.</summary>
-    static ShipViewScene.Built QuietBattle(ShipViewScene.Setup setup = null)
+    internal static ShipViewScene.Built QuietBattle(ShipViewScene.Setup setup = null)
     {
         var scene = Build(setup);
         scene.enemy.isSleeping = true;
@@ -43,7 +42,7 @@ public class BattleEndTests : GameTest
     }
 
     /// <summary>The loading screen and controller pointer that every VR scene holds; scene changes fade through it.</summary>
-    static void CommonScene()
+    internal static void CommonScene()
     {
         var prefabs = new GameObject("CommonPrefabs");
         prefabs.SetActive(false);
@@ -61,7 +60,7 @@ public class BattleEndTests : GameTest
         new GameObject("UiSounds").AddComponent<UiSounds>();
     }
 
-    static void StepUntil(Func<bool> done, int maxFrames)
+    internal static void StepUntil(Func<bool> done, int maxFrames)
     {
         for (int i = 0; i < maxFrames && !done(); i++) {
             Player.Step(1);
@@ -84,13 +83,13 @@ public class BattleEndTests : GameTest
         return EvbeDex.Find.ChildByName(scene.logic.gameObject, "GUI/" + name);
     }
 
-    static void PointAt(GameObject target)
+    internal static void PointAt(GameObject target)
     {
         GvrPointerInputModule.Pointer.CurrentRaycastResult = new RaycastResult { gameObject = target, worldPosition = target.transform.position };
         Player.Step(1);
     }
 
-    static void Click()
+    internal static void Click()
     {
         TBDaydreamController.Press(TBAVRInputType.ClickButton);
         Player.Step(1);
@@ -107,7 +106,7 @@ public class BattleEndTests : GameTest
     }
 
     /// <summary>A totem prefab named as the ship looks it up ("Voodoo" + type), with its spell.</summary>
-    static GameObject VoodooPrefab(ShipViewScene.Built scene, Inventory.VoodooType type, Type spell)
+    internal static GameObject VoodooPrefab(ShipViewScene.Built scene, Inventory.VoodooType type, Type spell)
     {
         var go = ShipViewScene.Child(scene.prefabHolder, "Voodoo" + type);
         foreach (string name in new[] { "CannonActive", "CannonDestroyed1", "CannonDestroyed2", "DudeGraphicsHighlighted", "DudeGraphicsSelected", "UIOutOfCharges", "SpellActivated" }) {
@@ -133,7 +132,7 @@ public class BattleEndTests : GameTest
         return scene.ship.rooms[room].stations.OfType<VoodooStation>().Single().GetVisualVoodoo();
     }
 
-    static GameObject KrakenPrefab(ShipViewScene.Built scene)
+    internal static GameObject KrakenPrefab(ShipViewScene.Built scene)
     {
         var go = ShipViewScene.Child(scene.prefabHolder, "SeaMonster");
         var animator = ShipViewScene.Child(go, "Model").AddComponent<Animator>();
@@ -151,64 +150,9 @@ public class BattleEndTests : GameTest
         return typeof(SeaMonster).GetField("myState", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(monster).ToString();
     }
 
-    static GuiButton Button(GameObject parent, string name)
+    static void SetSpellCharges(int charges)
     {
-        var go = ShipViewScene.Child(parent, name);
-        go.layer = LayerMask.NameToLayer("SelectableObject");
-        go.AddComponent<BoxCollider>();
-        go.AddComponent<Image>();
-        return go.AddComponent<GuiButton>();
-    }
-
-    /// <summary>The equip picker as the scene's prefab holds it, in place of the blank one.</summary>
-    static GuiManagementView EquipPicker(ShipViewScene.Built scene)
-    {
-        new GameObject("UiSounds").AddComponent<UiSounds>();
-        var go = new GameObject("CustomizeRoomGui");
-        go.SetActive(false);
-        var view = go.AddComponent<GuiManagementView>();
-        view.guiController = go.AddComponent<TetraUi.GuiController>();
-        view.icons = go.AddComponent<GuiIconsLookupTable>();
-        view.leftTabUnselected = Button(go, "LeftTab");
-        view.rightTabUnselected = Button(go, "RightTab");
-        view.leftTabSelected = ShipViewScene.Child(go, "LeftTabSelected");
-        view.rightTabSelected = ShipViewScene.Child(go, "RightTabSelected");
-        view.heading = ShipViewScene.Child(go, "Heading").AddComponent<TextMeshProUGUI>();
-        view.noItemsText = ShipViewScene.Child(go, "NoItems").AddComponent<TextMeshProUGUI>();
-        view.backgroundScaler = ShipViewScene.Child(go, "Background").AddComponent<RectTransform>();
-        view.leftTabUnselected.transform.localPosition = new Vector3(-3, 6, 0);
-        view.rightTabUnselected.transform.localPosition = new Vector3(3, 6, 0);
-        var items = ShipViewScene.Child(go, "Items");
-        items.transform.localPosition = new Vector3(0, 3, 0);
-        var item = ShipViewScene.Child(items, "ItemButton0");
-        item.layer = LayerMask.NameToLayer("SelectableObject");
-        item.AddComponent<BoxCollider>();
-        var icon = ShipViewScene.Child(item, "Item").AddComponent<Image>();
-        ShipViewScene.Child(ShipViewScene.Child(item, "Count"), "Text").AddComponent<TextMeshProUGUI>();
-        ShipViewScene.Child(item, "Selected");
-        view.itemButton0 = item.AddComponent<GuiButton>();
-        view.itemButton0.buttonBackground = icon;
-        // As Ship.Create leaves its copy: awake, then hidden until a cog opens it.
-        go.SetActive(true);
-        go.SetActive(false);
-        scene.ship.customizationGuiComponent = view;
-        return view;
-    }
-
-    static GuiButton[] ShownItems(GuiManagementView picker)
-    {
-        return picker.GetComponentsInChildren<GuiButton>().Where(b => b.name.StartsWith("ItemButton")).OrderBy(b => b.transform.localPosition.x).ToArray();
-    }
-
-    /// <summary>The room's cog, with the collider the pointer finds it by.</summary>
-    static GameObject Cog(ShipViewScene.Built scene, int index)
-    {
-        var cog = scene.ship.GetCogButton(index);
-        cog.layer = LayerMask.NameToLayer("SelectableObject");
-        if (cog.GetComponent<BoxCollider>() == null) {
-            cog.AddComponent<BoxCollider>();
-        }
-        return cog;
+        GameData.session.ChangeInventoryAmount(Inventory.CargoType.SpellCharge, charges - GameData.session.GetInventoryAmount(Inventory.CargoType.SpellCharge));
     }
 
     static CannonDefinition EnemyCannon(float fireChance)
@@ -282,12 +226,17 @@ public class BattleEndTests : GameTest
 
         Assert.Equal(health - scene.settings.roomBreaksDamage, ShipViewGameLogic.PlayerHealth, 4);
         Assert.True(cannon.IsDestroyed);
+        var look = scene.ship.rooms[0].visualRoom;
+        Assert.True(look.variationOnDeckDestroyed.activeSelf);
+        Assert.False(look.variationOnDeck.activeSelf);
         Assert.Equal(new[] { 0 }, scene.ship.GetBrokenRooms());
         StepUntil(() => pow.visual.Animation == CrewAnimationState.Repair, 300);
         Assert.Equal(CrewAnimationState.Repair, pow.visual.Animation);
         StepUntil(() => !scene.ship.rooms[0].isDestroyed, 60 * 12);
         Assert.Equal(1f, scene.ship.rooms[0].health);
         Assert.False(cannon.IsDestroyed);
+        Assert.True(look.variationOnDeck.activeSelf);
+        Assert.False(look.variationOnDeckDestroyed.activeSelf);
         Assert.Empty(scene.ship.GetBrokenRooms());
         Assert.Equal(health, ShipViewGameLogic.PlayerHealth, 4);
         Assert.Empty(scene.errors);
@@ -416,11 +365,6 @@ public class BattleEndTests : GameTest
         Hold(full);
         Assert.Equal(0, GameData.session.GetInventoryAmount(Inventory.CargoType.SpellCharge));
         Assert.Empty(scene.errors);
-    }
-
-    static void SetSpellCharges(int charges)
-    {
-        GameData.session.ChangeInventoryAmount(Inventory.CargoType.SpellCharge, charges - GameData.session.GetInventoryAmount(Inventory.CargoType.SpellCharge));
     }
 
     [Fact]
@@ -621,89 +565,19 @@ public class BattleEndTests : GameTest
     }
 
     [Fact]
-    public void CogOpensTheEquipPickerAndTheChosenCannonReplacesTheOld()
+    public void LosingTheLastHandCountsAsNoCrewLeftBeforeTheCaptain()
     {
-        var scene = Build(new ShipViewScene.Setup { mode = ShipViewMode.Mode.Management });
-        var picker = EquipPicker(scene);
-        GameData.session.ChangeInventoryAmount(Inventory.CannonType.Fire_E_Fire, 2);
+        var setup = new ShipViewScene.Setup();
+        setup.crew.RemoveAt(1);
+        var scene = QuietBattle(setup);
 
-        PointAt(Cog(scene, 0));
-        Click();
+        Member(scene, "Cap").ApplyDamage(2);
+        Player.Step(60 * 2 + 10);
 
-        Assert.True(picker.gameObject.activeSelf);
-        Assert.True(picker.IsOnCannonTab());
-        Assert.Equal("Cannons", picker.heading.text);
-        // The equipped cannon is listed but cannot be chosen again.
-        var items = ShownItems(picker);
-        Assert.Equal(2, items.Length);
-        Assert.Single(items, b => !b.GetButtonIsEnabled());
-        PointAt(items.Single(b => !b.GetButtonIsEnabled()).gameObject);
-        Click();
-        Assert.Equal(Inventory.CannonType.Regular_E_Regular, scene.ship.rooms[0].settings.cannonType);
-
-        PointAt(items.Single(b => b.GetButtonIsEnabled()).gameObject);
-        Click();
-
-        Assert.Equal(Inventory.CannonType.Fire_E_Fire, scene.ship.rooms[0].settings.cannonType);
-        Assert.Equal(1, GameData.session.GetInventoryAmount(Inventory.CannonType.Fire_E_Fire));
-        Assert.Equal(1, GameData.session.GetInventoryAmount(Inventory.CannonType.Regular_E_Regular));
-        var location = scene.ship.rooms[0].location;
-        Assert.Equal(Inventory.CannonType.Fire_E_Fire, GameData.session.PlayerShipLayoutCustomization[location].cannonType);
-        Assert.Equal(2, scene.ship.rooms[0].stations.OfType<CannonStation>().Count());
-        Assert.Empty(scene.errors);
-    }
-
-    [Fact]
-    public void VoodooChosenOnItsTabTurnsTheCannonRoomIntoATotemRoom()
-    {
-        var scene = Build(new ShipViewScene.Setup { mode = ShipViewMode.Mode.Management });
-        var picker = EquipPicker(scene);
-        scene.prefabs.seaMonster = KrakenPrefab(scene);
-        scene.prefabs.voodooPrefabs = new[] { VoodooPrefab(scene, Inventory.VoodooType.SpawnSeaMonster, typeof(SpellSpawnSeaMonster)) };
-        GameData.session.ChangeInventoryAmount(Inventory.VoodooType.SpawnSeaMonster, 1);
-
-        PointAt(Cog(scene, 0));
-        Click();
-        PointAt(picker.leftTabUnselected.gameObject);
-        Click();
-        Assert.False(picker.IsOnCannonTab());
-        Assert.Equal("Voodoo", picker.heading.text);
-        PointAt(ShownItems(picker).Single().gameObject);
-        Click();
-
-        Assert.Equal(RoomType.Voodoo, scene.ship.rooms[0].settings.type);
-        Assert.Single(scene.ship.rooms[0].stations.OfType<VoodooStation>());
-        Assert.Empty(scene.ship.rooms[0].stations.OfType<CannonStation>());
-        Assert.Equal(0, GameData.session.GetInventoryAmount(Inventory.VoodooType.SpawnSeaMonster));
-        Assert.Equal(1, GameData.session.GetInventoryAmount(Inventory.CannonType.Regular_E_Regular));
-        Assert.Empty(scene.errors);
-    }
-
-    [Fact]
-    public void CabinButtonAppearsAfterTheWinAndLeavesForTheCabin()
-    {
-        var scene = QuietBattle();
-        CommonScene();
-        var go = new GameObject("CaptainsCabinButton");
-        var group = go.AddComponent<CanvasGroup>();
-        var back = ShipViewScene.Child(go, "BackButton").AddComponent<Button>();
-        go.AddComponent<CaptainsCabinButton>();
-        scene.ship.CannonballDestroyRoom(3);
-        Assert.False(go.activeSelf);
-
-        scene.enemy.ApplyDamage(scene.enemy.GetHealth(), false);
-        StepUntil(() => ShipViewMode.IsInManagement(), 60 * 9);
-        Assert.True(go.activeSelf);
-        Player.Step(100);
-        Assert.Equal(1f, group.alpha);
-
-        // The click the pointer's event system sends to the button.
-        back.onClick.Invoke();
-        StepUntil(() => SceneManager.GetActiveScene().name == "CaptainsCabin", 120);
-        Assert.Equal("CaptainsCabin", SceneManager.GetActiveScene().name);
-        var broken = new System.Collections.Generic.List<int>();
-        GameData.session.GetBrokenRooms(broken);
-        Assert.Equal(new[] { 3 }, broken);
+        Assert.True(ShipViewMode.IsInGameOver());
+        Assert.Equal(PlaythroughGameOverReason.LoseNoCrewLeft, GameData.session.GameOverReason);
+        Assert.True(Popup(scene, "GuiMarooned").activeSelf);
+        Assert.Empty(GameData.session.CrewMemberData);
         Assert.Empty(scene.errors);
     }
 }

@@ -129,10 +129,9 @@ public class BattleTests : GameTest
         scene.enemy.isSleeping = true;
         var cannons = scene.ship.GetStationsOfType(StationType.Cannon).Cast<CannonStation>().Select(c => c.GetVisualCannon()).ToList();
         var enemy = EvbeDex.Find.ChildTransformByName(scene.root, "EnemyShip");
+        var hitTexts = Object.FindObjectOfType<HitDamageGUI>().hitGuiHolder;
         int ammo = GameData.session.GetInventoryAmount(Inventory.CargoType.Ammo);
-        for (int i = 0; i < 60 && !(Mathf.Abs(enemy.localPosition.x) < 0.5f && cannons.Any(c => c.IsReadyToShoot())); i++) {
-            Player.Step(30);
-        }
+        WaitUntilLoadedAndInReach(scene, cannons, enemy);
         // Only the manned cannon loads; its ball is borrowed from the hold until it is fired.
         Assert.Single(cannons, c => c.IsReadyToShoot());
         Assert.Equal(ammo - 1, CommonCargoTracker.Instance.GetNumOfAvailableCargoOfType(Inventory.CargoType.Ammo));
@@ -143,20 +142,41 @@ public class BattleTests : GameTest
         Click();
         Assert.Single(cannons, c => c.IsReadyToShoot());
 
-        // Tilt the controller so the aim ring lands on the enemy (40 to 80 degrees span the
-        // distance range), and click.
-        float t = Mathf.InverseLerp(scene.settings.enemyShipDistanceMin, scene.settings.enemyShipDistanceMax, enemy.localPosition.z + 0.1f);
+        // Aimed eight units beyond the enemy, the ball falls in the water: no damage.
+        Fire(scene, enemy.localPosition.z + 8);
+        Assert.Equal(hp, scene.enemy.GetHealth());
+        Assert.Equal(ammo - 1, GameData.session.GetInventoryAmount(Inventory.CargoType.Ammo));
+        Assert.Equal("Miss!", EvbeDex.Find.ComponentOnChild<TMPro.TextMeshProUGUI>(this, hitTexts.GetChild(0).gameObject, "Text").text);
+
+        // Aimed at the enemy, the next ball hits full on.
+        WaitUntilLoadedAndInReach(scene, cannons, enemy);
+        Fire(scene, enemy.localPosition.z);
+        Assert.DoesNotContain(cannons, c => c.IsReadyToShoot());
+        Assert.True(scene.enemy.GetHealth() < hp);
+        Assert.Equal(ammo - 2, GameData.session.GetInventoryAmount(Inventory.CargoType.Ammo));
+        Assert.Equal("Devastating!", EvbeDex.Find.ComponentOnChild<TMPro.TextMeshProUGUI>(this, hitTexts.GetChild(1).gameObject, "Text").text);
+        Assert.Empty(scene.errors);
+    }
+
+    static void WaitUntilLoadedAndInReach(ShipViewScene.Built scene, List<VisualCannon> cannons, Transform enemy)
+    {
+        for (int i = 0; i < 100 && !(Mathf.Abs(enemy.localPosition.x) < 0.5f && enemy.localPosition.z > scene.settings.enemyShipDistanceMin + 1 && enemy.localPosition.z < scene.settings.enemyShipDistanceMax - 9 && cannons.Any(c => c.IsReadyToShoot())); i++) {
+            Player.Step(30);
+        }
+    }
+
+    /// <summary>
+    /// Tilts the controller so the aim ring lands at that distance (40 to 80 degrees span the
+    /// distance range), clicks, and waits out the flight.
+    /// </summary>
+    static void Fire(ShipViewScene.Built scene, float distance)
+    {
+        float t = Mathf.InverseLerp(scene.settings.enemyShipDistanceMin, scene.settings.enemyShipDistanceMax, distance + 0.1f);
         TBDaydreamController.SetRotation(Quaternion.Euler(40 + 40 * t, 0, 0));
         Player.Step(1);
         Click();
-        // The ball flies about five seconds at this distance.
+        // A ball flies about five seconds this far.
         Player.Step(300);
-        Assert.DoesNotContain(cannons, c => c.IsReadyToShoot());
-        Assert.True(scene.enemy.GetHealth() < hp);
-        Assert.Equal(ammo - 1, GameData.session.GetInventoryAmount(Inventory.CargoType.Ammo));
-        var hitText = Object.FindObjectOfType<HitDamageGUI>().hitGuiHolder.GetChild(0).gameObject;
-        Assert.Equal("Devastating!", EvbeDex.Find.ComponentOnChild<TMPro.TextMeshProUGUI>(this, hitText, "Text").text);
-        Assert.Empty(scene.errors);
     }
 
     static void Click()
@@ -168,18 +188,26 @@ public class BattleTests : GameTest
     }
 
     [Fact]
-    public void EnemyCannonsHitRoomsAndSplashOnAMissWhileASmallCrewStaysAboard()
+    public void EnemyCannonsSplashOnAMissAndHitRoomsWhileASmallCrewStaysAboard()
     {
         var scene = Build();
         var sounds = new List<string>();
         Application.LogCallback listen = (text, trace, type) => sounds.Add(text);
         Application.logMessageReceived += listen;
-        for (int i = 0; i < 40 && !(ShipViewGameLogic.PlayerHealth < 1f && sounds.Any(t => t.Contains("'WaterSplash'"))); i++) {
-            Player.Step(60);
+        // Each shot's hit roll draws on the enemy's own unseeded dice, so its gunners' accuracy
+        // is set: first they all miss, then they all hit.
+        scene.enemyAI.accuracy = 0;
+        for (int i = 0; i < 40 && !sounds.Any(t => t.Contains("'WaterSplash'")); i++) {
+            Player.Step(30);
+        }
+        Assert.Contains(sounds, t => t.Contains("'WaterSplash'"));
+        Assert.Equal(1f, ShipViewGameLogic.PlayerHealth);
+        scene.enemyAI.accuracy = 1;
+        for (int i = 0; i < 60 && ShipViewGameLogic.PlayerHealth == 1f; i++) {
+            Player.Step(30);
         }
         Application.logMessageReceived -= listen;
         Assert.True(ShipViewGameLogic.PlayerHealth < 1f);
-        Assert.Contains(sounds, t => t.Contains("'WaterSplash'"));
         // Three hands, all kept to sail and shoot: this pirate never boards.
         Assert.Equal(3, scene.enemyAI.crewMembers.Count);
         Assert.Equal(0, scene.crew.GetNumberOfIntrudersOnBoard());

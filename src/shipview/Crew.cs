@@ -246,10 +246,11 @@ namespace shipview {
             // The count is read once; deaths found in this loop are only queued in markForDying,
             // so the lists stay unchanged until the loop ends.
             int count = this.allCrew.Count;
-            if (count == 0) {
+            // The dying are out of allCrew, so the last one's death still has to play out.
+            if (count == 0 && this.dying.Count == 0) {
                 return;
             }
-            if (Time.time >= this.nextMemberThinkTime) {
+            if (count > 0 && Time.time >= this.nextMemberThinkTime) {
                 // Think budget is spread across all actors: with 4 actors at thinkRate 2 the step
                 // is 1/(4*2) = 0.125 s, so one actor thinks every 0.125 s and each actor thinks
                 // twice per second. Advancing from the previous target time rather than from
