@@ -4,7 +4,6 @@ using shipview;
 using TButt;
 using TMPro;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using Xunit;
 
@@ -14,12 +13,6 @@ using Xunit;
 /// </summary>
 public class BattleEndTests : GameTest
 {
-    public override void Dispose()
-    {
-        GvrPointerInputModule.Pointer.CurrentRaycastResult = new RaycastResult();
-        base.Dispose();
-    }
-
     /// <summary>
     /// The ship view as a fresh voyage enters it, with the camera rig the pointer casts from and
     /// the ship definition among the resources, where the session reads the layout.
@@ -41,32 +34,6 @@ public class BattleEndTests : GameTest
         return scene;
     }
 
-    /// <summary>The loading screen and controller pointer that every VR scene holds; scene changes fade through it.</summary>
-    internal static void CommonScene()
-    {
-        var prefabs = new GameObject("CommonPrefabs");
-        prefabs.SetActive(false);
-        var pointer = ShipViewScene.Child(prefabs, "GvrControllerPointer");
-        ShipViewScene.Child(pointer, "Laser").AddComponent<GvrLaserPointer>();
-        pointer.AddComponent<GvrTrackedController>();
-        pointer.AddComponent<CommonSceneSetup.FakeArmModel>();
-        var setup = new GameObject("CommonSceneSetup");
-        setup.SetActive(false);
-        var text = ShipViewScene.Child(ShipViewScene.Child(ShipViewScene.Child(ShipViewScene.Child(setup, "VRSetup"), "LoadingScreen"), "Canvas"), "Text");
-        text.AddComponent<TextMeshProUGUI>();
-        text.AddComponent<EvbeDex.LocalizedText>();
-        setup.AddComponent<CommonSceneSetup>().controllerPointerPrefab = pointer;
-        setup.SetActive(true);
-        new GameObject("UiSounds").AddComponent<UiSounds>();
-    }
-
-    internal static void StepUntil(Func<bool> done, int maxFrames)
-    {
-        for (int i = 0; i < maxFrames && !done(); i++) {
-            Player.Step(1);
-        }
-    }
-
     static CrewMember Member(ShipViewScene.Built scene, string name)
     {
         return scene.crew.GetAllCrew().First(m => m.memberName == name);
@@ -83,38 +50,16 @@ public class BattleEndTests : GameTest
         return EvbeDex.Find.ChildByName(scene.logic.gameObject, "GUI/" + name);
     }
 
-    internal static void PointAt(GameObject target)
-    {
-        GvrPointerInputModule.Pointer.CurrentRaycastResult = new RaycastResult { gameObject = target, worldPosition = target.transform.position };
-        Player.Step(1);
-    }
-
-    internal static void Click()
-    {
-        TBDaydreamController.Press(TBAVRInputType.ClickButton);
-        Player.Step(1);
-        TBDaydreamController.Release(TBAVRInputType.ClickButton);
-        Player.Step(1);
-    }
-
-    static void Hold(int frames)
-    {
-        TBDaydreamController.Press(TBAVRInputType.ClickButton);
-        Player.Step(frames);
-        TBDaydreamController.Release(TBAVRInputType.ClickButton);
-        Player.Step(1);
-    }
-
     /// <summary>A totem prefab named as the ship looks it up ("Voodoo" + type), with its spell.</summary>
     internal static GameObject VoodooPrefab(ShipViewScene.Built scene, Inventory.VoodooType type, Type spell)
     {
-        var go = ShipViewScene.Child(scene.prefabHolder, "Voodoo" + type);
+        var go = Child(scene.prefabHolder, "Voodoo" + type);
         foreach (string name in new[] { "CannonActive", "CannonDestroyed1", "CannonDestroyed2", "DudeGraphicsHighlighted", "DudeGraphicsSelected", "UIOutOfCharges", "SpellActivated" }) {
-            ShipViewScene.Child(go, name);
+            Child(go, name);
         }
         ProgressMeter cooldown = null;
         foreach (string name in new[] { "GUIReloadCannonMeter", "GUICooldownMeter" }) {
-            var meter = ShipViewScene.Child(go, name);
+            var meter = Child(go, name);
             meter.AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null);
             cooldown = meter.AddComponent<ProgressMeter>();
         }
@@ -134,14 +79,14 @@ public class BattleEndTests : GameTest
 
     internal static GameObject KrakenPrefab(ShipViewScene.Built scene)
     {
-        var go = ShipViewScene.Child(scene.prefabHolder, "SeaMonster");
-        var animator = ShipViewScene.Child(go, "Model").AddComponent<Animator>();
+        var go = Child(scene.prefabHolder, "SeaMonster");
+        var animator = Child(go, "Model").AddComponent<Animator>();
         animator.runtimeAnimatorController = new RuntimeAnimatorController {
             animationClips = new[] { new AnimationClip { name = "Swim", length = 1 }, new AnimationClip { name = "Attack", length = 1 }, new AnimationClip { name = "Swim2", length = 1 } }
         };
         var monster = go.AddComponent<SeaMonster>();
         monster.animator = animator;
-        monster.seaMonsterShadowTransform = ShipViewScene.Child(go, "Shadow").transform;
+        monster.seaMonsterShadowTransform = Child(go, "Shadow").transform;
         return go;
     }
 
@@ -401,8 +346,8 @@ public class BattleEndTests : GameTest
         setup.crew[0].assignedRoom = 4;
         setup.crew[1].assignedRoom = 5;
         var scene = QuietBattle(setup);
-        var rain = ShipViewScene.Child(scene.prefabHolder, "Rain");
-        ShipViewScene.Child(rain, "Rain").AddComponent<ParticleSystem>();
+        var rain = Child(scene.prefabHolder, "Rain");
+        Child(rain, "Rain").AddComponent<ParticleSystem>();
         scene.prefabs.rain = rain;
         scene.settings.spellRainSaverDuration = 3;
         scene.settings.spellGasCloudGasDuration = 60;
@@ -499,7 +444,8 @@ public class BattleEndTests : GameTest
     public void OrloggSunkByTheKrakenEndsTheVoyage()
     {
         var scene = Build();
-        CommonScene();
+        // The loading screen and controller pointer that every VR scene holds; scene changes fade through it.
+        BuildCommonScene(withCamera: false);
         var encounter = GameData.session.EncounterQueue.Peek();
         encounter.encounterType = EncounterType.Orlogg;
 
@@ -521,7 +467,7 @@ public class BattleEndTests : GameTest
     public void SunkShipMaroonsThePlayerOnceAndReturnsToShipSelection()
     {
         var scene = Build();
-        CommonScene();
+        BuildCommonScene(withCamera: false);
         var cannon = EnemyCannon(0f);
         cannon.fromEnemyDamage = 100;
 
@@ -548,7 +494,7 @@ public class BattleEndTests : GameTest
         setup.crew.Add(new CrewMemberData { templateID = "powderMonkey", name = "Mate", assignedRoom = 5, health = 1f });
         var scene = QuietBattle(setup);
         var marooned = Popup(scene, "GuiMarooned").GetComponent<GuiPopup>();
-        marooned.description = ShipViewScene.Child(marooned.gameObject, "Text").AddComponent<TextMeshProUGUI>();
+        marooned.description = Child(marooned.gameObject, "Text").AddComponent<TextMeshProUGUI>();
 
         Member(scene, "Pow").ApplyDamage(2);
         Player.Step(60 * 2 + 10);

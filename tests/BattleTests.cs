@@ -33,11 +33,6 @@ public class BattleTests : GameTest
         Assert.Empty(scene.errors);
     }
 
-    public override void Dispose()
-    {
-        GvrPointerInputModule.Pointer.CurrentRaycastResult = new RaycastResult();
-        base.Dispose();
-    }
 
     /// <summary>The player's head (the rig centre), in front of the ship looking at it.</summary>
     static void AddRig()
@@ -62,9 +57,9 @@ public class BattleTests : GameTest
     static void Order(CrewMember member, int room)
     {
         PointAt(member);
-        Click();
+        Hold(2);
         PointAt(RoomCollider(room));
-        Click();
+        Hold(2);
     }
 
     [Fact]
@@ -79,13 +74,13 @@ public class BattleTests : GameTest
         // it orders nobody.
         PointAt(RoomCollider(4));
         Assert.False(scene.interaction.IsSelectingRoom());
-        Click();
+        Hold(2);
         Assert.Equal(new[] { 1, 0 }, new[] { cap.assignedRoom, pow.assignedRoom });
         PointAt(pow);
-        Click();
+        Hold(2);
         PointAt(RoomCollider(4));
         Assert.True(scene.interaction.IsSelectingRoom());
-        Click();
+        Hold(2);
         Assert.False(scene.interaction.IsSelectingRoom());
         Order(cap, 4);
         Assert.Equal(new[] { 4, 4 }, new[] { cap.assignedRoom, pow.assignedRoom });
@@ -139,7 +134,7 @@ public class BattleTests : GameTest
 
         // A click with the controller held level is no aim: nothing fires.
         float hp = scene.enemy.GetHealth();
-        Click();
+        Hold(2);
         Assert.Single(cannons, c => c.IsReadyToShoot());
 
         // Aimed eight units beyond the enemy, the ball falls in the water: no damage.
@@ -174,17 +169,9 @@ public class BattleTests : GameTest
         float t = Mathf.InverseLerp(scene.settings.enemyShipDistanceMin, scene.settings.enemyShipDistanceMax, distance + 0.1f);
         TBDaydreamController.SetRotation(Quaternion.Euler(40 + 40 * t, 0, 0));
         Player.Step(1);
-        Click();
+        Hold(2);
         // A ball flies about five seconds this far.
         Player.Step(300);
-    }
-
-    static void Click()
-    {
-        TBDaydreamController.Press(TBAVRInputType.ClickButton);
-        Player.Step(2);
-        TBDaydreamController.Release(TBAVRInputType.ClickButton);
-        Player.Step(1);
     }
 
     [Fact]

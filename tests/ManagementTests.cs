@@ -3,7 +3,6 @@ using System.Linq;
 using shipview;
 using TMPro;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
@@ -13,21 +12,6 @@ using Xunit;
 /// </summary>
 public class ManagementTests : GameTest
 {
-    public override void Dispose()
-    {
-        GvrPointerInputModule.Pointer.CurrentRaycastResult = new RaycastResult();
-        base.Dispose();
-    }
-
-    static GuiButton Button(GameObject parent, string name)
-    {
-        var go = ShipViewScene.Child(parent, name);
-        go.layer = LayerMask.NameToLayer("SelectableObject");
-        go.AddComponent<BoxCollider>();
-        go.AddComponent<Image>();
-        return go.AddComponent<GuiButton>();
-    }
-
     /// <summary>The equip picker as the scene's prefab holds it, in place of the blank one.</summary>
     static GuiManagementView EquipPicker(ShipViewScene.Built scene)
     {
@@ -39,21 +23,21 @@ public class ManagementTests : GameTest
         view.icons = go.AddComponent<GuiIconsLookupTable>();
         view.leftTabUnselected = Button(go, "LeftTab");
         view.rightTabUnselected = Button(go, "RightTab");
-        view.leftTabSelected = ShipViewScene.Child(go, "LeftTabSelected");
-        view.rightTabSelected = ShipViewScene.Child(go, "RightTabSelected");
-        view.heading = ShipViewScene.Child(go, "Heading").AddComponent<TextMeshProUGUI>();
-        view.noItemsText = ShipViewScene.Child(go, "NoItems").AddComponent<TextMeshProUGUI>();
-        view.backgroundScaler = ShipViewScene.Child(go, "Background").AddComponent<RectTransform>();
+        view.leftTabSelected = Child(go, "LeftTabSelected");
+        view.rightTabSelected = Child(go, "RightTabSelected");
+        view.heading = Child(go, "Heading").AddComponent<TextMeshProUGUI>();
+        view.noItemsText = Child(go, "NoItems").AddComponent<TextMeshProUGUI>();
+        view.backgroundScaler = Child(go, "Background").AddComponent<RectTransform>();
         view.leftTabUnselected.transform.localPosition = new Vector3(-3, 6, 0);
         view.rightTabUnselected.transform.localPosition = new Vector3(3, 6, 0);
-        var items = ShipViewScene.Child(go, "Items");
+        var items = Child(go, "Items");
         items.transform.localPosition = new Vector3(0, 3, 0);
-        var item = ShipViewScene.Child(items, "ItemButton0");
+        var item = Child(items, "ItemButton0");
         item.layer = LayerMask.NameToLayer("SelectableObject");
         item.AddComponent<BoxCollider>();
-        var icon = ShipViewScene.Child(item, "Item").AddComponent<Image>();
-        ShipViewScene.Child(ShipViewScene.Child(item, "Count"), "Text").AddComponent<TextMeshProUGUI>();
-        ShipViewScene.Child(item, "Selected");
+        var icon = Child(item, "Item").AddComponent<Image>();
+        Child(Child(item, "Count"), "Text").AddComponent<TextMeshProUGUI>();
+        Child(item, "Selected");
         view.itemButton0 = item.AddComponent<GuiButton>();
         view.itemButton0.buttonBackground = icon;
         // As Ship.Create leaves its copy: awake, then hidden until a cog opens it.
@@ -86,8 +70,8 @@ public class ManagementTests : GameTest
         var picker = EquipPicker(scene);
         GameData.session.ChangeInventoryAmount(Inventory.CannonType.Fire_E_Fire, 2);
 
-        BattleEndTests.PointAt(Cog(scene, 0));
-        BattleEndTests.Click();
+        PointAt(Cog(scene, 0));
+        Click();
 
         Assert.True(picker.gameObject.activeSelf);
         Assert.True(picker.IsOnCannonTab());
@@ -96,12 +80,12 @@ public class ManagementTests : GameTest
         var items = ShownItems(picker);
         Assert.Equal(2, items.Length);
         Assert.Single(items, b => !b.GetButtonIsEnabled());
-        BattleEndTests.PointAt(items.Single(b => !b.GetButtonIsEnabled()).gameObject);
-        BattleEndTests.Click();
+        PointAt(items.Single(b => !b.GetButtonIsEnabled()).gameObject);
+        Click();
         Assert.Equal(Inventory.CannonType.Regular_E_Regular, scene.ship.rooms[0].settings.cannonType);
 
-        BattleEndTests.PointAt(items.Single(b => b.GetButtonIsEnabled()).gameObject);
-        BattleEndTests.Click();
+        PointAt(items.Single(b => b.GetButtonIsEnabled()).gameObject);
+        Click();
 
         Assert.Equal(Inventory.CannonType.Fire_E_Fire, scene.ship.rooms[0].settings.cannonType);
         Assert.Equal(1, GameData.session.GetInventoryAmount(Inventory.CannonType.Fire_E_Fire));
@@ -120,14 +104,14 @@ public class ManagementTests : GameTest
         scene.prefabs.voodooPrefabs = new[] { BattleEndTests.VoodooPrefab(scene, Inventory.VoodooType.SpawnSeaMonster, typeof(SpellSpawnSeaMonster)) };
         GameData.session.ChangeInventoryAmount(Inventory.VoodooType.SpawnSeaMonster, 1);
 
-        BattleEndTests.PointAt(Cog(scene, 0));
-        BattleEndTests.Click();
-        BattleEndTests.PointAt(picker.leftTabUnselected.gameObject);
-        BattleEndTests.Click();
+        PointAt(Cog(scene, 0));
+        Click();
+        PointAt(picker.leftTabUnselected.gameObject);
+        Click();
         Assert.False(picker.IsOnCannonTab());
         Assert.Equal("Voodoo", picker.heading.text);
-        BattleEndTests.PointAt(ShownItems(picker).Single().gameObject);
-        BattleEndTests.Click();
+        PointAt(ShownItems(picker).Single().gameObject);
+        Click();
 
         Assert.Equal(RoomType.Voodoo, scene.ship.rooms[0].settings.type);
         Assert.Single(scene.ship.rooms[0].stations.OfType<VoodooStation>());
@@ -141,23 +125,23 @@ public class ManagementTests : GameTest
     public void CabinButtonAppearsAfterTheWinAndLeavesForTheCabin()
     {
         var scene = BattleEndTests.QuietBattle();
-        BattleEndTests.CommonScene();
+        BuildCommonScene(withCamera: false);
         var go = new GameObject("CaptainsCabinButton");
         var group = go.AddComponent<CanvasGroup>();
-        var back = ShipViewScene.Child(go, "BackButton").AddComponent<Button>();
+        var back = Child(go, "BackButton").AddComponent<Button>();
         go.AddComponent<CaptainsCabinButton>();
         scene.ship.CannonballDestroyRoom(3);
         Assert.False(go.activeSelf);
 
         scene.enemy.ApplyDamage(scene.enemy.GetHealth(), false);
-        BattleEndTests.StepUntil(() => ShipViewMode.IsInManagement(), 60 * 9);
+        StepUntil(() => ShipViewMode.IsInManagement(), 60 * 9);
         Assert.True(go.activeSelf);
         Player.Step(100);
         Assert.Equal(1f, group.alpha);
 
         // The click the pointer's event system sends to the button.
         back.onClick.Invoke();
-        BattleEndTests.StepUntil(() => SceneManager.GetActiveScene().name == "CaptainsCabin", 120);
+        StepUntil(() => SceneManager.GetActiveScene().name == "CaptainsCabin", 120);
         Assert.Equal("CaptainsCabin", SceneManager.GetActiveScene().name);
         var broken = new List<int>();
         GameData.session.GetBrokenRooms(broken);

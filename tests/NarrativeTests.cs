@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using narrative.engine;
-using TButt;
 using TetraUi;
 using TMPro;
 using UnityEngine;
@@ -14,25 +13,14 @@ using Xunit;
 /// </summary>
 public class NarrativeTests : GameTest
 {
-    private readonly List<string> log = new List<string>();
+    private readonly List<string> log;
     private NarrativeEnginePlayer player;
     private NarrativeEnginePlayerData data;
     private readonly Dictionary<string, SpeechPlayback> crew = new Dictionary<string, SpeechPlayback>();
 
     public NarrativeTests()
     {
-        Application.logMessageReceived += OnLog;
-    }
-
-    public override void Dispose()
-    {
-        Application.logMessageReceived -= OnLog;
-        base.Dispose();
-    }
-
-    private void OnLog(string message, string stackTrace, LogType type)
-    {
-        log.Add(type + ": " + message);
+        log = RecordLog();
     }
 
     private static NarrativeEngineData Narrative(string id)
@@ -258,13 +246,6 @@ public class NarrativeTests : GameTest
         Assert.Equal("Crew_BigBob_Idle", player.CurrentNarrative.id);
     }
 
-    private static GameObject Child(GameObject parent, string name)
-    {
-        var go = new GameObject(name);
-        go.transform.SetParent(parent.transform);
-        return go;
-    }
-
     private static GameObject ButtonHolder(GameObject parent, string name)
     {
         var holder = Child(parent, name);
@@ -361,13 +342,5 @@ public class NarrativeTests : GameTest
         Seconds(0.5f);
         Assert.Contains(log, l => l.StartsWith("Error") && l.Contains("couldnt find handler 'NoDialog'"));
         Assert.Contains("KregarGlanceAtPlayerOneOff", crew["Kregar"].animator.triggers);
-    }
-
-    private static void Click()
-    {
-        TBDaydreamController.Press(TBAVRInputType.ClickButton);
-        Player.Step();
-        TBDaydreamController.Release(TBAVRInputType.ClickButton);
-        Player.Step();
     }
 }

@@ -3,27 +3,10 @@ using shipview;
 using TButt;
 using TMPro;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using Xunit;
 
 public class PointerTests : GameTest
 {
-    public override void Dispose()
-    {
-        GvrPointerInputModule.Pointer.CurrentRaycastResult = new RaycastResult();
-        base.Dispose();
-    }
-
-    static GameObject Child(GameObject parent, string path)
-    {
-        foreach (string name in path.Split('/')) {
-            var child = new GameObject(name);
-            child.transform.SetParent(parent.transform, false);
-            parent = child;
-        }
-        return parent;
-    }
-
     /// <summary>
     /// The camera and rig the second ray starts from (at the origin, looking along z), and the
     /// scene's ObjectInteraction host on the pointer raycaster.
@@ -54,23 +37,6 @@ public class PointerTests : GameTest
         io.onClicked = () => heard.Add(name + " click");
         io.setHoverState = h => heard.Add(name + (h ? " hover" : " unhover"));
         return io;
-    }
-
-    /// <summary>What the VR pointer reports it is on (its hit point is the object's centre), then a frame; null is nothing.</summary>
-    static void PointAt(GameObject target)
-    {
-        GvrPointerInputModule.Pointer.CurrentRaycastResult = target == null
-            ? new RaycastResult()
-            : new RaycastResult { gameObject = target, worldPosition = target.transform.position };
-        Player.Step(1);
-    }
-
-    static void Click()
-    {
-        TBDaydreamController.Press(TBAVRInputType.ClickButton);
-        Player.Step(1);
-        TBDaydreamController.Release(TBAVRInputType.ClickButton);
-        Player.Step(1);
     }
 
     [Fact]

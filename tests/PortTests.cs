@@ -5,39 +5,25 @@ using System.Reflection;
 using EvbeDex;
 using GameParameters;
 using narrative.engine;
-using TButt;
 using TMPro;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
 public class PortTests : GameTest
 {
-    readonly List<string> log = new List<string>();
+    readonly List<string> log;
 
     public PortTests()
     {
-        Application.logMessageReceived += Record;
+        log = RecordLog();
     }
 
     public override void Dispose()
     {
-        Application.logMessageReceived -= Record;
-        GvrPointerInputModule.Pointer.CurrentRaycastResult = new RaycastResult();
         SetTracker(null);
         base.Dispose();
-    }
-
-    void Record(string text, string trace, LogType type)
-    {
-        log.Add(type + ": " + text);
-    }
-
-    static void SetTracker(Tracking.Tracker tracker)
-    {
-        typeof(Tracking).GetField("tracker", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, tracker);
     }
 
     /// <summary>Keeps every submitted event with its parameters.</summary>
@@ -266,17 +252,6 @@ public class PortTests : GameTest
         recruitment.narrativeShopKeeperHireCrew = Narrative("narrativeShopKeeperHireCrew");
         board.SetActive(true);
         return recruitment;
-    }
-
-    /// <summary>The VR pointer on the object (its hit point is the object's centre), then a click.</summary>
-    static void Click(GameObject target)
-    {
-        GvrPointerInputModule.Pointer.CurrentRaycastResult = new RaycastResult { gameObject = target, worldPosition = target.transform.position };
-        Player.Step(1);
-        TBDaydreamController.Press(TBAVRInputType.ClickButton);
-        Player.Step(1);
-        TBDaydreamController.Release(TBAVRInputType.ClickButton);
-        Player.Step(1);
     }
 
     static void ClickSlot(int slot)

@@ -40,24 +40,9 @@ public class ProgressTests : GameTest
         return new GameDataSession();
     }
 
-    private static GameObject Child(GameObject parent, string name)
-    {
-        var child = new GameObject(name);
-        child.transform.SetParent(parent.transform);
-        return child;
-    }
-
     private static TextMeshProUGUI Text(GameObject parent, string name)
     {
         return Child(parent, name).AddComponent<TextMeshProUGUI>();
-    }
-
-    private static void Click()
-    {
-        TBDaydreamController.Press(TBAVRInputType.ClickButton);
-        Player.Step(1);
-        TBDaydreamController.Release(TBAVRInputType.ClickButton);
-        Player.Step(1);
     }
 
     // What a scene holds for CommonSceneSetup: a main camera, the controller pointer prefab and the
@@ -218,14 +203,6 @@ public class ProgressTests : GameTest
         }
         root.SetActive(true);
         return scene;
-    }
-
-    // The player points the controller at an object: the pointer reports it, and the next frame
-    // sees it.
-    private static void PointAt(GameObject target)
-    {
-        GvrPointerInputModule.Pointer.CurrentRaycastResult = new UnityEngine.EventSystems.RaycastResult { gameObject = target, worldPosition = target.transform.position };
-        Player.Step(1);
     }
 
     private static bool Active(GameObject lined, string child)

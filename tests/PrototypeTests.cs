@@ -132,7 +132,7 @@ public class PrototypeTests : GameTest
     {
         Hoard hoard = BuildHoard();
         Assert.False(hoard.runner.gameObject.activeSelf);
-        StepUntil(() => hoard.runner.enemyIsActive, 10 * 60);
+        Assert.True(StepUntil(() => hoard.runner.enemyIsActive, 10 * 60));
         Assert.True(hoard.thrower.gameObject.activeSelf);
 
         // A slow touch is not a slash; a swing knocks the runner down.
@@ -145,7 +145,7 @@ public class PrototypeTests : GameTest
         Assert.False(hips.GetComponent<Rigidbody>().isKinematic);
 
         // The thrower's bottle, struck by the sword while in flight, is deflected.
-        StepUntil(() => hoard.thrower.bottle.activeSelf, 8 * 60);
+        Assert.True(StepUntil(() => hoard.thrower.bottle.activeSelf, 8 * 60));
         Player.Step(40);
         GameObject thrown = hoard.thrower.throwingObject.transform.GetChild(0).gameObject;
         thrown.SendMessage("OnTriggerEnter", hoard.sword.playerSwordTrigger.GetComponent<Collider>());
@@ -243,7 +243,7 @@ public class PrototypeTests : GameTest
         FencingLogic logic = fencing.logic;
         for (int parry = 0; parry < 3; parry++)
         {
-            StepUntil(() => logic.parryActive.activeSelf, 120);
+            Assert.True(StepUntil(() => logic.parryActive.activeSelf, 120));
             GameObject zone = new[] { logic.parryA, logic.parryB, logic.parryD }.Single(z => z.activeSelf);
             // A slow touch of the zone is no parry.
             fencing.sword.SendMessage("OnTriggerEnter", zone.GetComponent<Collider>());
@@ -355,15 +355,15 @@ public class PrototypeTests : GameTest
         Player.Step(40);
         Assert.True(throwers[0].gameObject.activeSelf);
         Assert.False(throwers[1].gameObject.activeSelf);
-        StepUntil(() => throwers[0].anim.triggers.Contains("Throw"), 8 * 60);
+        Assert.True(StepUntil(() => throwers[0].anim.triggers.Contains("Throw"), 8 * 60));
         Player.Step(75);
         GameObject thrown = throwers[0].throwingObject.transform.GetChild(0).gameObject;
         thrown.SendMessage("OnTriggerEnter", sword.playerSwordTrigger.GetComponent<Collider>());
         Assert.True(throwers[0].sparkHit.activeSelf);
 
         // The enemy runs up from its lane and stops short of the player, then attacks.
-        StepUntil(() => enemy.enemyIsActive, 4 * 60);
-        StepUntil(() => enemyObject.GetComponent<Animator>().triggers.Any(t => t.StartsWith("Attack")), 10 * 60);
+        Assert.True(StepUntil(() => enemy.enemyIsActive, 4 * 60));
+        Assert.True(StepUntil(() => enemyObject.GetComponent<Animator>().triggers.Any(t => t.StartsWith("Attack")), 10 * 60));
         Assert.InRange(enemyObject.transform.position.magnitude, 0.1f, 1.9f);
 
         TBDaydreamController.Press(TBAVRInputType.ClickButton);

@@ -6,6 +6,7 @@ using shipview;
 using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using static GameTest;
 
 /// <summary>
 /// Builds the ship view scene as the engine would load it: one root object holding SceneBuilder,
@@ -236,13 +237,6 @@ public static class ShipViewScene
             }
             Destroy(gameObject);
         }
-    }
-
-    public static GameObject Child(GameObject parent, string name)
-    {
-        var go = new GameObject(name);
-        go.transform.SetParent(parent.transform, false);
-        return go;
     }
 
     static GameObject Meter(GameObject parent, string name)

@@ -4,55 +4,16 @@ using encounters4;
 using swordFight;
 using TButt;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 using Xunit;
 
 public class SwordTests : GameTest
 {
-    private readonly List<string> log = new List<string>();
+    private readonly List<string> log;
 
     public SwordTests()
     {
-        Application.logMessageReceived += OnLog;
-    }
-
-    public override void Dispose()
-    {
-        Application.logMessageReceived -= OnLog;
-        base.Dispose();
-    }
-
-    private void OnLog(string condition, string stackTrace, LogType type)
-    {
-        log.Add(type + ": " + condition);
-    }
-
-    // Creates the named path of children under parent (or a root) and answers the last one.
-    internal static GameObject Child(GameObject parent, string path)
-    {
-        GameObject current = parent;
-        foreach (string name in path.Split('/'))
-        {
-            Transform found = null;
-            for (int i = 0; current != null && i < current.transform.childCount; i++)
-            {
-                if (current.transform.GetChild(i).name == name) found = current.transform.GetChild(i);
-            }
-            if (found != null)
-            {
-                current = found.gameObject;
-                continue;
-            }
-            GameObject next = new GameObject(name);
-            if (current != null)
-            {
-                next.transform.SetParent(current.transform, false);
-            }
-            current = next;
-        }
-        return current;
+        log = RecordLog();
     }
 
     internal static GameObject Body(GameObject parent, string path)
@@ -63,31 +24,6 @@ public class SwordTests : GameTest
         return go;
     }
 
-    // The scene's camera, controller pointer and loading screen, as every VR scene holds them.
-    internal static CommonSceneSetup BuildCommonScene()
-    {
-        GameObject camera = new GameObject("Main Camera");
-        camera.tag = "MainCamera";
-        camera.AddComponent<Camera>();
-
-        GameObject prefabs = new GameObject("Prefabs");
-        prefabs.SetActive(false);
-        GameObject pointer = Child(prefabs, "GvrControllerPointer");
-        Child(pointer, "Laser").AddComponent<GvrLaserPointer>();
-        Child(pointer, "ControllerVisual");
-        pointer.AddComponent<GvrTrackedController>();
-        pointer.AddComponent<CommonSceneSetup.FakeArmModel>();
-
-        GameObject setup = new GameObject("CommonSceneSetup");
-        setup.SetActive(false);
-        Child(setup, "VRSetup/LoadingScreen/Canvas/Text").AddComponent<EvbeDex.LocalizedText>();
-        CommonSceneSetup common = setup.AddComponent<CommonSceneSetup>();
-        common.controllerPointerPrefab = pointer;
-        setup.SetActive(true);
-        new GameObject("UiSounds").AddComponent<UiSounds>();
-        return common;
-    }
-
     // A popup with a button that the pointer can hit.
     private static GuiPopup Popup(GameObject parent, string name)
     {
@@ -96,24 +32,8 @@ public class SwordTests : GameTest
         GuiPopup popup = go.AddComponent<GuiPopup>();
         popup.guiController = go.GetComponent<TetraUi.GuiController>();
         popup.description = Child(go, "Text").AddComponent<TMPro.TextMeshProUGUI>();
-        GameObject button = Child(go, "Button");
-        button.layer = LayerMask.NameToLayer("SelectableObject");
-        button.AddComponent<BoxCollider>();
-        button.AddComponent<Image>();
-        popup.button = button.AddComponent<GuiButton>();
+        popup.button = Button(go, "Button");
         return popup;
-    }
-
-    // Points the controller at the object, clicks and lets go, as the player does.
-    internal static void Click(GameObject target)
-    {
-        GvrPointerInputModule.Pointer.CurrentRaycastResult = new RaycastResult { gameObject = target, worldPosition = target.transform.position };
-        Player.Step(1);
-        TBDaydreamController.Press(TBAVRInputType.ClickButton);
-        Player.Step(1);
-        TBDaydreamController.Release(TBAVRInputType.ClickButton);
-        GvrPointerInputModule.Pointer.CurrentRaycastResult = new RaycastResult();
-        Player.Step(1);
     }
 
     private class Fight
@@ -230,16 +150,6 @@ public class SwordTests : GameTest
         part.SendMessage("OnCollisionEnter", new Collision(sword, new ContactPoint(part.transform.position, sword)));
     }
 
-
-    internal static void StepUntil(System.Func<bool> done, int maxFrames)
-    {
-        for (int i = 0; i < maxFrames && !done(); i++)
-        {
-            Player.Step(1);
-        }
-        Assert.True(done());
-    }
-
     // Lives left, as the board shows them: one uncrossed mark each.
     private static int Lives(Fight fight)
     {
@@ -300,7 +210,7 @@ public class SwordTests : GameTest
 
         Player.Step(15);
         Assert.Equal(4, Lives(fight));
-        StepUntil(() => fight.gui.endScreen.gameObject.activeSelf, 300);
+        Assert.True(StepUntil(() => fight.gui.endScreen.gameObject.activeSelf, 300));
         Assert.Equal(0, Lives(fight));
         Assert.Equal("You were defeated!", fight.gui.endScreen.description.text);
         Assert.Equal(SwordFightOutcome.PlayerDefeatLevel0, encounter.swordFightOutcome);
@@ -355,11 +265,11 @@ public class SwordTests : GameTest
         Fight fight = BuildSwordFight(wave);
         Click(fight.gui.startScreen.button.gameObject);
 
-        StepUntil(() => Spawned(HittableObject.HittableType.Bottle).Any(), 400);
+        Assert.True(StepUntil(() => Spawned(HittableObject.HittableType.Bottle).Any(), 400));
         Assert.Contains(log, l => l.Contains("'SwordSwish'"));
-        StepUntil(() => Lives(fight) == 4, 200);
+        Assert.True(StepUntil(() => Lives(fight) == 4, 200));
 
-        StepUntil(() => Spawned(HittableObject.HittableType.Bottle).Any(), 400);
+        Assert.True(StepUntil(() => Spawned(HittableObject.HittableType.Bottle).Any(), 400));
         HittableObject bottle = Spawned(HittableObject.HittableType.Bottle).Single();
         Player.Step(90);
         SwordHits(fight, bottle);
@@ -395,7 +305,7 @@ public class SwordTests : GameTest
         Assert.Equal(2, log.Count(l => l.Contains("explosion hit runner, stacked: True")));
         Assert.Equal(3, Spawned(HittableObject.HittableType.StackedBarrel).Count());
 
-        StepUntil(() => fight.gui.endScreen.gameObject.activeSelf, 16 * 60);
+        Assert.True(StepUntil(() => fight.gui.endScreen.gameObject.activeSelf, 16 * 60));
         Assert.Equal("Great swordsmanship!", fight.gui.endScreen.description.text);
         Assert.Equal(SwordFightOutcome.PlayerVictoryLevel2, encounter.swordFightOutcome);
     }
@@ -456,12 +366,6 @@ public class SwordTests : GameTest
         island.logic.startPosition = Child(root, "Start").transform;
         Player.Step(1);
         return island;
-    }
-
-    private static void PointAt(GameObject target)
-    {
-        GvrPointerInputModule.Pointer.CurrentRaycastResult = new RaycastResult { gameObject = target, worldPosition = target.transform.position };
-        Player.Step(1);
     }
 
     [Fact]

@@ -70,32 +70,21 @@ public class TrackingTests : GameTest
         }
     }
 
-    readonly List<string> log = new List<string>();
+    readonly List<string> log;
     Listener listener;
 
     public TrackingTests()
     {
-        SetRegisteredTracker(null);
-        Application.logMessageReceived += Record;
+        // The registered tracker is process-wide; each test starts with none, as a fresh program does.
+        SetTracker(null);
+        log = RecordLog();
     }
 
     public override void Dispose()
     {
-        Application.logMessageReceived -= Record;
-        SetRegisteredTracker(null);
+        SetTracker(null);
         listener?.Dispose();
         base.Dispose();
-    }
-
-    void Record(string text, string trace, LogType type)
-    {
-        log.Add(type + ": " + text);
-    }
-
-    // The registered tracker is process-wide; each test starts with none, as a fresh program does.
-    static void SetRegisteredTracker(Tracking.Tracker tracker)
-    {
-        typeof(Tracking).GetField("tracker", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, tracker);
     }
 
     /// <summary>A listener on 127.0.0.1 and HTTPTracking as the scene holds it, pointed at the listener.</summary>
@@ -258,50 +247,18 @@ public class TrackingTests : GameTest
 
 public class DebugAidTests : GameTest
 {
-    readonly List<string> log = new List<string>();
+    readonly List<string> log;
 
     public DebugAidTests()
     {
-        Application.logMessageReceived += Record;
+        log = RecordLog();
     }
 
     public override void Dispose()
     {
-        Application.logMessageReceived -= Record;
         // A scene change left unfinished keeps the controller locked for whoever runs next.
         TButt.TBDaydreamController.disableInteractions = false;
         base.Dispose();
-    }
-
-    void Record(string text, string trace, LogType type)
-    {
-        log.Add(type + ": " + text);
-    }
-
-    static GameObject Child(GameObject parent, string name)
-    {
-        var child = new GameObject(name);
-        child.transform.SetParent(parent.transform, false);
-        return child;
-    }
-
-    /// <summary>The camera, controller pointer and loading screen that every VR scene holds.</summary>
-    static void BuildCommonScene()
-    {
-        var camera = new GameObject("Main Camera");
-        camera.tag = "MainCamera";
-        camera.AddComponent<Camera>();
-        var prefabs = new GameObject("Prefabs");
-        prefabs.SetActive(false);
-        GameObject pointer = Child(prefabs, "GvrControllerPointer");
-        Child(pointer, "Laser").AddComponent<GvrLaserPointer>();
-        pointer.AddComponent<GvrTrackedController>();
-        pointer.AddComponent<CommonSceneSetup.FakeArmModel>();
-        var setup = new GameObject("CommonSceneSetup");
-        setup.SetActive(false);
-        Child(Child(Child(Child(setup, "VRSetup"), "LoadingScreen"), "Canvas"), "Text").AddComponent<LocalizedText>();
-        setup.AddComponent<CommonSceneSetup>().controllerPointerPrefab = pointer;
-        setup.SetActive(true);
     }
 
     static string ScenePath
@@ -354,7 +311,7 @@ public class DebugAidTests : GameTest
     {
         UnityEngine.SceneManagement.SceneManager.LoadScene(TetraScenes.CaptainsCabin);
         ShipViewMode.ChangeMode(ShipViewMode.Mode.Management);
-        BuildCommonScene();
+        BuildCommonScene(withUiSounds: false);
         new GameObject("Debug").AddComponent<FiveTouchToGoToShipView>();
         Player.Step(60);
 

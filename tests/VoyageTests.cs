@@ -5,14 +5,13 @@ using encounters4;
 using GameParameters;
 using TButt;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
 public class VoyageTests : GameTest
 {
-    private readonly List<string> log = new List<string>();
+    private readonly List<string> log;
 
     // Each map prefab's points hash as map hash + 1..6, in this order.
     private static readonly string[] PointNames = { "Entry", "Water", "Open", "Island", "Exit", "Water2" };
@@ -24,21 +23,10 @@ public class VoyageTests : GameTest
 
     public VoyageTests()
     {
-        Application.logMessageReceived += OnLog;
+        log = RecordLog();
         GameData.session.ResetPersistentData();
         GameData.session.OnFinishedTutorial();
         NewVoyage();
-    }
-
-    public override void Dispose()
-    {
-        Application.logMessageReceived -= OnLog;
-        base.Dispose();
-    }
-
-    private void OnLog(string condition, string stackTrace, LogType type)
-    {
-        log.Add(type + ": " + condition);
     }
 
     private static GameDataSession Session
@@ -57,42 +45,6 @@ public class VoyageTests : GameTest
         GameData.ResetPlaythrough(PlaythroughResetState.Reset);
         Session.PlayerShipId = TetraPlayerShipId.Wreck;
         Session.InitPlaythroughData();
-    }
-
-    private static GameObject Child(GameObject parent, string path)
-    {
-        GameObject current = parent;
-        foreach (string name in path.Split('/'))
-        {
-            GameObject next = null;
-            for (int i = 0; current != null && i < current.transform.childCount; i++)
-            {
-                if (current.transform.GetChild(i).name == name)
-                {
-                    next = current.transform.GetChild(i).gameObject;
-                }
-            }
-            if (next == null)
-            {
-                next = new GameObject(name);
-                if (current != null)
-                {
-                    next.transform.SetParent(current.transform, false);
-                }
-            }
-            current = next;
-        }
-        return current;
-    }
-
-    private static GameObject Button(GameObject parent, string name)
-    {
-        GameObject button = Child(parent, name);
-        button.layer = LayerMask.NameToLayer("SelectableObject");
-        button.AddComponent<BoxCollider>().size = new Vector3(10, 10, 1);
-        button.AddComponent<Image>();
-        button.AddComponent<GuiButton>();
-        return button;
     }
 
     // A map prefab: entry, open water (None), two water points, an island and the exit. Water2
@@ -142,15 +94,9 @@ public class VoyageTests : GameTest
     // sickness popup, and the cabin with its sea chart. Art is blank placeholders.
     private void Cabin()
     {
-        GameObject camera = new GameObject("Main Camera");
-        camera.tag = "MainCamera";
-        camera.AddComponent<Camera>();
+        BuildCommonScene();
         GameObject prefabs = new GameObject("Prefabs");
         prefabs.SetActive(false);
-        GameObject pointer = Child(prefabs, "GvrControllerPointer");
-        Child(pointer, "Laser").AddComponent<GvrLaserPointer>();
-        pointer.AddComponent<GvrTrackedController>();
-        pointer.AddComponent<CommonSceneSetup.FakeArmModel>();
         foreach (ShipTable.ShipTableEntry ship in ShipTable.ships)
         {
             Resources.Provide(ship.displayModelMap, Child(prefabs, "Ship" + ship.shipType));
@@ -161,15 +107,6 @@ public class VoyageTests : GameTest
         }
         Resources.Provide(GameData.PlayerShips[Session.PlayerShipId].prefabNameMap, Child(prefabs, "PlayerShip"));
         Resources.Provide("UIFoodIcon", Child(prefabs, "UIFoodIcon"));
-
-        GameObject setup = new GameObject("CommonSceneSetup");
-        setup.SetActive(false);
-        GameObject loadingText = Child(setup, "VRSetup/LoadingScreen/Canvas/Text");
-        loadingText.AddComponent<TMPro.TextMeshProUGUI>();
-        loadingText.AddComponent<EvbeDex.LocalizedText>();
-        setup.AddComponent<CommonSceneSetup>().controllerPointerPrefab = pointer;
-        setup.SetActive(true);
-        new GameObject("UiSounds").AddComponent<UiSounds>();
         new GameObject("CaptainsCabinSounds").AddComponent<captainscabin.CaptainsCabinSounds>();
 
         LineDefinitions lines = new GameObject("LineDefinitions").AddComponent<LineDefinitions>();
@@ -210,7 +147,7 @@ public class VoyageTests : GameTest
         GameObject[] holders = { Child(panel, "Bottom"), Child(panel, "Left"), Child(panel, "Right") };
         for (int i = 0; i < holders.Length; i++)
         {
-            Child(Button(holders[i], "Button"), "ButtonIcon").AddComponent<Image>();
+            Child(Button(holders[i], "Button", new Vector3(10, 10, 1)).gameObject, "ButtonIcon").AddComponent<Image>();
             Child(holders[i], "Description/Text").AddComponent<TMPro.TextMeshProUGUI>();
         }
         holders[1].transform.localPosition = new Vector3(-40, 0, 0);
@@ -227,7 +164,7 @@ public class VoyageTests : GameTest
         sicknessPopup = popup.AddComponent<GuiPopup>();
         sicknessPopup.guiController = popup.AddComponent<TetraUi.GuiController>();
         sicknessPopup.description = Child(popup, "Text").AddComponent<TMPro.TextMeshProUGUI>();
-        sicknessPopup.button = Button(popup, "Button").GetComponent<GuiButton>();
+        sicknessPopup.button = Button(popup, "Button", new Vector3(10, 10, 1));
 
         TetraMapGeneratorSettings settings = new GameObject("MapSettings").AddComponent<TetraMapGeneratorSettings>();
         settings.poiPrefabQuestionMark = Child(prefabs, "QuestionMark");
@@ -256,15 +193,6 @@ public class VoyageTests : GameTest
         return Session.MapState.currentHash + 1 + (uint)Array.IndexOf(PointNames, name);
     }
 
-    private static bool StepUntil(Func<bool> done, int maxFrames = 900)
-    {
-        for (int i = 0; i < maxFrames && !done(); i++)
-        {
-            Player.Step(1);
-        }
-        return done();
-    }
-
     // Points the controller at a point of the sea chart and clicks, as the player does.
     private void ClickNavPoint(string name)
     {
@@ -288,17 +216,6 @@ public class VoyageTests : GameTest
         ClickNavPoint(name);
         Assert.True(StepUntil(() => Session.MapState.currentNavPointHash == target || Session.MapState.currentHash != map), "did not reach " + name);
         Player.Step(2);
-    }
-
-    private static void Click(GameObject target)
-    {
-        GvrPointerInputModule.Pointer.CurrentRaycastResult = new RaycastResult { gameObject = target, worldPosition = target.transform.position };
-        Player.Step(1);
-        TBDaydreamController.Press(TBAVRInputType.ClickButton);
-        Player.Step(1);
-        TBDaydreamController.Release(TBAVRInputType.ClickButton);
-        GvrPointerInputModule.Pointer.CurrentRaycastResult = new RaycastResult();
-        Player.Step(1);
     }
 
     private static string Text(GameObject parent, string path)
