@@ -581,4 +581,167 @@ public class PrototypeTests : GameTest
         Player.Step(125);
         Assert.True(second == null);
     }
+
+    [Fact]
+    public void PhysicsSwordIsPulledToTheControllerTheShortWayRoundAndTheAKeySnapsItBack()
+    {
+        BuildCommonScene();
+        GameObject swordObject = new GameObject("PlayerSword");
+        swordObject.SetActive(false);
+        PlayerSword sword = swordObject.AddComponent<PlayerSword>();
+        sword.sword = Child(swordObject, "Sword").transform;
+        sword.swordRB = Body(swordObject, "Sword/Body").GetComponent<Rigidbody>();
+        Body(swordObject, "PlayerSwordCollider").AddComponent<ColliderCollisionEvent>();
+        swordObject.SetActive(true);
+        Player.Step(1);
+
+        // The gap closes in one physics step; three quarters of a turn is pulled back a quarter.
+        Transform controller = ControllerTransform.Instance.transform;
+        controller.position += new Vector3(0, 0, 1);
+        controller.rotation = Quaternion.Euler(0, 270, 0);
+        Player.Step(1);
+        Assert.Equal(60f, sword.swordRB.velocity.z, 3);
+        Assert.Equal(-10f, sword.swordRB.angularVelocity.y, 3);
+
+        Tap(KeyCode.A);
+        Assert.Equal(Vector3.zero, sword.swordRB.velocity);
+        Assert.Equal(Vector3.zero, sword.swordRB.angularVelocity);
+    }
+
+    [Fact]
+    public void SwordTestTwoShowsSparksOnTheBladeAndBloodOnTheBodyOnlyForAFreshSwing()
+    {
+        BuildCommonScene();
+        GameObject enemyObject = new GameObject("SwordEnemy");
+        enemyObject.SetActive(false);
+        enemyObject.AddComponent<LineRenderer>();
+        GameObject body = Body(enemyObject, "Body");
+        body.AddComponent<SwordFightingTest.SwordEnemyCollider>();
+        GameObject blade = Body(enemyObject, "SwordHolder/Blade");
+        blade.AddComponent<SwordFightingTest.SwordEnemyCollider>().type = SwordFightingTest.SwordEnemyCollider.Type.Sword;
+        Child(enemyObject, "Poses/Upright");
+        SwordEnemy enemy = enemyObject.AddComponent<SwordEnemy>();
+        enemy.autoAttack = false;
+        typeof(SwordEnemy).GetField("swordHolder", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(enemy, Child(enemyObject, "SwordHolder").transform);
+        typeof(SwordEnemy).GetField("swordPoses", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(enemy, Child(enemyObject, "Poses").transform);
+        enemyObject.SetActive(true);
+
+        GameObject swordObject = new GameObject("PlayerSword2");
+        swordObject.SetActive(false);
+        PlayerSword2 sword = swordObject.AddComponent<PlayerSword2>();
+        sword.sword = Child(swordObject, "Sword").transform;
+        sword.swordRB = sword.sword.gameObject.AddComponent<Rigidbody>();
+        sword.measurePoint = Child(swordObject, "Sword/Tip").transform;
+        sword.sparks = Child(swordObject, "Sparks").AddComponent<ParticleSystem>();
+        sword.blood = Child(swordObject, "Blood").AddComponent<ParticleSystem>();
+        sword.markers = Child(swordObject, "Markers").transform;
+        Child(swordObject, "Markers/M0").SetActive(false);
+        Child(swordObject, "Markers/M1");
+        sword.enemySwordHolder = Child(enemyObject, "SwordHolder").transform;
+        GameObject collider = Body(swordObject, "Collider");
+        sword.playerSwordCollider = collider.AddComponent<ColliderCollisionEvent>();
+        sword.playerSwordTrigger = Trigger(swordObject, "Trigger").AddComponent<ColliderTriggerEvent>();
+        swordObject.SetActive(true);
+        Player.Step(1);
+
+        // A touch with the sword held still only marks the contact and lets the blade through.
+        Collide(collider, blade);
+        Assert.False(sword.sparks.isPlaying);
+        Assert.True(Child(swordObject, "Markers/M0").activeSelf);
+        Assert.False(Child(swordObject, "Markers/M1").activeSelf);
+        Assert.False(collider.activeSelf);
+        sword.playerSwordTrigger.SendMessage("OnTriggerExit", blade.GetComponent<Collider>());
+        Assert.True(collider.activeSelf);
+
+        Swing();
+        Collide(collider, blade);
+        Assert.True(sword.sparks.isPlaying);
+        sword.playerSwordTrigger.SendMessage("OnTriggerExit", blade.GetComponent<Collider>());
+
+        // A swing that stopped half a second ago no longer counts.
+        Swing();
+        Player.Step(40);
+        Collide(collider, body);
+        Assert.False(sword.blood.isPlaying);
+        sword.playerSwordTrigger.SendMessage("OnTriggerExit", body.GetComponent<Collider>());
+        Swing();
+        Collide(collider, body);
+        Assert.True(sword.blood.isPlaying);
+    }
+
+    [Fact]
+    public void SingleSwordFightSwapsTheSwordForTheRolledShieldWhileTheButtonIsHeld()
+    {
+        BuildCommonScene();
+        GameObject fightObject = new GameObject("SingleSwordFight");
+        fightObject.SetActive(false);
+        SingleSwordFight fight = fightObject.AddComponent<SingleSwordFight>();
+        fight.playerSword = Child(fightObject, "PlayerSword");
+        GameObject collider = Body(fight.playerSword, "Collider");
+        fight.playerSwordCollider = collider.AddComponent<ColliderCollisionEvent>();
+        fight.playerSwordTrigger = Trigger(fight.playerSword, "Trigger").AddComponent<ColliderTriggerEvent>();
+        fight.blockingHolder = Child(fightObject, "Block");
+        fight.blockingRotationContainer = Child(fightObject, "Block/Rotation").transform;
+        fight.debugObject = Child(fightObject, "Debug").transform;
+        GameObject enemy = Body(null, "Enemy");
+        fightObject.SetActive(true);
+        Player.Step(1);
+        Assert.Same(ControllerTransform.Instance.transform, fight.playerSword.transform.parent);
+        Assert.False(fight.blockingHolder.activeSelf);
+
+        ControllerTransform.Instance.transform.rotation = Quaternion.Euler(0, 0, 30);
+        TBDaydreamController.Press(TBAVRInputType.ClickButton);
+        Player.Step(2);
+        Assert.False(fight.playerSword.activeSelf);
+        Assert.True(fight.blockingHolder.activeSelf);
+        Assert.Equal(30f, fight.blockingRotationContainer.rotation.eulerAngles.z, 1);
+        TBDaydreamController.Release(TBAVRInputType.ClickButton);
+        Player.Step(1);
+        Assert.True(fight.playerSword.activeSelf);
+        Assert.False(fight.blockingHolder.activeSelf);
+
+        // The blade passes through what it strikes: solid again once the trigger leaves it.
+        Collide(collider, enemy);
+        Assert.False(collider.activeSelf);
+        fight.playerSwordTrigger.SendMessage("OnTriggerExit", enemy.GetComponent<Collider>());
+        Assert.True(collider.activeSelf);
+    }
+
+    [Fact]
+    public void LocationMovementPicksUpTheCoconutPointedAtAndThrowsItOnRelease()
+    {
+        BuildCommonScene();
+        Child(GameObject.Find("CameraHolder"), "OVRCameraRig(Clone)/TrackingSpace/CenterEyeAnchor");
+        GameObject location = new GameObject("Location");
+        Child(location, "Player/FadeSprite").AddComponent<SpriteRenderer>();
+        GameObject node = Child(null, "Node");
+        node.transform.position = new Vector3(0, 1.4f, 5);
+        node.AddComponent<BoxCollider>();
+        Child(node, "NodeHighlighted").SetActive(false);
+        Child(null, "Chest").AddComponent<Animator>();
+        Child(null, "Meter").AddComponent<MeshRenderer>();
+        GameObject coconut = Body(null, "Coconut");
+        coconut.tag = "Pickupable";
+        coconut.transform.position = new Vector3(0, 1.4f, 2);
+        coconut.transform.localScale = Vector3.one * 0.2f;
+        location.AddComponent<LocationMovementLogic>();
+        Player.Step(2);
+        Assert.False(Child(node, "NodeHighlighted").activeSelf);
+
+        TBDaydreamController.Press(TBAVRInputType.ClickButton);
+        Player.Step(1);
+        Rigidbody body = coconut.GetComponent<Rigidbody>();
+        Assert.Equal("ControllerVisual", coconut.transform.parent.name);
+        Assert.True(body.isKinematic);
+        TBDaydreamController.Release(TBAVRInputType.ClickButton);
+        Player.Step(1);
+        Assert.Null(coconut.transform.parent);
+        Assert.False(body.isKinematic);
+        Assert.True(body.velocity.z > 1f);
+
+        // Landed beyond the node, it is out of the pointer's way: a click on the node grabs nothing.
+        coconut.transform.position = new Vector3(0, 1.4f, 20);
+        Click();
+        Assert.Null(coconut.transform.parent);
+    }
 }
