@@ -466,23 +466,32 @@ public class PrototypeTests : GameTest
         Assert.InRange(Vector3.Distance(new Vector3(6, 1.8f, 6), camera), 0f, 1f);
     }
 
-    [Fact]
-    public void LocationMovementTeleportsToTheNodePointedAtAndOpensTheChestHeldOpen()
+    // The staging location: camera rig path, the player with its fade, a node to teleport to, the
+    // chest and its meter. Returns the location object; the node is at (0, 1.4, 5).
+    private static GameObject BuildLocation(out GameObject node, out GameObject chest)
     {
         BuildCommonScene();
         Child(GameObject.Find("CameraHolder"), "OVRCameraRig(Clone)/TrackingSpace/CenterEyeAnchor");
         GameObject location = new GameObject("Location");
         Child(location, "Player/FadeSprite").AddComponent<SpriteRenderer>();
-        GameObject node = Child(null, "Node");
+        node = Child(null, "Node");
         node.transform.position = new Vector3(0, 1.4f, 5);
         node.AddComponent<BoxCollider>();
         Child(node, "NodeHighlighted").SetActive(false);
-        GameObject chest = Child(null, "Chest");
-        chest.transform.position = new Vector3(10, 0, 0);
+        chest = Child(null, "Chest");
         chest.AddComponent<Animator>();
+        Child(null, "Meter").AddComponent<MeshRenderer>();
+        return location;
+    }
+
+    [Fact]
+    public void LocationMovementTeleportsToTheNodePointedAtAndOpensTheChestHeldOpen()
+    {
+        GameObject node, chest;
+        GameObject location = BuildLocation(out node, out chest);
+        chest.transform.position = new Vector3(10, 0, 0);
         Body(chest, "Lid/Lock/LockGeo");
         Body(chest, "Lid/Lock/ShackleGeo");
-        Child(null, "Meter").AddComponent<MeshRenderer>();
         location.AddComponent<LocationMovementLogic>();
         Player.Step(2);
         Assert.True(Child(node, "NodeHighlighted").activeSelf);
@@ -710,16 +719,8 @@ public class PrototypeTests : GameTest
     [Fact]
     public void LocationMovementPicksUpTheCoconutPointedAtAndThrowsItOnRelease()
     {
-        BuildCommonScene();
-        Child(GameObject.Find("CameraHolder"), "OVRCameraRig(Clone)/TrackingSpace/CenterEyeAnchor");
-        GameObject location = new GameObject("Location");
-        Child(location, "Player/FadeSprite").AddComponent<SpriteRenderer>();
-        GameObject node = Child(null, "Node");
-        node.transform.position = new Vector3(0, 1.4f, 5);
-        node.AddComponent<BoxCollider>();
-        Child(node, "NodeHighlighted").SetActive(false);
-        Child(null, "Chest").AddComponent<Animator>();
-        Child(null, "Meter").AddComponent<MeshRenderer>();
+        GameObject node, chest;
+        GameObject location = BuildLocation(out node, out chest);
         GameObject coconut = Body(null, "Coconut");
         coconut.tag = "Pickupable";
         coconut.transform.position = new Vector3(0, 1.4f, 2);
