@@ -10,7 +10,7 @@ namespace UnityEngine
 
     public struct AnimatorTransitionInfo
     {
-        public int userNameHash { get; set; }
+        public int userNameHash { get; }
     }
 
     public class Animator : Behaviour
@@ -50,21 +50,9 @@ namespace UnityEngine
             floats[name] = value;
         }
 
-        public float GetFloat(string name)
-        {
-            float value;
-            return floats.TryGetValue(name, out value) ? value : 0f;
-        }
-
         public void SetInteger(string name, int value)
         {
             ints[name] = value;
-        }
-
-        public int GetInteger(string name)
-        {
-            int value;
-            return ints.TryGetValue(name, out value) ? value : 0;
         }
 
         public void Play(int stateNameHash, int layer, float normalizedTime)

@@ -18,11 +18,6 @@ namespace UnityEngine
 
         public static int targetFrameRate = -1;
 
-        public static bool isPlaying
-        {
-            get { return true; }
-        }
-
         internal static void RaiseLogMessage(string condition, string stackTrace, LogType type)
         {
             LogCallback handlers = logMessageReceived;

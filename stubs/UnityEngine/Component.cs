@@ -26,12 +26,6 @@ namespace UnityEngine
             set { gameObjectField.name = value; }
         }
 
-        public string tag
-        {
-            get { return gameObjectField.tag; }
-            set { gameObjectField.tag = value; }
-        }
-
         public bool CompareTag(string tag)
         {
             return gameObjectField.CompareTag(tag);
@@ -40,11 +34,6 @@ namespace UnityEngine
         public T GetComponent<T>()
         {
             return gameObjectField.GetComponent<T>();
-        }
-
-        public Component GetComponent(Type type)
-        {
-            return gameObjectField.GetComponent(type);
         }
 
         public T[] GetComponents<T>()
@@ -70,11 +59,6 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>(bool includeInactive)
         {
             return gameObjectField.GetComponentsInChildren<T>(includeInactive);
-        }
-
-        public void GetComponentsInChildren<T>(List<T> results)
-        {
-            gameObjectField.GetComponentsInChildren<T>(results);
         }
 
         public Component[] GetComponentsInChildren(Type type)

@@ -78,16 +78,6 @@ namespace UnityEngine
             }
         }
 
-        public static void PressMouse(int button)
-        {
-            Press(KeyCode.Mouse0 + button);
-        }
-
-        public static void ReleaseMouse(int button)
-        {
-            Release(KeyCode.Mouse0 + button);
-        }
-
         internal static void EndFrame()
         {
             down.Clear();

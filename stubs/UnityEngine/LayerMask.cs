@@ -23,7 +23,6 @@ namespace UnityEngine
         public int value
         {
             get { return mask; }
-            set { mask = value; }
         }
 
         public static int NameToLayer(string layerName)

@@ -1,19 +1,13 @@
-// Stand-in for the engine's Rect: a 2D rectangle from its corner and size.
+// Stand-in for the engine's Rect: a 2D rectangle, of which only the width is kept.
 namespace UnityEngine
 {
     public struct Rect
     {
-        public float x;
-        public float y;
         public float width;
-        public float height;
 
         public Rect(float x, float y, float width, float height)
         {
-            this.x = x;
-            this.y = y;
             this.width = width;
-            this.height = height;
         }
     }
 }

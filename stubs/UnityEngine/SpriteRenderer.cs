@@ -1,9 +1,8 @@
-// Stand-in for the engine's SpriteRenderer: keeps its sprite and colour.
+// Stand-in for the engine's SpriteRenderer: keeps its colour.
 namespace UnityEngine
 {
     public class SpriteRenderer : Renderer
     {
         public Color color = Color.white;
-        public Sprite sprite;
     }
 }

@@ -9,12 +9,11 @@ namespace UnityEngine
         internal static double timeExact;
         internal static double realtimeExact;
         private static double levelLoadTime;
-        private static float scale = 1f;
         internal static bool inFixedStep;
 
         public static float deltaTime
         {
-            get { return inFixedStep ? fixedDeltaTime : Step * scale; }
+            get { return inFixedStep ? fixedDeltaTime : Step; }
         }
 
         public static float time
@@ -44,16 +43,10 @@ namespace UnityEngine
 
         public static int frameCount { get; private set; }
 
-        public static float timeScale
-        {
-            get { return scale; }
-            set { scale = value; }
-        }
-
         internal static void Advance()
         {
             frameCount++;
-            timeExact += scale / 60.0;
+            timeExact += 1.0 / 60.0;
             realtimeExact += 1.0 / 60.0;
         }
 
@@ -68,7 +61,6 @@ namespace UnityEngine
             timeExact = 0;
             realtimeExact = 0;
             levelLoadTime = 0;
-            scale = 1f;
             inFixedStep = false;
         }
     }
