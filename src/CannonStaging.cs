@@ -101,7 +101,7 @@ public class CannonStaging : MonoBehaviour
             {
                 camTrans.localPosition = new Vector3(camTrans.localPosition.x - offset, camTrans.localPosition.y, camTrans.localPosition.z);
             }
-            if (camTrans.localPosition.x <= 0f)
+            else if (camTrans.localPosition.x <= 0f)
             {
                 camTrans.localPosition = new Vector3(camTrans.localPosition.x + (offset * cannonBalls.Length), camTrans.localPosition.y, camTrans.localPosition.z);
             }

@@ -36,19 +36,22 @@ public sealed class GameStateDelta
     }
 
     /// <summary>
-    /// Both operators change and return the left operand itself rather than a new object, so a = a
-    /// + d alters every reference to a.
+    /// Both operators return a new delta and leave their operands as they are.
     /// </summary>
     public static GameStateDelta operator +(GameStateDelta a, GameStateDelta delta)
     {
-        a.Add(delta, +1);
-        return a;
+        var result = new GameStateDelta();
+        result.Add(a, +1);
+        result.Add(delta, +1);
+        return result;
     }
 
     public static GameStateDelta operator -(GameStateDelta a, GameStateDelta delta)
     {
-        a.Add(delta, -1);
-        return a;
+        var result = new GameStateDelta();
+        result.Add(a, +1);
+        result.Add(delta, -1);
+        return result;
     }
 
     /// <summary>

@@ -18,7 +18,7 @@ public static class Inventory {
 		{
 			this.mainType = MainType.Cargo;
 			this.cargoType = subtype;
-			// E_E_E (0), also named Invalid, is the empty value here.
+			// CannonType has no Invalid member, so E_E_E (0) is the empty value here.
 			this.cannonType = CannonType.E_E_E;
 			this.voodooType = VoodooType.Invalid;
 		}
@@ -109,9 +109,7 @@ public static class Inventory {
 		SailSlasher_E_SailSlasher = 13,
 	    E_Shotgun_E = 14,
 		E_Bait_E = 15,
-	    E_MachineGun_E = 16,
-		// No cannon: the empty value, as rooms without cannons hold it.
-		Invalid = E_E_E
+	    E_MachineGun_E = 16
 
 	}
 

@@ -205,9 +205,10 @@ public class BattleTests : GameTest
     public void EnemyAISendsBoardersOfARolledKindThroughTheEntryRoom()
     {
         // The dice (seeds) that give each kind of wave.
+        ShipViewScene.Built scene = null;
         foreach (var (seed, kind) in new[] { (2, CrewMember.typeThief), (0, CrewMember.typeBerserk), (3, CrewMember.typeAssassin) }) {
             Player.Reset();
-            var scene = Build(new ShipViewScene.Setup { enemy = TetraAiShipType.VeryHardPirate });
+            scene = Build(new ShipViewScene.Setup { enemy = TetraAiShipType.VeryHardPirate });
             UnityEngine.Random.InitState(seed);
             for (int i = 0; i < 120 && scene.crew.GetNumberOfIntrudersOnBoard() == 0; i++) {
                 Player.Step(10);
@@ -222,6 +223,10 @@ public class BattleTests : GameTest
             Assert.True(Time.time >= scene.settings.enemyFirstintrusionMinimumTime - 1);
             Assert.Empty(scene.errors);
         }
+        // Boarders who lose heart run for an exit; those who get away are back aboard their ship.
+        scene.settings.intrudersRunAwayWhenHealthBelow = 2;
+        Assert.True(StepUntil(() => scene.crew.GetNumberOfIntrudersOnBoard() == 0));
+        Assert.Equal(0, scene.enemyAI.crewMembers.Count(c => c.isCurrentlyIntruding));
     }
 
     /// <summary>The ship view as a fresh voyage enters it.</summary>

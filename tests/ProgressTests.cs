@@ -561,6 +561,9 @@ public class ProgressTests : GameTest
         Assert.True(scene.select.logo.activeSelf);
         Click();
         Assert.True(scene.linedUpShips[0].activeSelf);
+        // The logo was shown once; it does not come back over the ships.
+        Player.Step(20);
+        Assert.False(scene.select.logo.activeSelf);
     }
 
     [Fact]
@@ -652,8 +655,13 @@ public class ProgressTests : GameTest
         Assert.False(prompt.activeSelf);
 
         Click();
+        Player.Step(10);
+        // Input is locked while the scene fades out, so a second click loads nothing more.
+        log.Clear();
+        Click();
         Player.Step(45);
         Assert.Equal(TetraScenes.CaptainsCabin, SceneManager.GetActiveScene().path);
+        Assert.DoesNotContain(log, l => l.Contains("rg_load_level"));
     }
 
     [Fact]

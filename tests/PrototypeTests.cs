@@ -446,16 +446,19 @@ public class PrototypeTests : GameTest
         ball.SendMessage("OnCollisionEnter");
         Assert.False(ball.activeSelf);
 
-        // Right steps to the next cannon and from the last one back to the first; the free
-        // camera does not go left of its start.
+        // Right steps to the next cannon and from the last one back to the first; left from the
+        // first wraps to the far end and steps back down to the first. The free camera does not
+        // go left of its start.
         Tap(KeyCode.RightArrow);
         Assert.Equal(5f, staging.camTrans.localPosition.x);
         Tap(KeyCode.RightArrow);
         Assert.Equal(0f, staging.camTrans.localPosition.x);
         Assert.Equal(10f, moveCamera.transform.localPosition.x);
         Tap(KeyCode.LeftArrow);
+        Assert.Equal(10f, staging.camTrans.localPosition.x);
         Tap(KeyCode.LeftArrow);
         Tap(KeyCode.LeftArrow);
+        Assert.Equal(0f, staging.camTrans.localPosition.x);
         Assert.Equal(0f, moveCamera.transform.localPosition.x);
 
         // A from the first character wraps round to the last one.

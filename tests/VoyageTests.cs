@@ -186,6 +186,8 @@ public class VoyageTests : GameTest
         cabin.crewSicknessGui = sicknessPopup;
         go.SetActive(true);
         Player.Step(2);
+        // After a scene change the chart answers once the fade-in has freed the input.
+        Assert.True(StepUntil(() => !TBDaydreamController.disableInteractions));
     }
 
     private static uint PointHash(string name)
@@ -460,7 +462,9 @@ public class VoyageTests : GameTest
     public void TakingTheLootAddsWhatThePanelShows()
     {
         int gold = Amount(Inventory.CargoType.Gold);
+        int crew = Session.CrewMemberData.Count;
         Session.EncounterQueue.Enqueue(GameData.encounters4Factory.CreateNonShipEncounter(Session, Row(3)));
+        Session.EncounterQueue.Enqueue(GameData.encounters4Factory.CreateNonShipEncounter(Session, Row(5)));
         Cabin();
         Assert.True(StepUntil(() => gui.gameObject.activeSelf));
         Assert.Equal("A chest of gold", gui.titleText.text);
@@ -468,10 +472,31 @@ public class VoyageTests : GameTest
         Assert.InRange(shown, 40, 45);
 
         Choose("Take it");
-        Assert.True(StepUntil(() => !Session.EncounterQueue.Any()));
+        Assert.True(StepUntil(() => Session.EncounterQueue.Count == 1));
         Assert.Equal(gold + shown, Amount(Inventory.CargoType.Gold));
         Assert.Equal(3, Session.EncounterHistory.Single().id);
+
+        // A castaway is shown by his trade's name, and joins the crew.
+        Assert.True(StepUntil(() => gui.gameObject.activeSelf && gui.equippables[0].activeSelf));
+        Assert.DoesNotContain("Shop/Hire/Title", Text(gui.equippables[0], "Text"));
+        Choose("Take it");
+        Assert.True(StepUntil(() => !Session.EncounterQueue.Any()));
+        Assert.Equal(crew + 1, Session.CrewMemberData.Count);
         Assert.False(gui.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void ATradeTakesItsPriceOnce()
+    {
+        Session.SetInventoryAmount(Inventory.CargoType.Gold, 30);
+        Session.EncounterQueue.Enqueue(GameData.encounters4Factory.CreateShipEncounter(Session, Row(102), TetraAiShipType.EasyCivilian));
+        Cabin();
+        Assert.True(StepUntil(() => ChoiceButton("Trade") != null));
+        int price = -int.Parse(ShownLoot().Single());
+        Assert.InRange(price, 5, 8);
+        Choose("Trade");
+        Assert.True(StepUntil(() => !Session.EncounterQueue.Any()));
+        Assert.Equal(30 - price, Amount(Inventory.CargoType.Gold));
     }
 
     [Fact]
@@ -518,6 +543,7 @@ public class VoyageTests : GameTest
         Assert.Equal(TetraAiShipType.EasyNavy, state.aiShips.Single().shipType);
         Assert.Equal(new[] { 1006u }, state.aiShipsNavPoint);
         Assert.Equal(new[] { false }, state.aiShipsHasMetPlayer);
+        Assert.DoesNotContain(log, l => l.Contains("couldnt find narrative"));
     }
 
     [Fact]
@@ -567,6 +593,7 @@ public class VoyageTests : GameTest
         Choose("Arrr!");
         Assert.True(StepUntil(() => !Session.EncounterQueue.Any()));
         Assert.Equal(gold + shown, Amount(Inventory.CargoType.Gold));
+        Assert.DoesNotContain(log, l => l.Contains("couldnt find narrative"));
     }
 
     [Fact]

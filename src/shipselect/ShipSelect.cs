@@ -245,7 +245,6 @@ namespace shipselect {
 		/// </summary>
 		IEnumerator ShowLogoAfterGDPR() {
 			yield return new WaitForSeconds( 0.3f );
-			this.showingGdpr = false;
 			this.showingTitleScreen = true;
 			this.logo.SetActive( true );
 		}
@@ -256,8 +255,8 @@ namespace shipselect {
 
 			if( this.showingGdpr ) {
 				if( GDPRDialogStatus.HasAccepted() ) {
-					// This runs on every frame until the coroutine clears showingGdpr after 0.3 s,
-					// so several coroutines can start; each one only sets the same flags.
+					// Cleared here, so the logo coroutine starts once.
+					this.showingGdpr = false;
 					this.StartCoroutine(this.ShowLogoAfterGDPR());
 				}
 			}

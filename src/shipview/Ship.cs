@@ -87,7 +87,7 @@ namespace shipview {
 			ShipLayout.RoomDefinition def = rooms[roomNumber].settings;
 			// A room holds either a cannon or a voodoo setup; only the one that is set is
 			// refunded.
-			if (def.cannonType != Inventory.CannonType.Invalid) {
+			if (def.cannonType != Inventory.CannonType.E_E_E) {
 				GameData.session.ChangeInventoryAmount(def.cannonType, 1, true);
 			}
 			else if (def.voodooType != Inventory.VoodooType.Invalid) {

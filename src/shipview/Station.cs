@@ -602,6 +602,7 @@ namespace shipview
 			member.workAnimation = CrewAnimationState.Idle;
 			crew.MarkForRemoval(member);
 			SingleInstanceBehavior<ShipViewTracking>.Instance.OnIntruderEscaped();
+			SingleInstanceBehavior<EnemyShip>.Instance.shipSimulationAI.OnEnemyIntruderEscapedAlive();
 			// The count still includes the member just marked for removal, so a count of 1 means
 			// the last intruder has gone.
 			if (crew.GetNumberOfIntrudersOnBoard() == 1) {

@@ -1,4 +1,5 @@
-// Stand-in for the VR input plug-in's controller: buttons are up unless a caller presses them.
+// Stand-in for the VR input plug-in's controller: buttons are up unless a caller presses them,
+// and read as up, raising no events, while disableInteractions is set.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -22,7 +23,7 @@ namespace TButt
 
         public static bool GetButton(TBAVRInputType button)
         {
-            return held.Contains(button);
+            return !disableInteractions && held.Contains(button);
         }
 
         public static bool GetButtonDown(TBAVRInputType button)
@@ -60,7 +61,7 @@ namespace TButt
                 return;
             }
             downFrame[button] = NextFrame();
-            if (button == TBAVRInputType.ClickButton && instance.OnClickButtonDown != null)
+            if (!disableInteractions && button == TBAVRInputType.ClickButton && instance.OnClickButtonDown != null)
             {
                 instance.OnClickButtonDown();
             }
@@ -77,6 +78,10 @@ namespace TButt
                 return;
             }
             upFrame[button] = NextFrame();
+            if (disableInteractions)
+            {
+                return;
+            }
             if (button == TBAVRInputType.ClickButton)
             {
                 if (instance.OnClickButtonUp != null)
@@ -98,6 +103,7 @@ namespace TButt
         internal static void Reset()
         {
             held.Clear();
+            disableInteractions = false;
             downFrame.Clear();
             upFrame.Clear();
             rotation = Quaternion.identity;
@@ -112,7 +118,7 @@ namespace TButt
         private static bool InThisFrame(Dictionary<TBAVRInputType, int> frames, TBAVRInputType button)
         {
             int frame;
-            return frames.TryGetValue(button, out frame) && frame == Time.frameCount;
+            return !disableInteractions && frames.TryGetValue(button, out frame) && frame == Time.frameCount;
         }
     }
 }
