@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
 using EvbeDex;
 using TButt;
 using TMPro;
@@ -304,6 +306,10 @@ public class ProgressTests : GameTest
         Assert.Equal(0, next.GoldstashPersistent);
         Assert.False(next.HasPlayedTutorial());
         Assert.True(next.HasUnlockedShip(TetraPlayerShipId.Wreck));
+
+        // A settings file that is there but empty is a first start too.
+        File.WriteAllText(Environment.GetEnvironmentVariable("GAME_PLAYERPREFS"), "");
+        Assert.False(NextRun().HasPlayedTutorial());
         session.ResetPersistentData();
     }
 

@@ -30,8 +30,10 @@ namespace UnityEngine
                 if (values == null)
                 {
                     string path = FilePath;
-                    values = File.Exists(path)
-                        ? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(path))
+                    // A missing or empty file holds no settings yet, as on the engine's first start.
+                    string text = File.Exists(path) ? File.ReadAllText(path) : "";
+                    values = text.Length > 0
+                        ? JsonSerializer.Deserialize<Dictionary<string, string>>(text)
                         : new Dictionary<string, string>();
                 }
                 return values;
