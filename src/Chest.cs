@@ -48,6 +48,8 @@ public class Chest : MonoBehaviour {
             else
             {                
                 highlight.SetActive(false);
+                if (chestClosed)
+                    ResetChestProgress();
             }
 		};
 
