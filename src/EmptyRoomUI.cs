@@ -55,6 +55,11 @@ public class EmptyRoomUI : MonoBehaviour
 
     public void OnStartHover()
     {
+        if (image == null)
+        {
+            Init();
+        }
+
         if (clickable)
         {
             transform.localScale = hoverSize;
@@ -63,6 +68,11 @@ public class EmptyRoomUI : MonoBehaviour
 
     public void OnStopHover()
     {
+        if (image == null)
+        {
+            Init();
+        }
+
         transform.localScale = normalSize;
     }
 }
