@@ -704,11 +704,13 @@ public class FencingLogic : MonoBehaviour {
     void OnEnemyDead()
     {
         enemyIsDead = true;
-        enemyAnim.SetTrigger("Dead");
-        Invoke("ShowWinScreen", 2.0f);
+        breakCount = 0;
         DespawnParrys();
         // DespawnBreak sets the Idle trigger as well as clearing the break state.
         DespawnBreak();
+        enemyAnim.ResetTrigger("Idle");
+        enemyAnim.SetTrigger("Dead");
+        Invoke("ShowWinScreen", 2.0f);
     }
 
     void OnDanger()
