@@ -82,10 +82,12 @@ public class HoardThrowerEnemy : MonoBehaviour, BarrelExplodable.IExplodable
     /// </summary>
     public void Reset()
     {
+        if (!Application.isPlaying)
+            return;
         gameObject.SetActive(true);
         LeanTween.cancel(gameObject);
 
-        nextThrow = Random.Range(minThrowTime, maxThrowTime);
+        nextThrow = Random.Range(minThrowTime, maxThrowTime) + Time.timeSinceLevelLoad;
         isBowlingHit = false;
         EnableBowlingMode(true);
         RagdollOff();
