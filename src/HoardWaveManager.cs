@@ -121,9 +121,9 @@ public class HoardWaveManager : MonoBehaviour
 				canBeDamaged = true;
 			}
 
-			// Thrower i is reset once Time.time passes throwingEnemyEnableTime[i]. The counter
+			// Thrower i is reset once Time.timeSinceLevelLoad passes throwingEnemyEnableTime[i]. The counter
 			// advances one entry per frame, so the enable times are expected in ascending order.
-			if(throwingEnemySpawnCounter < throwingEnemyEnableTime.Length && Time.time > throwingEnemyEnableTime[throwingEnemySpawnCounter])
+			if(throwingEnemySpawnCounter < throwingEnemyEnableTime.Length && Time.timeSinceLevelLoad > throwingEnemyEnableTime[throwingEnemySpawnCounter])
 			{
 				if(throwingEnemySpawnCounter < throwingEnemy.Length)
 					throwingEnemy[throwingEnemySpawnCounter].Reset();
