@@ -104,17 +104,6 @@ public class LocationMovementLogic : MonoBehaviour
                 }
             }
 
-            // Releasing the button drops whatever is held and, while the chest is still closed,
-            // throws away any partial opening progress.
-            if (TButt.TBDaydreamController.GetButtonUp(TButt.TBAVRInputType.ClickButton) || Input.GetKeyDown(KeyCode.LeftControl) || Input.GetMouseButtonDown(0))
-            {
-                ReleaseObj();
-                if (chestClosed)
-                {
-                    ResetChestProgress();
-                }
-            }
-
             if (hit.collider.gameObject.name == "Chest")
             {
                 // Progress only grows while the button is held on the chest; GetButton holds
@@ -123,6 +112,17 @@ public class LocationMovementLogic : MonoBehaviour
                 {
                     OpeningChest();
                 }
+            }
+        }
+
+        // Releasing the button drops whatever is held and, while the chest is still closed,
+        // throws away any partial opening progress.
+        if (TButt.TBDaydreamController.GetButtonUp(TButt.TBAVRInputType.ClickButton) || Input.GetKeyUp(KeyCode.LeftControl) || Input.GetMouseButtonUp(0))
+        {
+            ReleaseObj();
+            if (chestClosed)
+            {
+                ResetChestProgress();
             }
         }
 
