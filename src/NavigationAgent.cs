@@ -87,6 +87,7 @@ public class NavigationAgent
 			// When no path exists, the agent stays in FindingPath, and later Think calls return at
 			// once because the search has ended.
 			Debug.LogErrorFormat("No path found from {0} to {1}", toNode, goalNode);
+			path = new List<int>();
 			return;
 		}
 
