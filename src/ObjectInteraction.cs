@@ -65,12 +65,12 @@ public class ObjectInteraction
     }
 
     /// <summary>
-    /// Based on the raycaster's current event mask, not on the previous selectable mask.
+    /// Based on the previous selectable mask, not on the raycaster's current event mask.
     /// </summary>
     public void SetInteractionLayerMask(LayerMask layersToEnable, LayerMask layersToDisable)
     {
         // Clear the layers to disable, then include the layers to enable
-        selectableObjectMask = (pointerRaycaster.eventMask & ~layersToDisable) | layersToEnable;
+        selectableObjectMask = (selectableObjectMask & ~layersToDisable) | layersToEnable;
     }
 
     public void Process()
