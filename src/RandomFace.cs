@@ -35,7 +35,7 @@ public class RandomFace : MonoBehaviour
 
 		// Lerping by deltaTime each frame moves only a small fraction of the way toward the target
 		// weight.
-		blendWeight = Mathf.Lerp(previousWeight, weight, Time.deltaTime);
+		blendWeight = Mathf.Lerp(blendWeight, weight, Time.deltaTime);
         rend.SetBlendShapeWeight(0, blendWeight);
 	}
 }
