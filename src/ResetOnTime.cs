@@ -20,6 +20,8 @@ public class ResetOnTime : MonoBehaviour {
 
     void Reset()
     {
+        if (!Application.isPlaying)
+            return;
         // The body is looked up on every reset rather than being cached at start.
         rb = GetComponent<Rigidbody>();
         rb.isKinematic = true;

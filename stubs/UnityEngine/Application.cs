@@ -1,4 +1,4 @@
-// Stand-in for the engine's Application: frame-rate setting and the log event.
+// Stand-in for the engine's Application: frame-rate setting, play mode and the log event.
 namespace UnityEngine
 {
     public enum LogType
@@ -17,6 +17,9 @@ namespace UnityEngine
         public static event LogCallback logMessageReceived;
 
         public static int targetFrameRate = -1;
+
+        // The stand-in has no editor: the game is always playing.
+        public static bool isPlaying { get { return true; } }
 
         internal static void RaiseLogMessage(string condition, string stackTrace, LogType type)
         {
