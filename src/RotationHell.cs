@@ -17,13 +17,13 @@ public class RotationHell
             float sinRot;
             float cosRot;
 
-            // Only rows 0 and 2 are set, so rows 1 and 3 stay zero and the y component of any
-            // product is dropped.
+            // Row 3 stays zero, so only the direction part of a product is meaningful.
             sinRot = Mathf.Sin(Mathf.PI / 2);
             cosRot = Mathf.Cos(Mathf.PI / 2);
 
             rotationX = new Matrix4x4();
             rotationX.SetRow(0, new Vector4(cosRot, 0, sinRot, 0));
+            rotationX.SetRow(1, new Vector4(0, 1, 0, 0));
 
             rotationX.SetRow(2, new Vector4(-sinRot, 0, cosRot, 0));
 
@@ -33,9 +33,9 @@ public class RotationHell
 
             rotationY = new Matrix4x4();
 
-            rotationY.SetRow(0, new Vector4(cosRot, 0, sinRot, 0));
-
-            rotationY.SetRow(2, new Vector4(-sinRot, 0, cosRot, 0));
+            rotationY.SetRow(0, new Vector4(1, 0, 0, 0));
+            rotationY.SetRow(1, new Vector4(0, cosRot, -sinRot, 0));
+            rotationY.SetRow(2, new Vector4(0, sinRot, cosRot, 0));
 
             initialized = true;
         }
