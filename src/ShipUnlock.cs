@@ -517,8 +517,7 @@ public static class ShipUnlock {
             return locale.GetString("ShipUnlock/StealCargoWithoutDying")
                     .Replace("{count}", GetCount(session).ToString())
                     .Replace("{threshold}", countThreshold.ToString())
-                    .Replace("{cargo}", locale.GetString(Inventory.inventoryLocale[(Inventory.InventoryType)cargoType]))
-                    .Replace("a", "@");
+                    .Replace("{cargo}", locale.GetString(Inventory.inventoryLocale[(Inventory.InventoryType)cargoType]));
         }
     }
 
