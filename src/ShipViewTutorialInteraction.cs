@@ -42,6 +42,7 @@ public class ShipViewTutorialInteraction : MonoBehaviour
 
 	bool pointingCannonTab;
 	bool startedPhase;
+	Coroutine aimRoutine;
 	int cannonRoomNumber;
 	Transform roomTransform;
 	bool screenFadedOut;
@@ -96,7 +97,7 @@ public class ShipViewTutorialInteraction : MonoBehaviour
 			case ShipViewTutorialState.ShouldAimAtGhostShip:
 				if (!startedPhase) 
 				{
-					StartCoroutine (CallToRaiseArmToShoot());
+					aimRoutine = StartCoroutine (CallToRaiseArmToShoot());
 					startedPhase = true;
 				}
 
@@ -105,6 +106,10 @@ public class ShipViewTutorialInteraction : MonoBehaviour
 				if(captain.currentRoom != cannonRoomNumber)
 				{
 					currentState = ShipViewTutorialState.ShouldMoveCaptainToCannonRoom;
+					if(aimRoutine != null)
+					{
+						StopCoroutine(aimRoutine);
+					}
 					controller.SetActive(false);
 					startedPhase = false;
 				}
