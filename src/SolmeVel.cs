@@ -201,6 +201,11 @@ public class SolmeVel : SingletonBehavior<SolmeVel>
 				return pool.BorrowObject(parent, worldScale);
 
 			}
+			else if (pool.AreAllBorrowed())
+			{
+				// pooling is off for this prefab, so hand out an unpooled object
+				return Instantiate(prefab, parent, worldScale);
+			}
 		}
 		else
 		{
