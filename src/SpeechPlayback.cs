@@ -183,7 +183,7 @@ public class SpeechPlayback : MonoBehaviour
             }
             else if (!audioSource.isPlaying) // Check if clip is finished
             {
-                if (animator != null)
+                if (animator != null && cuedClip == null)
                     animator.SetBool ("IsSpeaking", false);
 
                 playingClip = null;
