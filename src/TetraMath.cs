@@ -248,10 +248,9 @@ public static class TetraMath
 
 		var superTri = new DelaunayTriangle();
 
-		// The maximum starts from verts[0].x as given, without taking its absolute value, while
-		// the later vertices use absolute values.
-		float maxCoord = verts[ 0 ].x;
-		for( int i = 1; i < vertsN; i++ )
+		// The maximum is taken over the absolute x and y values of every vertex.
+		float maxCoord = 0f;
+		for( int i = 0; i < vertsN; i++ )
 		{
 			float x = verts[ i ].x;
 			x = x > 0f ? x : -x;
