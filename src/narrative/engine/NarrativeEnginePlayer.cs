@@ -188,6 +188,8 @@ namespace narrative.engine {
         }
 
         public IEnumerator Play (NarrativeEngineData narrative) {
+            int playId = playCount;
+
             // Advances the narrative's hash on every play.
             narrative.hash = TetraMath.PrngXorshift32 (narrative.hash);
 
@@ -206,8 +208,10 @@ namespace narrative.engine {
 
             yield return PlayFromNode (narrative, startNode);
 
-            // Cleared only on normal completion; Stop clears it when interrupted.
-            current = null;
+            // Cleared on normal completion unless a newer narrative has started; Stop clears it when interrupted.
+            if (playId == playCount) {
+                current = null;
+            }
         }
 
         public bool IsPlaying {
@@ -223,12 +227,15 @@ namespace narrative.engine {
 
         Coroutine current;
 
+        int playCount;
+
         /// <summary>
         /// Starting while another narrative plays does not stop it; current then points at the
         /// newest coroutine only.
         /// </summary>
         public void Start (NarrativeEngineData narrative) {
             CurrentNarrative = narrative;
+            playCount++;
             current = StartCoroutine (Play (narrative));
         }
 
