@@ -74,9 +74,13 @@ namespace narrative.engine {
         /// </summary>
         void TryReplaceNarrative (List<NarrativeEngineData> candidateNarratives, ref List<NarrativeEngineData> candidateNarrativesShuffled, ref NarrativeEngineData currentNarrative) {
             if (candidateNarrativesShuffled == null || !candidateNarrativesShuffled.Any ()) {
-                // An empty candidate list still gives an empty pile, and the draw below then
-                // throws.
+                // An empty candidate list still gives an empty pile, so there is nothing to
+                // draw.
                 candidateNarrativesShuffled = rng.Shuffle (candidateNarratives.ToList ());
+            }
+
+            if (!candidateNarrativesShuffled.Any ()) {
+                return;
             }
 
             NarrativeEngineData conditionIdleChangedToLowFood = candidateNarrativesShuffled [0];
@@ -113,7 +117,9 @@ namespace narrative.engine {
             }
 
             TryReplaceNarrative (playerData.narrativeIdle, ref narrativeIdleShuffled, ref conditionIdleChangedToLowFood);
-            // Never null here, because the idle draw fills the pick if nothing earlier did.
+            if (conditionIdleChangedToLowFood == null) {
+                return;
+            }
             Debug.LogFormat ("[NarrativeEnginePlayerIdle::BreakTheSilence] Play idle narrative '{0}'", conditionIdleChangedToLowFood.id);
 
             this.currentNarrative = conditionIdleChangedToLowFood;
