@@ -445,7 +445,7 @@ namespace shipselect {
 
 		private void ShowShipOverviewGui(int i, InteractiveObject o, InteractiveObject.SelectionState state) {
 			// Place the GUI above the ship
-			shipOverviewPopup.transform.parent.position = o.transform.position + 3 * i * Vector3.up;
+			shipOverviewPopup.transform.parent.position = o.transform.position + 3 * Vector3.up;
 
 			// set the heading and text of the popup
 			shipview.ShipDefinition shipDefinition = this.shipDefinitions[i];
