@@ -85,7 +85,7 @@ namespace shipview {
                 Vector3 aimTargetPosition = new Vector3(a, h, D);
                 // Converts the local aim point to world space through this ship's transform, so
                 // the ring follows the ship.
-                aimTargetPosition = base.transform.localToWorldMatrix * aimTargetPosition;
+                aimTargetPosition = base.transform.localToWorldMatrix.MultiplyPoint3x4(aimTargetPosition);
                 cannonAimRing.transform.position = aimTargetPosition;
                 cannonAimRing.SetVisible(true);
 
