@@ -110,11 +110,11 @@ namespace shipview
 			bool usesScrapAmmo
 		) {
 			var spawnCannonMuzzle = cannonballSpawnPos;
-			var shootDirection = aimRing.position;
+			var shootDirection = aimRing.position - spawnCannonMuzzle;
 			// Lifting the ray two units toward the ship's up direction keeps a hit shot from
 			// skimming the water before reaching the hull.
 			if (hitInfo.isHit) {
-				var up = scaleHolder.TransformPoint(Vector3.up);
+				var up = scaleHolder.TransformDirection(Vector3.up);
 				shootDirection += up * 2f;
 			}
 			var shootMagnitude = shootDirection.magnitude;
@@ -550,8 +550,8 @@ namespace shipview
 			var tooFar = zDistanceToTarget > settings.shotgunCanOnlyHitWithinWorldSpaceDistance;
 			if (!tooFar) {
 				// Get x that is end of line
-				var x = sideDir.x * targetPoint.z / sideDir.z - spawnPointInParentSpace.z;
-				var xNeg = sideDirNeg.x * targetPoint.z / sideDirNeg.z - spawnPointInParentSpace.z;
+				var x = sideDir.x * (targetPoint.z - spawnPointInParentSpace.z) / sideDir.z + spawnPointInParentSpace.x;
+				var xNeg = sideDirNeg.x * (targetPoint.z - spawnPointInParentSpace.z) / sideDirNeg.z + spawnPointInParentSpace.x;
 
 				if (targetPoint.x <= x && targetPoint.x >= xNeg) {
 					isHit = true;

@@ -181,6 +181,11 @@ namespace UnityEngine
             return position + rotation * Scale(lossyScale, point);
         }
 
+        public Vector3 TransformDirection(Vector3 direction)
+        {
+            return rotation * direction;
+        }
+
         public Vector3 InverseTransformPoint(Vector3 point)
         {
             return Divide(Quaternion.Inverse(rotation) * (point - position), lossyScale);
