@@ -285,7 +285,7 @@ namespace shipview {
                         } else {
                             member.workAnimation = CrewAnimationState.Idle;
                         }
-                        if (member.visual.ReadAndClearApplyDamageFrameOccured()) {
+                        if (member.visual.ReadAndClearApplyDamageFrameOccured() && member.closestEnemy != null) {
                             // type 1 is the player crew; any other type uses the intruder damage
                             // value.
                             float damage = member.type == 1 ? this.settings.playerAttackIntruderDamage : this.settings.intruderAttackPlayerDamage;
