@@ -138,14 +138,14 @@ namespace shipview
                             onlyCheckDeckRooms = true;
                         }
 
-                        // Room 0 is the starting candidate and is never skipped by the deck
-                        // filter, so a deck hit can still resolve to room 0.
+                        // Room 0 is the fallback when no room passes the deck filter; otherwise
+                        // every room, room 0 included, is checked against the deck filter.
                         int nearestRoomIndex = 0;
                         Transform nearestRoomTransform = playerShip.GetTransformOfRoomNumber(nearestRoomIndex);
-                        // The starting distance is measured on x alone, yet off-deck candidates
-                        // are compared by squared 3D distance. The two scales differ.
-                        float distance = Mathf.Abs(result.hitPosition.x - nearestRoomTransform.position.x);
-                        for (int i = 1; i < playerShip.rooms.Length; i++)
+                        // The starting distance is unbounded, so the first eligible room is
+                        // always taken and later rooms are compared on the same scale.
+                        float distance = float.MaxValue;
+                        for (int i = 0; i < playerShip.rooms.Length; i++)
                         {
                             if (onlyCheckDeckRooms && !playerShip.rooms[i].settings.onDeck)
                             {
