@@ -349,13 +349,12 @@ namespace shipview
 			intrusionCooldownTimer = shipViewSettings.enemyIntrusionCooldownTime;
 			foreach (var crew in crewMembers)
 			{
-				// Only one intruder is freed per call, and the early return skips reassignment, so
-				// that member stays unassigned until the next reassign.
+				// Only one intruder is freed per call, and the crew is then reassigned.
 				if (crew.isCurrentlyIntruding)
 				{
 					crew.isCurrentlyIntruding = false;
 					dbg("Enemy intruder returned alive!");
-					return;
+					break;
 				}
 			}
 			ReassignCrewMembers();
