@@ -46,11 +46,11 @@ namespace shipview
 
 		public void SetHealthWithoutTransition(float health)
 		{
-			// This assigns the parameter, which hides the field, so the Health property keeps its
-			// old value.
-			health = Mathf.Clamp01(health);
-			SetProgress(health);
-			SetVisible(health <= 0.25f);
+			// The parameter hides the field, so the field is reached through this and the Health
+			// property sees the new value.
+			this.health = Mathf.Clamp01(health);
+			SetProgress(this.health);
+			SetVisible(this.health <= 0.25f);
 		}
 
 		private IEnumerator HideHealthbarAfterDuration()
