@@ -120,7 +120,7 @@ namespace swordFight
             // Scoring tells runners from throwers by this exact string, so it must match the
             // checks in SwordFightScoring.
             hitObject.Label = "Runner";
-            hitObject.anim = gameObject.GetComponentInChildren<Animator> ();
+            hitObject.anim = gameObject.GetComponentInChildren<Animator> (true);
             hitObject.childColliders = GetHittableCollidersInChildren(gameObject, hitObject);
             hitObject.type = HittableObject.HittableType.Body;
             hitObject.hittableByBottle = true;
@@ -138,7 +138,7 @@ namespace swordFight
             var gameObject = InstantiatePrefab(prefabs.ThrowerPrefab);
             gameObject.SetActive(false);
 
-            var anim = gameObject.GetComponentInChildren<Animator>();
+            var anim = gameObject.GetComponentInChildren<Animator>(true);
 
             var hitObject = gameObject.AddComponent<HittableObject>();
             // Must stay "Thrower" exactly; explosion scoring compares this string and gives no
@@ -213,7 +213,7 @@ namespace swordFight
         /// a hit on any child can be traced to its owner.
         /// </summary>
         private HittableObject.HittableObjectCollider[] GetHittableCollidersInChildren(GameObject gameObject, HittableObject owner) {
-            Collider[] colliders = gameObject.GetComponentsInChildren<Collider>();
+            Collider[] colliders = gameObject.GetComponentsInChildren<Collider>(true);
             HittableObject.HittableObjectCollider[] hittableColliders = new HittableObject.HittableObjectCollider[colliders.Length];
             for (int i = 0; i < colliders.Length; i++) {
                 Collider collider = colliders[i];
