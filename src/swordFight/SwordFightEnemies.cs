@@ -46,6 +46,7 @@ namespace swordFight
 
         private Transform spawnPoint;
         private float throwTime;
+        private ThrowableObject pendingThrow;
 
         private void Awake()
         {
@@ -53,6 +54,11 @@ namespace swordFight
             hittableObject.onDeSpawned += delegate (HittableObject hitObj)
             {
                 LeanTween.cancel(gameObject);
+                if (pendingThrow != null)
+                {
+                    pendingThrow.hittableObject.canSpawn = true;
+                    pendingThrow = null;
+                }
             };
         }
 
@@ -73,6 +79,7 @@ namespace swordFight
             objectToThrow.hittableObject.canSpawn = false; // this is stopping thrower from respawning till player throws it
             // The 0.65 s delay lines the launch up with the Throw animation. Since it is tied to
             // the thrower, the cancel on despawn drops pending launches.
+            pendingThrow = objectToThrow;
             LeanTween.delayedCall(gameObject, 0.65f, () => LaunchObject(objectToThrow));
         }
 
@@ -83,9 +90,11 @@ namespace swordFight
         /// </summary>
         private void LaunchObject(ThrowableObject objectToThrow)
         {
+            pendingThrow = null;
             // we were killed in the middle of the delay, don't continue this time
             if (hittableObject.isHit)
             {
+                objectToThrow.hittableObject.canSpawn = true;
                 return;
             }
 
