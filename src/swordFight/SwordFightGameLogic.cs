@@ -554,8 +554,8 @@ namespace swordFight
 
                     target.hitResolved = true; // stops it from running twice
 
-                    // otherColl is dereferenced here even though the check above allowed it to be
-                    // null.
+                    // a hit with no recorded hitter has nothing more to resolve
+                    if (otherColl == null) continue;
                     PlaySoundOnHit(target, otherColl.owner.type, target.transform);
                     scoring.CalcScoreFromCollision(target, otherColl.owner);
 
