@@ -394,6 +394,12 @@ namespace swordFight
 			{
 				this.NextWave();
 			}
+			else if (this.currentThrowerConfig == null)
+			{
+				this.currentThrowerConfig = this.throwerConfig[this.currentWaveNumber];
+				this.throwerCountdown = this.RandomMinMax(this.currentThrowerConfig.pauseBetweenThrowings);
+				this.throwerNumThrows = RandomIntMinMax(this.currentThrowerConfig.numberOfThrows);
+			}
 
 			// int.MaxValue is the sentinel for no further wave.
 			if (this.currentWaveNumber == int.MaxValue)
