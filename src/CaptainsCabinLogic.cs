@@ -411,6 +411,11 @@ public sealed class CaptainsCabinLogic
     List<narrative.engine.NarrativeEngineData> candidateNarratives,
     ref narrative.engine.NarrativeEngineData currentNarrative)
   {
+    if (!candidateNarratives.Any())
+    {
+      return;
+    }
+
     var newNarrative = rng.PickRandom(candidateNarratives);
 
     if (currentNarrative == null) // Narrative does not exist
