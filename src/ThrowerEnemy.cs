@@ -47,7 +47,7 @@ public class ThrowerEnemy : MonoBehaviour
 
     void OnEnable()
     {
-        nextThrow = Random.Range(minThrowTime, maxThrowTime);
+        nextThrow = Random.Range(minThrowTime, maxThrowTime) + Time.timeSinceLevelLoad;
     }
 
     /// <summary>
