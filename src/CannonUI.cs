@@ -61,6 +61,10 @@ public class CannonUI : MonoBehaviour
 
 	public void OnStartHover()
 	{
+		if(image == null)
+		{
+			Init();
+		}
 		if(!clickable)
 		{
 			return;
@@ -70,6 +74,10 @@ public class CannonUI : MonoBehaviour
 
 	public void OnStopHover()
 	{
+		if(image == null)
+		{
+			Init();
+		}
 		transform.localScale = normalSize;
 	}
 
