@@ -54,12 +54,18 @@ public class VoodooUI : MonoBehaviour
 
     public void OnStartHover()
     {
+        if (image == null)
+            Init();
+
         if (clickable)
             transform.localScale = hoverSize;
     }
 
     public void OnStopHover()
     {
+        if (image == null)
+            Init();
+
         transform.localScale = normalSize;
     }
 }
