@@ -407,6 +407,8 @@ public class SeaMonster : MonoBehaviour
     /// </summary>
     public void Reset()
     {
+        if (!Application.isPlaying)
+            return;
         LeaveFrenzyMode();
         totalTimeActive = 0;
         currentTimeInThisState = 0;
