@@ -278,6 +278,8 @@ namespace swordFight
 
 		void Reset()
 		{
+			if (!Application.isPlaying)
+				return;
 			isSpawned = false;
 			canSpawn = true;
 			isHittable = true;
