@@ -229,6 +229,45 @@ public class BattleTests : GameTest
         Assert.Equal(0, scene.enemyAI.crewMembers.Count(c => c.isCurrentlyIntruding));
     }
 
+    [Fact]
+    public void BoardersWhoGetAwayManTheirRoomsAgain()
+    {
+        Player.Reset();
+        var scene = Build(new ShipViewScene.Setup { enemy = TetraAiShipType.VeryHardPirate });
+        var ai = scene.enemyAI;
+        // One hand a room, so each boarder leaves a room unmanned.
+        ai.crewMembers.RemoveRange(ai.rooms.Count, ai.crewMembers.Count - ai.rooms.Count);
+        UnityEngine.Random.InitState(0);
+        for (int i = 0; i < 120 && scene.crew.GetNumberOfIntrudersOnBoard() == 0; i++) {
+            Player.Step(10);
+        }
+        Assert.True(ai.rooms.Count(r => r.IsManned) < ai.rooms.Count);
+        scene.settings.intrudersRunAwayWhenHealthBelow = 2;
+        Assert.True(StepUntil(() => scene.crew.GetNumberOfIntrudersOnBoard() == 0));
+        Assert.Equal(ai.rooms.Count, ai.rooms.Count(r => r.IsManned));
+        Assert.Empty(scene.errors);
+    }
+
+    [Fact]
+    public void AnAgentSentToANodeItCannotReachFinishesItsEdgeAndCanBeSentOn()
+    {
+        var graph = new NavigationGraph();
+        graph.AddNode(new NavigationGraph.Node { position = new Vector3(0, 0, 0) });
+        graph.AddNode(new NavigationGraph.Node { position = new Vector3(1, 0, 0) });
+        graph.AddNode(new NavigationGraph.Node { position = new Vector3(2, 0, 0) });
+        graph.AddEdge(0, 1, new NavigationGraph.Edge { cost = 1 });
+        var agent = new NavigationAgent(graph, 0);
+        agent.SetGoal(1);
+        agent.Think(10);
+        agent.Move(0.5f);
+        agent.SetGoal(2);
+        agent.Think(10);
+        Assert.Equal(Vector3.zero, agent.GetNextNode());
+        agent.SetGoal(1);
+        agent.Move(1f);
+        Assert.Equal(1, agent.GetStoppedAtNode());
+    }
+
     /// <summary>The ship view as a fresh voyage enters it.</summary>
     static ShipViewScene.Built Build(ShipViewScene.Setup setup = null)
     {

@@ -343,4 +343,36 @@ public class NarrativeTests : GameTest
         Assert.Contains(log, l => l.StartsWith("Error") && l.Contains("couldnt find handler 'NoDialog'"));
         Assert.Contains("KregarGlanceAtPlayerOneOff", crew["Kregar"].animator.triggers);
     }
+
+    [Fact]
+    public void ANarrativeStartedOverAnotherKeepsPlayingWhenTheFirstEnds()
+    {
+        BuildCabin();
+        ProvideAudio("Kregar/NoShip_Crates_1", 1f);
+        ProvideAudio("BigBob/NoShip_Fish_1", 4f);
+        Player.Step();
+        player.Start("NoShip_Crates");
+        Seconds(0.5f);
+        player.Start("NoShip_Fish");
+        Seconds(1f);
+        Assert.True(player.IsPlaying);
+        Assert.Equal("NoShip_Fish", player.CurrentNarrative.id);
+        Seconds(4f);
+        Assert.False(player.IsPlaying);
+    }
+
+    [Fact]
+    public void IdleChatterGoesOnWhenALowSupplyHasNoNarratives()
+    {
+        var go = BuildCabin();
+        data.narrativeIdle = new List<NarrativeEngineData> { Narrative("Idle_Chatter_1") };
+        data.narrativeLowAmmo = new List<NarrativeEngineData>();
+        GameData.session.SetInventoryAmount(Inventory.CargoType.Ammo, 0);
+        var idle = go.AddComponent<NarrativeEnginePlayerIdle>();
+        idle.awkardSilenceDuration = 0.5f;
+        Player.Step();
+        Seconds(0.6f);
+        Assert.DoesNotContain(log, l => l.StartsWith("Exception"));
+        Assert.Equal("Idle_Chatter_1", player.CurrentNarrative.id);
+    }
 }

@@ -748,4 +748,44 @@ public class PrototypeTests : GameTest
         Click();
         Assert.Null(coconut.transform.parent);
     }
+
+    [Fact]
+    public void AReloadedHoardKeepsItsThrowerSchedule()
+    {
+        Player.Step(20 * 60);
+        UnityEngine.SceneManagement.SceneManager.LoadScene("Hoard");
+        Player.Step(1);
+        Hoard hoard = BuildHoard();
+        Player.Step(20);
+        Assert.False(hoard.thrower.gameObject.activeSelf);
+        Assert.True(StepUntil(() => hoard.thrower.gameObject.activeSelf, 120));
+        Player.Step(90);
+        Assert.DoesNotContain("Throw", hoard.thrower.anim.triggers);
+    }
+
+    [Fact]
+    public void AnEnemyKilledInTheThirdBreakDiesWithoutAClash()
+    {
+        Fencing fencing = BuildFencing();
+        FencingLogic logic = fencing.logic;
+        for (int window = 0; window < 3; window++)
+        {
+            for (int parry = 0; parry < 3; parry++)
+            {
+                Assert.True(StepUntil(() => logic.parryActive.activeSelf, 240));
+                GameObject zone = new[] { logic.parryA, logic.parryB, logic.parryD }.Single(z => z.activeSelf);
+                SwingInto(fencing, zone);
+            }
+            SwingInto(fencing, logic.breakA);
+            if (window == 2)
+                for (int i = 1; i < 100; i++) fencing.sword.SendMessage("OnTriggerEnter", logic.breakB.GetComponent<Collider>());
+            else
+                Assert.True(StepUntil(() => !logic.breakA.activeSelf, 240));
+        }
+        Player.Step(60);
+        Assert.Equal("Dead", logic.enemyAnim.triggers.Last());
+        Assert.False(logic.clashTut.activeSelf);
+        Player.Step(90);
+        Assert.True(logic.winScreen.activeSelf);
+    }
 }

@@ -424,4 +424,41 @@ public class SwordTests : GameTest
         Player.Step(60);
         Assert.Equal(TetraScenes.CaptainsCabin, SceneManager.GetActiveScene().path);
     }
+
+    [Fact]
+    public void ThrowersOfTheFirstWaveThrowAndAThrowerHitWhileWindingUpGivesItsBottleBack()
+    {
+        SwordFightWave wave = Wave(0, 0, 1);
+        wave.chanceOfBarrelOverBottle = 0;
+        wave.pauseBetweenThrowings = new Vector2(0.2f, 0.2f);
+        wave.throwInterval = new Vector2(0.2f, 0.2f);
+        Fight fight = BuildSwordFight(wave);
+        Click(fight.gui.startScreen.button.gameObject);
+        HittableObject thrower = null;
+        Assert.True(StepUntil(() => (thrower = Object.FindObjectsOfType<HittableObject>().FirstOrDefault(h => h.isSpawned && h.Label == "Thrower" && h.anim.triggers.Contains("Throw"))) != null, 400));
+        SwordHits(fight, thrower);
+        Player.Step(2);
+        Assert.True(thrower.isHit);
+        Player.Step(7 * 60);
+        Assert.False(thrower.isSpawned);
+        var bottles = GameObject.Find("SpawnedObjectsHolder").GetComponentsInChildren<ThrowableObject>(true).Where(t => t.hittableObject.type == HittableObject.HittableType.Bottle && !t.hittableObject.isSpawned).ToList();
+        Assert.Equal(3, bottles.Count);
+        Assert.All(bottles, b => Assert.True(b.CanThrow()));
+    }
+
+    [Fact]
+    public void AChestReleasedOutOfReachStopsOpening()
+    {
+        Sandbank island = BuildSandbank();
+        GameObject player = island.logic.player;
+        player.transform.position = island.node.transform.position;
+        PointAt(island.chest);
+        TBDaydreamController.Press(TBAVRInputType.ClickButton);
+        Player.Step(30);
+        player.transform.position = new Vector3(0, 0, -20);
+        TBDaydreamController.Release(TBAVRInputType.ClickButton);
+        Player.Step(60);
+        Assert.DoesNotContain("Open", island.chest.GetComponent<Animator>().triggers);
+        Assert.False(island.chest.GetComponent<Animator>().GetBool("Opening"));
+    }
 }
