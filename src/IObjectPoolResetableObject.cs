@@ -1,5 +1,5 @@
 /// <summary>
-/// A component of a pooled object that SolmeVel resets when the object is returned, so the next
+/// A component of a pooled object that ObjectPoolManager resets when the object is returned, so the next
 /// borrower gets it in its starting state.
 /// </summary>
 public interface IObjectPoolResetableObject

@@ -13,6 +13,6 @@ public class TimeToPool : MonoBehaviour
 	{
 		timeToPool -= Time.deltaTime;
 		if (timeToPool <= 0.0f)
-			SingletonBehavior<SolmeVel>.Instance.ReturnObject(gameObject);
+			SingletonBehavior<ObjectPoolManager>.Instance.ReturnObject(gameObject);
 	}
 }

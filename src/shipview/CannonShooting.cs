@@ -221,7 +221,7 @@ namespace shipview
 			
 			var shipTransform = ShipViewGameObjects.Instance.ScaleHolder.transform;
 
-			var cannonball = SingletonBehavior<SolmeVel>.Instance.BorrowObjectOfType(cannonballPrefab, shipTransform, false);
+			var cannonball = SingletonBehavior<ObjectPoolManager>.Instance.BorrowObjectOfType(cannonballPrefab, shipTransform, false);
 			if (cannonball == null)
 				cannonball = new GameObject();
 
@@ -256,7 +256,7 @@ namespace shipview
 						callback(cannonHitResult); // if not hit, shot is a miss
 					}
 					LeanTween.cancel(cannonball);
-					SingletonBehavior<SolmeVel>.Instance.ReturnObject(cannonball);
+					SingletonBehavior<ObjectPoolManager>.Instance.ReturnObject(cannonball);
 				}
 			}).setOnComplete(() => {
 				// Reached only when no trigger hit occurred; the result then falls back to the
@@ -272,7 +272,7 @@ namespace shipview
 					};
 					callback(cannonHitResult); // If not hit, shot is a miss
 				}
-				SingletonBehavior<SolmeVel>.Instance.ReturnObject(cannonball);
+				SingletonBehavior<ObjectPoolManager>.Instance.ReturnObject(cannonball);
 			});
 		}
 
@@ -290,7 +290,7 @@ namespace shipview
 			var cannonballScale = shootInfo.usesScrapAmmo ? settings.scrapCannonballScale : cannonSettings.cannonballScale;
 
 			// Create initial
-			var cannonball = SingletonBehavior<SolmeVel>.Instance.BorrowObjectOfType(prefab, parent, false);
+			var cannonball = SingletonBehavior<ObjectPoolManager>.Instance.BorrowObjectOfType(prefab, parent, false);
 			if (cannonball == null)
 				cannonball = new GameObject();
 
@@ -316,7 +316,7 @@ namespace shipview
 
 
 				// Return Initial Mortar graphic to be shown below
-				SingletonBehavior<SolmeVel>.Instance.ReturnObject(cannonball);
+				SingletonBehavior<ObjectPoolManager>.Instance.ReturnObject(cannonball);
 
 				// Shoot fireworks particles
 				SpawnMortarFireWorks(parent, targetE0PointForParticleSpawns, shootInfo, aimInfo, cannonSettings, duration, isPlayer, callback);
@@ -340,7 +340,7 @@ namespace shipview
 			var shipViewPrefabs = ShipViewPrefabs.Instance;
 			var settings = ShipViewSettings.Instance;
 			var originalAimCoords = shootInfo.aimCoords;
-			var objectPool = SingletonBehavior<SolmeVel>.Instance;
+			var objectPool = SingletonBehavior<ObjectPoolManager>.Instance;
 			
 			if (!shootInfo.usesScrapAmmo) {
 				// Spawn initial glow
@@ -520,7 +520,7 @@ namespace shipview
 			
 			if (cannonSettings.optionalCannonMuzzle != null)
 			{
-				var cannonMuzzle = SingletonBehavior<SolmeVel>.Instance.BorrowObjectOfType(cannonSettings.optionalCannonMuzzle, parent, false);
+				var cannonMuzzle = SingletonBehavior<ObjectPoolManager>.Instance.BorrowObjectOfType(cannonSettings.optionalCannonMuzzle, parent, false);
 				if (cannonMuzzle != null) {
 					cannonMuzzle.transform.position = shootInfo.from;
 					var muzzleAnimation = cannonMuzzle.GetComponentsInChildren<ParticleSystem>()[0];

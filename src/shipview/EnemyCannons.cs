@@ -82,7 +82,7 @@ namespace shipview
             ShipViewSounds.Instance.OnEnemyShipFireCannons(cannon, cannonSettings.soundId);
             GameObject cannonMuzzlePrefab = ShipViewPrefabs.Instance.cannonMuzzle;
             
-            GameObject particleObject = SingletonBehavior<SolmeVel>.Instance.BorrowObjectOfType(cannonMuzzlePrefab, cannon);
+            GameObject particleObject = SingletonBehavior<ObjectPoolManager>.Instance.BorrowObjectOfType(cannonMuzzlePrefab, cannon);
             if (particleObject != null) {
                 particleObject.transform.localScale = 0.05f * Vector3.one;
                 TimeToPool timeToPool = Find.ComponentOrCreate<TimeToPool>(particleObject);
@@ -94,7 +94,7 @@ namespace shipview
         void Shoot(Transform cannon, CannonDefinition cannonSettings) {
             ShipViewTracking.Instance.OnEnemyFiredCannon();
             ShipViewPrefabs prefabs = ShipViewPrefabs.Instance;
-            SolmeVel objectPool = SingletonBehavior<SolmeVel>.Instance;
+            ObjectPoolManager objectPool = SingletonBehavior<ObjectPoolManager>.Instance;
             Vector3 cannonballDestination = Vector3.zero;
             // Hit or miss is decided before the shot; a miss is aimed at one of the miss points.
             bool shouldHit = rng.Rand01() < shipSimulationAI.accuracy;
@@ -221,7 +221,7 @@ namespace shipview
         }
 
         public void CreateSplash(Vector3 position, string soundId) {
-            GameObject splashParticleObject = SingletonBehavior<SolmeVel>.Instance.BorrowObjectOfType(ShipViewPrefabs.Instance.cannonballHitWaterSplash);
+            GameObject splashParticleObject = SingletonBehavior<ObjectPoolManager>.Instance.BorrowObjectOfType(ShipViewPrefabs.Instance.cannonballHitWaterSplash);
             if (splashParticleObject != null) {
                 ParticleSystem particleSystem = splashParticleObject.GetComponentsInChildren<ParticleSystem>()[0];
                 splashParticleObject.transform.position = position;

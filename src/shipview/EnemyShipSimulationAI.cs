@@ -141,7 +141,7 @@ namespace shipview
 			}
 
 			rooms = new List<RoomState>();
-			SolmeVel objectPool = SolmeVel.Instance;
+			ObjectPoolManager objectPool = ObjectPoolManager.Instance;
 			ShipViewPrefabs shipPrefabs = ShipViewPrefabs.Instance;
 
 			int minRooms = data.cannonRoomsMin;

@@ -22,7 +22,7 @@ namespace shipview {
 		private Transform visualRoomsParent;
 		private ShipViewPrefabs prefabs;
 		private ShipViewSettings settings;
-		private SolmeVel objectPool;
+		private ObjectPoolManager objectPool;
 
 		private List<GameObject> managementModeButtons = new List<GameObject>();
 		private List<GameObject> cogButtons = new List<GameObject>();
@@ -74,7 +74,7 @@ namespace shipview {
 			crew = Find.ComponentOnGameObject<Crew>(this);
 			prefabs = ShipViewPrefabs.Instance;
 			settings = ShipViewSettings.Instance;
-			objectPool = SingletonBehavior <SolmeVel>.Instance;
+			objectPool = SingletonBehavior <ObjectPoolManager>.Instance;
 		}
 
 		public override void OnDestroy() {

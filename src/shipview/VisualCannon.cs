@@ -54,7 +54,7 @@ namespace shipview
 
 		// Settings get initiated later so that this object can be activated and deactivate.
 		private ShipViewPrefabs prefabs;
-		private SolmeVel objectPool;
+		private ObjectPoolManager objectPool;
 		private ShipViewSettings settings;
 		private ShipViewSounds sounds;
 
@@ -83,7 +83,7 @@ namespace shipview
 		public void Init()
 		{
 			prefabs = ShipViewPrefabs.Instance;
-			objectPool = EvbeDex.SingletonBehavior<SolmeVel>.Instance;
+			objectPool = EvbeDex.SingletonBehavior<ObjectPoolManager>.Instance;
 			settings = ShipViewSettings.Instance;
 			sounds = EvbeDex.SingleInstanceBehavior<ShipViewSounds>.Instance;
 

@@ -7,7 +7,7 @@ using UnityEngine;
 /// Pools of scene objects keyed by prefab name; borrowed objects are matched back by their
 /// GameObject name.
 /// </summary>
-public class SolmeVel : SingletonBehavior<SolmeVel>
+public class ObjectPoolManager : SingletonBehavior<ObjectPoolManager>
 {
 	public static int defaultMaxAmount = 96;
 	public static int defaultStartAmount = 2;
@@ -37,9 +37,9 @@ public class SolmeVel : SingletonBehavior<SolmeVel>
 			this.name = thePrefab.name;
 			// The value -1 selects the class-wide default, so an explicit 0 gives an empty pool,
 			// and a max of 0 turns pooling off for that prefab.
-			this.startAmount = (theStartAmount == -1) ? SolmeVel.defaultStartAmount : theStartAmount;
-			this.maxAmount = (theMaxAmount == -1) ? SolmeVel.defaultMaxAmount : theMaxAmount;
-			this.trackAmount = (theTrackAmount == -1) ? SolmeVel.defaultTrackAmount : theTrackAmount;
+			this.startAmount = (theStartAmount == -1) ? ObjectPoolManager.defaultStartAmount : theStartAmount;
+			this.maxAmount = (theMaxAmount == -1) ? ObjectPoolManager.defaultMaxAmount : theMaxAmount;
+			this.trackAmount = (theTrackAmount == -1) ? ObjectPoolManager.defaultTrackAmount : theTrackAmount;
 
 			this.currentAmount = 0;
 
@@ -87,7 +87,7 @@ public class SolmeVel : SingletonBehavior<SolmeVel>
 		public void AddObject(GameObject prefab)
 		{
 			++currentAmount;
-			GameObject go = GameObject.Instantiate(prefab, SolmeVel.Instance.transform) as GameObject;
+			GameObject go = GameObject.Instantiate(prefab, ObjectPoolManager.Instance.transform) as GameObject;
 			// The name is reset to the pool key, because Instantiate adds a suffix and
 			// ReturnObject looks the pool up by name.
 			go.name = name;
@@ -106,7 +106,7 @@ public class SolmeVel : SingletonBehavior<SolmeVel>
 		
 			// Reset hooks run first, then the object is re-parented under the pool and its prefab
 			// local transform restored, so a reused object starts like a new one.
-			go.transform.SetParent(SolmeVel.Instance.transform);
+			go.transform.SetParent(ObjectPoolManager.Instance.transform);
 			go.transform.localScale = originalLocalScale;
 			go.transform.localPosition = originalLocalPosition;
 			go.transform.localRotation = originalLocalRotation;
