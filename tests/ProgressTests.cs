@@ -9,7 +9,7 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>
-/// Jobs 2 to 6: progress kept between runs, the harbour (ship selection and unlocking), consent,
+/// Progress kept between runs, the harbour (ship selection and unlocking), consent,
 /// onboarding and the tutorial battle, and the faded scene change.
 /// </summary>
 public class ProgressTests : GameTest
