@@ -93,14 +93,14 @@ public sealed class CaptainsCabinLogic
     /* Load player ship model */
     var playerShipId = GameData.session.PlayerShipId;
     var playerShipData = GameData.PlayerShips[playerShipId];
-    var playerShipPrefab = (GameObject)Resources.Load<GameObject>(playerShipData.prefabNameMap);
+    var playerShipPrefab = Resources.Load<GameObject>(playerShipData.prefabNameMap);
     if (playerShipPrefab == null)
     {
       Debug.LogErrorFormat("[CaptainsCabinLogic::Start] Failed finding valid prefab for playerShipId '{0}'", playerShipId);
     }
     else
     {
-      var fst = Instantiate(playerShipPrefab, mapShip.transform);
+      Instantiate(playerShipPrefab, mapShip.transform);
     }
 
     /* Cheatfix - forcefix presence of Fortune's Friend modifier based on gamestate. */
@@ -800,8 +800,8 @@ public sealed class CaptainsCabinLogic
         GameData.session.ChangeInventoryAmount(Inventory.CargoType.Food, foodPaid - foodToPay);
         foodPaid = foodToPay;
 
-        var prefabUIFoodIcon = (GameObject)Resources.Load<GameObject>("UIFoodIcon");
-        var instanceUIFoodIcon = (GameObject)GameObject.Instantiate(prefabUIFoodIcon);
+        var prefabUIFoodIcon = Resources.Load<GameObject>("UIFoodIcon");
+        var instanceUIFoodIcon = GameObject.Instantiate(prefabUIFoodIcon);
         instanceUIFoodIcon.transform.position = mapShip.position + 0.05f * Vector3.up;
       }
 
@@ -880,26 +880,26 @@ public sealed class CaptainsCabinLogic
 
         nCrewMembersRecoveredOrDied++;
 
-        string foo;
+        string localeKey;
         if ((rng.Rand01() < GameParameters.TweakData.chanceOfCrewMemberDyingAfterSickness)
           && (crewMember.templateID != "captain"))
         {
           GameData.session.CrewMemberData.Remove(crewMember);
-          foo = "SickCrewMember/Die";
+          localeKey = "SickCrewMember/Die";
         }
         else
         {
-          foo = "SickCrewMember/Recover";
+          localeKey = "SickCrewMember/Recover";
         }
 
-        string hello;
-        if (!EvbeDex.Locale.Instance.TryFormat(foo, out hello, crewMember.name))
+        string localizedText;
+        if (!EvbeDex.Locale.Instance.TryFormat(localeKey, out localizedText, crewMember.name))
         {
-          Debug.LogError("[CaptainsCabinLogic::PlayNextNode] on sick crew member final tick, failed localizing string '" + foo + "'");
+          Debug.LogError("[CaptainsCabinLogic::PlayNextNode] on sick crew member final tick, failed localizing string '" + localeKey + "'");
         }
         else
         {
-          noChoiceText.AppendLine(hello);
+          noChoiceText.AppendLine(localizedText);
         }
       }
 

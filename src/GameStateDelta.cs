@@ -96,7 +96,7 @@ public sealed class GameStateDelta
             int hp = (int)(100 * shipHealthAmount);
             if (hp != 0)
             {
-                tokensList.Add(Inventory.CreateFormattedStringDiff("UIHealthIcon", s * hp));
+                tokensList.Add(Inventory.CreateFormattedStringDiff(Inventory.HEALTH_ICON, s * hp));
             }
         }
 
@@ -164,20 +164,20 @@ public sealed class GameStateDelta
             int hp = (int)(100 * shipHealthAmount);
             if (hp != 0)
             {
-                sb.AppendLine(Inventory.CreateFormattedStringWithSpace("UIHealthIcon", hp));
+                sb.AppendLine(Inventory.CreateFormattedStringWithSpace(Inventory.HEALTH_ICON, hp));
             }
         }
 
         // cargo stuff
         for (int i = 0, count = Inventory.cargoTypeArray.Length; i < count; ++i)
         {
-            var cargoType2 = Inventory.cargoTypeArray[i];
+            var cargoType = Inventory.cargoTypeArray[i];
             // Cargo types are cast to inventory types, so every cargo type value must also be a
             // key in inventoryAmount.
-            int amount = inventoryAmount[(Inventory.InventoryType)cargoType2];
+            int amount = inventoryAmount[(Inventory.InventoryType)cargoType];
 
             string spriteName;
-            if (amount != 0 && Inventory.InventoryIconLookup.TryGetValue((Inventory.InventoryType)cargoType2, out spriteName))
+            if (amount != 0 && Inventory.InventoryIconLookup.TryGetValue((Inventory.InventoryType)cargoType, out spriteName))
             {
                 sb.AppendLine(Inventory.CreateFormattedStringWithSpace(spriteName, amount));
             }

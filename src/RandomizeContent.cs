@@ -198,23 +198,23 @@ public class RandomizeContent : MonoBehaviour {
 
         for (int i = 0; i < numberOfEqs; i++)
         {
-            string thrivallName = "000000000000";
+            string placeholderText = "000000000000";
 
             if (eqCounter == 0)
             {
                 // eqCounter picks the category shown: 0 steps through cannonIds, 1 through
                 // voodooIds, 2 shows a crew member.
-                encounterGUI.AddEquippable((Inventory.InventoryType)(Inventory.CannonType)cannonIds[cannonCounter], thrivallName);
+                encounterGUI.AddEquippable((Inventory.InventoryType)(Inventory.CannonType)cannonIds[cannonCounter], placeholderText);
             }
 
             if (eqCounter == 1)
             {
-                encounterGUI.AddEquippable((Inventory.InventoryType)(Inventory.VoodooType)voodooIds[voodooCounter], thrivallName);
+                encounterGUI.AddEquippable((Inventory.InventoryType)(Inventory.VoodooType)voodooIds[voodooCounter], placeholderText);
             }
 
             if (eqCounter == 2)
             {
-                encounterGUI.AddEquippableCrewMember(thrivallName);
+                encounterGUI.AddEquippableCrewMember(placeholderText);
             }
 
             UpdateEqCounters();

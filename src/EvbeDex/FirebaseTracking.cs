@@ -38,10 +38,10 @@ namespace EvbeDex
 		public static int GetPlayServicesVersionCode()
 		{
 			AndroidJavaClass unityPlayer = new AndroidJavaClass ("com.unity3d.player.UnityPlayer");
-			AndroidJavaObject woot = unityPlayer.GetStatic<AndroidJavaObject> ("currentActivity");
-			AndroidJavaObject foo = woot.Call<AndroidJavaObject> ("getPackageManager");
-			string blah2 = ("com.google.android.gms");
-			AndroidJavaObject packageInfo = foo.Call<AndroidJavaObject> ("getPackageInfo", blah2, 0);
+			AndroidJavaObject currentActivity = unityPlayer.GetStatic<AndroidJavaObject> ("currentActivity");
+			AndroidJavaObject packageManager = currentActivity.Call<AndroidJavaObject> ("getPackageManager");
+			string playServicesPackage = ("com.google.android.gms");
+			AndroidJavaObject packageInfo = packageManager.Call<AndroidJavaObject> ("getPackageInfo", playServicesPackage, 0);
 			int versionCode = packageInfo.Get<int>("versionCode");
 			Debug.Log (string.Format("Package version code: {0}", versionCode));
 			return versionCode;

@@ -184,18 +184,18 @@ namespace encounters4
 			
 			// Slot 0 is the narrative and slot 1 the choice; both must exist or the encounter is
 			// dropped.
-			EncounterChunk[] array = new EncounterChunk[2];
-			if (!this.CreateChunkNarrativeEntry(ctx, out array[0]))
+			EncounterChunk[] parallelChunks = new EncounterChunk[2];
+			if (!this.CreateChunkNarrativeEntry(ctx, out parallelChunks[0]))
 			{
 				return null;
 			}
-			if (!this.CreateChunkChoice(ctx, ctx.encounterData, out array[1]))
+			if (!this.CreateChunkChoice(ctx, ctx.encounterData, out parallelChunks[1]))
 			{
 				return null;
 			}
-			array[1] = this.CreateChunkDelay(ctx, this.config.guiDelay, array[1]);
+			parallelChunks[1] = this.CreateChunkDelay(ctx, this.config.guiDelay, parallelChunks[1]);
 			
-			ctx.encounter.chunks.Add(new EncounterChunkParallel(ctx.encounter, array));
+			ctx.encounter.chunks.Add(new EncounterChunkParallel(ctx.encounter, parallelChunks));
 			return ctx.encounter;
 		}
 
@@ -207,13 +207,13 @@ namespace encounters4
 		private Encounter CreateEncounterLoot(EncounterBuildContext ctx)
 		{
 			ctx.encounter = this.CreateEncounterEmpty(ctx);
-			EncounterChunk[] array = new EncounterChunk[2];
+			EncounterChunk[] parallelChunks = new EncounterChunk[2];
 			if (string.IsNullOrEmpty(ctx.encounterData.narrativeEntry))
 			{
 				Debug.LogErrorFormat("[EncounterFactory::CreateEncounterLoot] missing field 'narrativeEntry'", new object[0]);
 				return null;
 			}
-			array[0] = this.config.CreateChunkNarrative(ctx.encounter, ctx.encounterData.narrativeEntry, false);
+			parallelChunks[0] = this.config.CreateChunkNarrative(ctx.encounter, ctx.encounterData.narrativeEntry, false);
 			if (ctx.encounterData.lootGain != null)
 			{
 				// Loot is randomized once, when the encounter is built, and stored in ctx so the
@@ -231,7 +231,7 @@ namespace encounters4
 			// of 9 gives a loss of ceil(3.5) = 4.
 			if (ctx.encounterData.lootGain == null && ctx.encounterData.lootLose != null)
 			{
-				System.Action<Inventory.CargoType> action = delegate (Inventory.CargoType cargoType)
+				System.Action<Inventory.CargoType> capLoss = delegate (Inventory.CargoType cargoType)
 				{
 					// The comparison uses the session stock at build time, so this clamp must run
 					// after deltaLose is randomized and before the choice chunk copies it.
@@ -240,15 +240,15 @@ namespace encounters4
 						ctx.deltaLose.inventoryAmount[(Inventory.InventoryType)cargoType] = Mathf.CeilToInt(0.5f * ctx.session.GetInventoryAmount((Inventory.InventoryType)cargoType));
 					}
 				};
-        action(Inventory.CargoType.Ammo);
-        action(Inventory.CargoType.Food);
+        capLoss(Inventory.CargoType.Ammo);
+        capLoss(Inventory.CargoType.Food);
 			}
-			if (!this.CreateChunkChoice(ctx, ctx.encounterData, out array[1]))
+			if (!this.CreateChunkChoice(ctx, ctx.encounterData, out parallelChunks[1]))
 			{
 				return null;
 			}
-			array[1] = this.CreateChunkDelay(ctx, this.config.guiDelay, array[1]);
-			ctx.encounter.chunks.Add(new EncounterChunkParallel(ctx.encounter, array));
+			parallelChunks[1] = this.CreateChunkDelay(ctx, this.config.guiDelay, parallelChunks[1]);
+			ctx.encounter.chunks.Add(new EncounterChunkParallel(ctx.encounter, parallelChunks));
 			return ctx.encounter;
 		}
 
@@ -260,8 +260,8 @@ namespace encounters4
 		private Encounter CreateEncounterLootRisk(EncounterBuildContext ctx)
 		{
 			ctx.encounter = this.CreateEncounterEmpty(ctx);
-			EncounterChunk[] array = new EncounterChunk[2];
-			if (!this.CreateChunkNarrativeEntry(ctx, out array[0]))
+			EncounterChunk[] parallelChunks = new EncounterChunk[2];
+			if (!this.CreateChunkNarrativeEntry(ctx, out parallelChunks[0]))
 			{
 				return null;
 			}
@@ -280,8 +280,8 @@ namespace encounters4
 			}
 			System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
 			stringBuilder.AppendLine(EncounterUtils.FormatString(ctx.encounter.rng, ctx.encounterData.id, ctx.encounterData.encounterFaction, ctx.shipType, ctx.encounterData.choiceText));
-			EncounterChoice[] array2 = new EncounterChoice[2];
-			if (!this.CreateChoice(ctx, ctx.encounterData.choiceSubEncounter1, ctx.encounterData.choiceLocation1, ctx.encounterData.choiceIcon1, ctx.encounterData.choiceText1, out array2[0]))
+			EncounterChoice[] choices = new EncounterChoice[2];
+			if (!this.CreateChoice(ctx, ctx.encounterData.choiceSubEncounter1, ctx.encounterData.choiceLocation1, ctx.encounterData.choiceIcon1, ctx.encounterData.choiceText1, out choices[0]))
 			{
 				return null;
 			}
@@ -291,15 +291,15 @@ namespace encounters4
 			// lootGain.pRiskOfSickness without the null check used above, so risky loot data must
 			// carry a lootGain table.
 			int subEncounterId = (ctx.encounter.rng.Rand01() < ctx.encounterData.lootGain.pRiskOfSickness) ? ctx.encounterData.choiceSubEncounter2 : ctx.encounterData.choiceSubEncounter3;
-			if (!this.CreateChoiceRisk(ctx, subEncounterId, ctx.encounterData.choiceLocation2, ctx.encounterData.choiceIcon2, ctx.encounterData.choiceText2, ctx.encounterData.lootGain.pRiskOfSickness, out array2[1]))
+			if (!this.CreateChoiceRisk(ctx, subEncounterId, ctx.encounterData.choiceLocation2, ctx.encounterData.choiceIcon2, ctx.encounterData.choiceText2, ctx.encounterData.lootGain.pRiskOfSickness, out choices[1]))
 			{
 				return null;
 			}
 			// Gain and loss are passed as null here, so this panel shows no loot; the amounts are
 			// shown by the sub-encounter picked above.
-			array[1] = this.config.CreateChunkPlayerChoice(ctx.encounter, ctx.encounterData.title, stringBuilder.ToString(), array2, null, null);
-			array[1] = this.CreateChunkDelay(ctx, this.config.guiDelay, array[1]);
-			ctx.encounter.chunks.Add(new EncounterChunkParallel(ctx.encounter, array));
+			parallelChunks[1] = this.config.CreateChunkPlayerChoice(ctx.encounter, ctx.encounterData.title, stringBuilder.ToString(), choices, null, null);
+			parallelChunks[1] = this.CreateChunkDelay(ctx, this.config.guiDelay, parallelChunks[1]);
+			ctx.encounter.chunks.Add(new EncounterChunkParallel(ctx.encounter, parallelChunks));
 			return ctx.encounter;
 		}
 
@@ -311,12 +311,12 @@ namespace encounters4
 		private Encounter CreateEncounterPort(EncounterBuildContext ctx)
 		{
 			ctx.encounter = this.CreateEncounterEmpty(ctx);
-			EncounterChunk item;
-			if (!this.CreateChunkNarrativeEntry(ctx, out item))
+			EncounterChunk narrativeChunk;
+			if (!this.CreateChunkNarrativeEntry(ctx, out narrativeChunk))
 			{
 				return null;
 			}
-			ctx.encounter.chunks.Add(item);
+			ctx.encounter.chunks.Add(narrativeChunk);
 			ctx.encounter.chunks.Add(this.config.CreateChunkGotoPort(ctx.encounter, ctx.encounterData.lootGain));
 			return ctx.encounter;
 		}
@@ -329,80 +329,79 @@ namespace encounters4
 		private  Encounter CreateEncounterSwordFight(EncounterBuildContext ctx)
 		{
 			ctx.encounter = this.CreateEncounterEmpty(ctx);
-			EncounterChunk item;
-			if (!this.CreateChunkNarrativeEntry(ctx, out item))
+			EncounterChunk narrativeChunk;
+			if (!this.CreateChunkNarrativeEntry(ctx, out narrativeChunk))
 			{
 				return null;
 			}
-			ctx.encounter.chunks.Add(item);
+			ctx.encounter.chunks.Add(narrativeChunk);
 			// The same empty delta is shared as both gain and loss by all no-loot outcomes.
 			GameStateDelta empty = new GameStateDelta();
-			Dictionary<SwordFightOutcome, EncounterChunk[]> d = new Dictionary<SwordFightOutcome, EncounterChunk[]>();
-			EncounterChunk chunk0;
-			if (!this.CreateChunkDeltaChangeVisualized(ctx, "NoShip_Fencing_Failure", "Encounter/SwordFight/Lose/Title", "Encounter/SwordFight/Lose", "Encounter/ChoiceText/Arrr", empty, empty, out chunk0))
+			Dictionary<SwordFightOutcome, EncounterChunk[]> outcomeChunks = new Dictionary<SwordFightOutcome, EncounterChunk[]>();
+			EncounterChunk defeatChunk;
+			if (!this.CreateChunkDeltaChangeVisualized(ctx, "NoShip_Fencing_Failure", "Encounter/SwordFight/Lose/Title", "Encounter/SwordFight/Lose", "Encounter/ChoiceText/Arrr", empty, empty, out defeatChunk))
 			{
 				return null;
 			}
-			d.Add(SwordFightOutcome.PlayerDefeatLevel0, new EncounterChunk[]
+			outcomeChunks.Add(SwordFightOutcome.PlayerDefeatLevel0, new EncounterChunk[]
 			{
-				chunk0
+				defeatChunk
 			});
-			d.Add(SwordFightOutcome.PlayerDefeatLevel1, new EncounterChunk[]
+			outcomeChunks.Add(SwordFightOutcome.PlayerDefeatLevel1, new EncounterChunk[]
 			{
-				chunk0
+				defeatChunk
 			});
-			d.Add(SwordFightOutcome.PlayerDefeatLevel2, new EncounterChunk[]
+			outcomeChunks.Add(SwordFightOutcome.PlayerDefeatLevel2, new EncounterChunk[]
 			{
-				chunk0
+				defeatChunk
 			});
-			d.Add(SwordFightOutcome.PlayerDefeatLevel3, new EncounterChunk[]
+			outcomeChunks.Add(SwordFightOutcome.PlayerDefeatLevel3, new EncounterChunk[]
 			{
-				chunk0
+				defeatChunk
 			});
-			GameStateDelta deltaLose = new GameStateDelta();
-			EncounterChunk chunk;
-			if (!this.CreateChunkDeltaChangeVisualized(ctx, "NoShip_Fencing_Failure", "Encounter/SwordFight/Lose/Title", "Encounter/SwordFight/Lose", "Encounter/ChoiceText/Arrr", empty, empty, out chunk))
+			EncounterChunk victoryLevel0Chunk;
+			if (!this.CreateChunkDeltaChangeVisualized(ctx, "NoShip_Fencing_Failure", "Encounter/SwordFight/Lose/Title", "Encounter/SwordFight/Lose", "Encounter/ChoiceText/Arrr", empty, empty, out victoryLevel0Chunk))
 			{
 				return null;
 			}
-			d.Add(SwordFightOutcome.PlayerVictoryLevel0, new EncounterChunk[]
+			outcomeChunks.Add(SwordFightOutcome.PlayerVictoryLevel0, new EncounterChunk[]
 			{
-				chunk
+				victoryLevel0Chunk
 			});
 			// Each winning level rolls its own reward table now, in order 1, 2, 3, so all three
 			// rewards are drawn from the rng even though only one outcome will play.
-			GameStateDelta deltaGain = EncounterUtils.RandomizeLoot(ctx.session, ctx.encounter.rng, GameParameters.LootTable.swordFightReward1);
-			EncounterChunk chunk2;
-			if (!this.CreateChunkDeltaChangeVisualized(ctx, "NoShip_Fencing_Success", "Encounter/SwordFight/Win/Title", "Encounter/SwordFight/Win", "Encounter/ChoiceText/Arrr", deltaGain, empty, out chunk2))
+			GameStateDelta rewardLevel1 = EncounterUtils.RandomizeLoot(ctx.session, ctx.encounter.rng, GameParameters.LootTable.swordFightReward1);
+			EncounterChunk victoryLevel1Chunk;
+			if (!this.CreateChunkDeltaChangeVisualized(ctx, "NoShip_Fencing_Success", "Encounter/SwordFight/Win/Title", "Encounter/SwordFight/Win", "Encounter/ChoiceText/Arrr", rewardLevel1, empty, out victoryLevel1Chunk))
 			{
 				return null;
 			}
-			d.Add(SwordFightOutcome.PlayerVictoryLevel1, new EncounterChunk[]
+			outcomeChunks.Add(SwordFightOutcome.PlayerVictoryLevel1, new EncounterChunk[]
 			{
-				chunk2
+				victoryLevel1Chunk
 			});
-			GameStateDelta deltaGain2 = EncounterUtils.RandomizeLoot(ctx.session, ctx.encounter.rng, GameParameters.LootTable.swordFightReward2);
-			EncounterChunk chunk3;
-			if (!this.CreateChunkDeltaChangeVisualized(ctx, "NoShip_Fencing_Success", "Encounter/SwordFight/Win/Title", "Encounter/SwordFight/Win", "Encounter/ChoiceText/Arrr", deltaGain2, empty, out chunk3))
+			GameStateDelta rewardLevel2 = EncounterUtils.RandomizeLoot(ctx.session, ctx.encounter.rng, GameParameters.LootTable.swordFightReward2);
+			EncounterChunk victoryLevel2Chunk;
+			if (!this.CreateChunkDeltaChangeVisualized(ctx, "NoShip_Fencing_Success", "Encounter/SwordFight/Win/Title", "Encounter/SwordFight/Win", "Encounter/ChoiceText/Arrr", rewardLevel2, empty, out victoryLevel2Chunk))
 			{
 				return null;
 			}
-			d.Add(SwordFightOutcome.PlayerVictoryLevel2, new EncounterChunk[]
+			outcomeChunks.Add(SwordFightOutcome.PlayerVictoryLevel2, new EncounterChunk[]
 			{
-				chunk3
+				victoryLevel2Chunk
 			});
-			GameStateDelta deltaGain3 = EncounterUtils.RandomizeLoot(ctx.session, ctx.encounter.rng, GameParameters.LootTable.swordFightReward3);
-			EncounterChunk chunk4;
-			if (!this.CreateChunkDeltaChangeVisualized(ctx, "NoShip_Fencing_Success", "Encounter/SwordFight/Win/Title", "Encounter/SwordFight/Win", "Encounter/ChoiceText/Arrr", deltaGain3, empty, out chunk4))
+			GameStateDelta rewardLevel3 = EncounterUtils.RandomizeLoot(ctx.session, ctx.encounter.rng, GameParameters.LootTable.swordFightReward3);
+			EncounterChunk victoryLevel3Chunk;
+			if (!this.CreateChunkDeltaChangeVisualized(ctx, "NoShip_Fencing_Success", "Encounter/SwordFight/Win/Title", "Encounter/SwordFight/Win", "Encounter/ChoiceText/Arrr", rewardLevel3, empty, out victoryLevel3Chunk))
 			{
 				return null;
 			}
-			d.Add(SwordFightOutcome.PlayerVictoryLevel3, new EncounterChunk[]
+			outcomeChunks.Add(SwordFightOutcome.PlayerVictoryLevel3, new EncounterChunk[]
 			{
-				chunk4
+				victoryLevel3Chunk
 			});
 			// The sword fight chunk plays after the opening narrative.
-			ctx.encounter.chunks.Add(this.config.CreateChunkSwordFight(ctx.encounter, d));
+			ctx.encounter.chunks.Add(this.config.CreateChunkSwordFight(ctx.encounter, outcomeChunks));
 			return ctx.encounter;
 		}
 
@@ -411,18 +410,18 @@ namespace encounters4
 		{
 			ctx.encounter = this.CreateEncounterEmpty(ctx);
 			
-			EncounterChunk[] array = new EncounterChunk[2];
-			if (!this.CreateChunkNarrativeEntry(ctx, out array[0]))
+			EncounterChunk[] parallelChunks = new EncounterChunk[2];
+			if (!this.CreateChunkNarrativeEntry(ctx, out parallelChunks[0]))
 			{
 				return null;
 			}
-			if (!this.CreateChunkChoice(ctx, ctx.encounterData, out array[1]))
+			if (!this.CreateChunkChoice(ctx, ctx.encounterData, out parallelChunks[1]))
 			{
 				return null;
 			}
-			array[1] = this.CreateChunkDelay(ctx, this.config.guiDelay, array[1]);
+			parallelChunks[1] = this.CreateChunkDelay(ctx, this.config.guiDelay, parallelChunks[1]);
 			
-			ctx.encounter.chunks.Add(new EncounterChunkParallel(ctx.encounter, array));
+			ctx.encounter.chunks.Add(new EncounterChunkParallel(ctx.encounter, parallelChunks));
 			return ctx.encounter;
 		}
 
@@ -431,18 +430,18 @@ namespace encounters4
 		{
 			ctx.encounter = this.CreateEncounterEmpty(ctx);
 			
-			EncounterChunk[] array = new EncounterChunk[2];
-			if (!this.CreateChunkNarrativeEntry(ctx, out array[0]))
+			EncounterChunk[] parallelChunks = new EncounterChunk[2];
+			if (!this.CreateChunkNarrativeEntry(ctx, out parallelChunks[0]))
 			{
 				return null;
 			}
-			if (!this.CreateChunkChoice(ctx, ctx.encounterData, out array[1]))
+			if (!this.CreateChunkChoice(ctx, ctx.encounterData, out parallelChunks[1]))
 			{
 				return null;
 			}
-			array[1] = this.CreateChunkDelay(ctx, this.config.guiDelay, array[1]);
+			parallelChunks[1] = this.CreateChunkDelay(ctx, this.config.guiDelay, parallelChunks[1]);
 			
-			ctx.encounter.chunks.Add(new EncounterChunkParallel(ctx.encounter, array));
+			ctx.encounter.chunks.Add(new EncounterChunkParallel(ctx.encounter, parallelChunks));
 			return ctx.encounter;
 		}
 
@@ -454,8 +453,8 @@ namespace encounters4
 		private Encounter CreateEncounterShipThreat(EncounterBuildContext ctx)
 		{
 			ctx.encounter = this.CreateEncounterEmpty(ctx);
-			EncounterChunk[] array = new EncounterChunk[2];
-			if (!this.CreateChunkNarrativeEntry(ctx, out array[0]))
+			EncounterChunk[] parallelChunks = new EncounterChunk[2];
+			if (!this.CreateChunkNarrativeEntry(ctx, out parallelChunks[0]))
 			{
 				return null;
 			}
@@ -467,12 +466,12 @@ namespace encounters4
 			{
 				ctx.deltaLose = EncounterUtils.RandomizeLoot(ctx.session, ctx.encounter.rng, ctx.encounterData.lootLose);
 			}
-			if (!this.CreateChunkChoice(ctx, ctx.encounterData, out array[1]))
+			if (!this.CreateChunkChoice(ctx, ctx.encounterData, out parallelChunks[1]))
 			{
 				return null;
 			}
-			array[1] = this.CreateChunkDelay(ctx, this.config.guiDelay, array[1]);
-			ctx.encounter.chunks.Add(new EncounterChunkParallel(ctx.encounter, array));
+			parallelChunks[1] = this.CreateChunkDelay(ctx, this.config.guiDelay, parallelChunks[1]);
+			ctx.encounter.chunks.Add(new EncounterChunkParallel(ctx.encounter, parallelChunks));
 			
 			return ctx.encounter;
 		}
@@ -481,8 +480,8 @@ namespace encounters4
 		private Encounter CreateEncounterShipTrade(EncounterBuildContext ctx)
 		{
 			ctx.encounter = this.CreateEncounterEmpty(ctx);
-			EncounterChunk[] array = new EncounterChunk[2];
-			if (!this.CreateChunkNarrativeEntry(ctx, out array[0]))
+			EncounterChunk[] parallelChunks = new EncounterChunk[2];
+			if (!this.CreateChunkNarrativeEntry(ctx, out parallelChunks[0]))
 			{
 				return null;
 			}
@@ -494,12 +493,12 @@ namespace encounters4
 			{
 				ctx.deltaLose = EncounterUtils.RandomizeLoot(ctx.session, ctx.encounter.rng, ctx.encounterData.lootLose);
 			}
-			if (!this.CreateChunkChoice(ctx, ctx.encounterData, out array[1]))
+			if (!this.CreateChunkChoice(ctx, ctx.encounterData, out parallelChunks[1]))
 			{
 				return null;
 			}
-			array[1] = this.CreateChunkDelay(ctx, this.config.guiDelay, array[1]);
-			ctx.encounter.chunks.Add(new EncounterChunkParallel(ctx.encounter, array));
+			parallelChunks[1] = this.CreateChunkDelay(ctx, this.config.guiDelay, parallelChunks[1]);
+			ctx.encounter.chunks.Add(new EncounterChunkParallel(ctx.encounter, parallelChunks));
 			
 			return ctx.encounter;
 		}
@@ -547,18 +546,18 @@ namespace encounters4
 				return false;
 			}
 			
-			EncounterChunk item = this.config.CreateChunkNarrative(ctx.encounter, subEncounterData.narrativeEntry, true);
-			chunks.Add(item);
-			EncounterChunk chunk;
+			EncounterChunk narrativeChunk = this.config.CreateChunkNarrative(ctx.encounter, subEncounterData.narrativeEntry, true);
+			chunks.Add(narrativeChunk);
+			EncounterChunk victoryChunk;
 			ShipTableEntry shipTableEntry = EncounterUtils.CalcShipTableEntryFromType(ctx.shipType);
 			GameStateDelta deltaGain = EncounterUtils.RandomizeLoot(ctx.session, ctx.encounter.rng, shipTableEntry.lootTable);
 			GameStateDelta deltaLose = new GameStateDelta();
-			if (!this.CreateChunkDeltaChangeVisualized(ctx, "ShipEncounter_BattleVictory", "Encounter/PostBattle/Title", "Encounter/PostBattle/BattleWon01", "Encounter/ChoiceText/Arrr", deltaGain, deltaLose, out chunk))
+			if (!this.CreateChunkDeltaChangeVisualized(ctx, "ShipEncounter_BattleVictory", "Encounter/PostBattle/Title", "Encounter/PostBattle/BattleWon01", "Encounter/ChoiceText/Arrr", deltaGain, deltaLose, out victoryChunk))
 			{
 				return false;
 			}
-			EncounterChunk item2 = this.config.CreateChunkBattle(ctx.encounter, chunk);
-			chunks.Add(item2);
+			EncounterChunk battleChunk = this.config.CreateChunkBattle(ctx.encounter, victoryChunk);
+			chunks.Add(battleChunk);
 			return true;
 		}
 
@@ -570,8 +569,8 @@ namespace encounters4
 				Debug.LogErrorFormat("[EncounterFactory::LootDecline] missing field 'narrativeEntry'", new object[0]);
 				return false;
 			}
-			EncounterChunk item = this.config.CreateChunkNarrative(ctx.encounter, subEncounterData.narrativeEntry, false);
-			chunks.Add(item);
+			EncounterChunk narrativeChunk = this.config.CreateChunkNarrative(ctx.encounter, subEncounterData.narrativeEntry, false);
+			chunks.Add(narrativeChunk);
 			
 			return true;
 		}
@@ -583,18 +582,18 @@ namespace encounters4
 		/// </summary>
 		private bool LootExchange(EncounterBuildContext ctx, EncounterDataEntry subEncounterData, List<EncounterChunk> chunks)
 		{
-			GameStateDelta gameStateDelta = (ctx.deltaGain == null) ? new GameStateDelta() : ctx.deltaGain;
-			GameStateDelta gameStateDelta2 = (ctx.deltaLose == null) ? new GameStateDelta() : ctx.deltaLose;
+			GameStateDelta gain = (ctx.deltaGain == null) ? new GameStateDelta() : ctx.deltaGain;
+			GameStateDelta loss = (ctx.deltaLose == null) ? new GameStateDelta() : ctx.deltaLose;
 			if (string.IsNullOrEmpty(subEncounterData.narrativeEntry))
 			{
 				Debug.LogErrorFormat("[EncounterFactory::LootExchange] missing field 'narrativeEntry'", new object[0]);
 				return false;
 			}
 			
-			EncounterChunk[] array = new EncounterChunk[2];
-			array[0] = this.config.CreateChunkNarrative(ctx.encounter, subEncounterData.narrativeEntry, false);
-			array[1] = this.config.CreateChunkDeltaChange(ctx.encounter, gameStateDelta - gameStateDelta2);
-			chunks.Add(new EncounterChunkParallel(ctx.encounter, array));
+			EncounterChunk[] parallelChunks = new EncounterChunk[2];
+			parallelChunks[0] = this.config.CreateChunkNarrative(ctx.encounter, subEncounterData.narrativeEntry, false);
+			parallelChunks[1] = this.config.CreateChunkDeltaChange(ctx.encounter, gain - loss);
+			chunks.Add(new EncounterChunkParallel(ctx.encounter, parallelChunks));
 			return true;
 		}
 
@@ -603,12 +602,12 @@ namespace encounters4
 		{
 			GameStateDelta deltaGain = (ctx.deltaGain == null) ? new GameStateDelta() : ctx.deltaGain;
 			GameStateDelta deltaLose = (ctx.deltaLose == null) ? new GameStateDelta() : ctx.deltaLose;
-			EncounterChunk item;
-			if (!this.CreateChunkDeltaChangeVisualized(ctx, subEncounterData.narrativeEntry, subEncounterData.title, subEncounterData.choiceText, subEncounterData.choiceText1, deltaGain, deltaLose, out item))
+			EncounterChunk deltaChunk;
+			if (!this.CreateChunkDeltaChangeVisualized(ctx, subEncounterData.narrativeEntry, subEncounterData.title, subEncounterData.choiceText, subEncounterData.choiceText1, deltaGain, deltaLose, out deltaChunk))
 			{
 				return false;
 			}
-			chunks.Add(item);
+			chunks.Add(deltaChunk);
 			return true;
 		}
 
@@ -620,12 +619,12 @@ namespace encounters4
 		{
 			GameStateDelta deltaGain = (ctx.deltaGain == null) ? new GameStateDelta() : ctx.deltaGain;
 			GameStateDelta deltaLose = (ctx.deltaLose == null) ? new GameStateDelta() : ctx.deltaLose;
-			EncounterChunk item;
-			if (!this.CreateChunkDeltaChangeVisualized(ctx, subEncounterData.narrativeEntry, subEncounterData.title, subEncounterData.choiceText, subEncounterData.choiceText1, deltaGain, deltaLose, out item))
+			EncounterChunk deltaChunk;
+			if (!this.CreateChunkDeltaChangeVisualized(ctx, subEncounterData.narrativeEntry, subEncounterData.title, subEncounterData.choiceText, subEncounterData.choiceText1, deltaGain, deltaLose, out deltaChunk))
 			{
 				return false;
 			}
-			chunks.Add(item);
+			chunks.Add(deltaChunk);
 			chunks.Add(this.config.CreateChunkSickCrewMember(ctx.encounter));
 			return true;
 		}
@@ -674,40 +673,40 @@ namespace encounters4
 			// The choice text is formatted with the sub-entry id but the faction of the main
 			// entry.
 			stringBuilder.AppendLine(EncounterUtils.FormatString(ctx.encounter.rng, subEncounterData.id, ctx.encounterData.encounterFaction, ctx.shipType, subEncounterData.choiceText));
-			GameStateDelta gameStateDelta = (ctx.deltaGain == null) ? new GameStateDelta() : ctx.deltaGain;
-			GameStateDelta gameStateDelta2 = (ctx.deltaLose == null) ? new GameStateDelta() : ctx.deltaLose;
-			List<EncounterChoice> list = new List<EncounterChoice>();
+			GameStateDelta gain = (ctx.deltaGain == null) ? new GameStateDelta() : ctx.deltaGain;
+			GameStateDelta loss = (ctx.deltaLose == null) ? new GameStateDelta() : ctx.deltaLose;
+			List<EncounterChoice> choices = new List<EncounterChoice>();
 			if (!string.IsNullOrEmpty(subEncounterData.choiceText1))
 			{
-				EncounterChoice item;
-				if (!this.CreateChoice(ctx, subEncounterData.choiceSubEncounter1, subEncounterData.choiceLocation1, subEncounterData.choiceIcon1, subEncounterData.choiceText1, out item))
+				EncounterChoice choice1;
+				if (!this.CreateChoice(ctx, subEncounterData.choiceSubEncounter1, subEncounterData.choiceLocation1, subEncounterData.choiceIcon1, subEncounterData.choiceText1, out choice1))
 				{
 					chunk = null;
 					return false;
 				}
-				list.Add(item);
+				choices.Add(choice1);
 			}
 			if (!string.IsNullOrEmpty(subEncounterData.choiceText2))
 			{
-				EncounterChoice item2;
-				if (!this.CreateChoice(ctx, subEncounterData.choiceSubEncounter2, subEncounterData.choiceLocation2, subEncounterData.choiceIcon2, subEncounterData.choiceText2, out item2))
+				EncounterChoice choice2;
+				if (!this.CreateChoice(ctx, subEncounterData.choiceSubEncounter2, subEncounterData.choiceLocation2, subEncounterData.choiceIcon2, subEncounterData.choiceText2, out choice2))
 				{
 					chunk = null;
 					return false;
 				}
-				list.Add(item2);
+				choices.Add(choice2);
 			}
 			if (!string.IsNullOrEmpty(subEncounterData.choiceText3))
 			{
-				EncounterChoice item3;
-				if (!this.CreateChoice(ctx, subEncounterData.choiceSubEncounter3, subEncounterData.choiceLocation3, subEncounterData.choiceIcon3, subEncounterData.choiceText3, out item3))
+				EncounterChoice choice3;
+				if (!this.CreateChoice(ctx, subEncounterData.choiceSubEncounter3, subEncounterData.choiceLocation3, subEncounterData.choiceIcon3, subEncounterData.choiceText3, out choice3))
 				{
 					chunk = null;
 					return false;
 				}
-				list.Add(item3);
+				choices.Add(choice3);
 			}
-			chunk = this.config.CreateChunkPlayerChoice(ctx.encounter, subEncounterData.title, stringBuilder.ToString(), list.ToArray(), gameStateDelta, gameStateDelta2);
+			chunk = this.config.CreateChunkPlayerChoice(ctx.encounter, subEncounterData.title, stringBuilder.ToString(), choices.ToArray(), gain, loss);
 			return true;
 		}
 
@@ -720,19 +719,18 @@ namespace encounters4
 		private bool CreateChunkDeltaChangeVisualized(EncounterBuildContext ctx, string narrativeId, string title, string text, string button, GameStateDelta lootGain, GameStateDelta lootLose, out EncounterChunk chunk)
 		{
 			
-			EncounterChoice[] array = new EncounterChoice[1];
-			if (!this.CreateChoice(ctx, 0, EncounterGUI.ButtonLocation.Bottom, EncounterGUI.ButtonIcon.Loot, button, out array[0]))
+			EncounterChoice[] choices = new EncounterChoice[1];
+			if (!this.CreateChoice(ctx, 0, EncounterGUI.ButtonLocation.Bottom, EncounterGUI.ButtonIcon.Loot, button, out choices[0]))
 			{
 				chunk = null;
 				return false;
 			}
-			EncounterChunk[] array2 = new EncounterChunk[2];
-			array2[0] = this.config.CreateChunkNarrative(ctx.encounter, narrativeId, false);
-			array2[1] = this.config.CreateChunkPlayerChoice(ctx.encounter, title, Locale.Instance.GetString(text), array, lootGain, lootLose);
-			EncounterChunk[] chunks = array2;
+			EncounterChunk[] parallelChunks = new EncounterChunk[2];
+			parallelChunks[0] = this.config.CreateChunkNarrative(ctx.encounter, narrativeId, false);
+			parallelChunks[1] = this.config.CreateChunkPlayerChoice(ctx.encounter, title, Locale.Instance.GetString(text), choices, lootGain, lootLose);
 			chunk = new EncounterChunkSequential(ctx.encounter, new EncounterChunk[]
 			{
-				new EncounterChunkParallel(ctx.encounter, chunks),
+				new EncounterChunkParallel(ctx.encounter, parallelChunks),
 				this.config.CreateChunkDeltaChange(ctx.encounter, lootGain - lootLose)
 			});
 
@@ -752,7 +750,7 @@ namespace encounters4
 				choice = null;
 				return false;
 			}
-			List<EncounterChunk> list = null;
+			List<EncounterChunk> subEncounterChunks = null;
 			if (subEncounterId != 0)
 			{
 				EncounterDataEntry encounterDataEntry = this.encounters.FirstOrDefault(delegate (EncounterDataEntry e)
@@ -768,8 +766,8 @@ namespace encounters4
 					choice = null;
 					return false;
 				}
-				list = new List<EncounterChunk>();
-				if (!this.CreateSubEncounter(ctx, encounterDataEntry, list))
+				subEncounterChunks = new List<EncounterChunk>();
+				if (!this.CreateSubEncounter(ctx, encounterDataEntry, subEncounterChunks))
 				{
 					Debug.LogErrorFormat("[EncounterFactory::CreateChoice] couldnt create sub encounter for id '{0}'", new object[]
 					{
@@ -784,7 +782,7 @@ namespace encounters4
 				buttonLocation = buttonLocation,
 				buttonIcon = buttonIcon,
 				text = Locale.Instance.GetString(choiceText),
-				chunks = list
+				chunks = subEncounterChunks
 			};
 			return true;
 		}
@@ -816,8 +814,8 @@ namespace encounters4
 				choice = null;
 				return false;
 			}
-			List<EncounterChunk> list = new List<EncounterChunk>();
-			if (!this.CreateSubEncounter(ctx, encounterDataEntry, list))
+			List<EncounterChunk> subEncounterChunks = new List<EncounterChunk>();
+			if (!this.CreateSubEncounter(ctx, encounterDataEntry, subEncounterChunks))
 			{
 				Debug.LogErrorFormat("[EncounterFactory::CreateChoiceRisk] couldnt create sub encounter for id '{0}'", new object[]
 				{
@@ -834,7 +832,7 @@ namespace encounters4
 				{
 					pRisk
 				}),
-				chunks = list
+				chunks = subEncounterChunks
 			};
 			return true;
 		}

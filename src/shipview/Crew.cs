@@ -143,13 +143,13 @@ namespace shipview {
         }
 
         public int GetAssignedNumberInRoom(int roomNumber) {
-            int num = 0;
+            int count = 0;
             for (int i = 0; i < this.members.Count; i++) {
                 if (this.members[i].assignedRoom == roomNumber) {
-                    num++;
+                    count++;
                 }
             }
-            return num;
+            return count;
         }
 
         public bool HasIntrudersOnBoard() {
@@ -190,14 +190,14 @@ namespace shipview {
             for (int i = 0; i < numberOfIntruders; i++) {
                 int node = spawnNodes[i];
                 GameObject prefab = isSkeleton ? this.intruderSkeletonObject : this.intruderObject;
-                GameObject obj3 = UnityEngine.Object.Instantiate<GameObject>(prefab, this.crewHolder);
-                obj3.name = prefab.name + "_" + i;
-                CrewMember member = Find.ComponentOrCreate<CrewMember>(obj3);
+                GameObject intruder = UnityEngine.Object.Instantiate<GameObject>(prefab, this.crewHolder);
+                intruder.name = prefab.name + "_" + i;
+                CrewMember member = Find.ComponentOrCreate<CrewMember>(intruder);
                 member.memberName = "intruder_" + i;
                 member.type = type;
                 member.navigationAgent = new NavigationAgent(this.ship.graph, node);
                 member.assignedRoom = roomNumber;
-                member.visual = Find.ComponentOrCreate<VisualCrewMember>(obj3);
+                member.visual = Find.ComponentOrCreate<VisualCrewMember>(intruder);
                 member.moveSpeedBase = !member.IsIntruder ? this.settings.dudeWalkSpeed : this.settings.intruderDudeWalkSpeed;
                 member.startRunTimer = 0f;
                 member.visual.transform.localPosition = this.ship.graph.GetNode(node).position;
@@ -304,12 +304,12 @@ namespace shipview {
                     member.workAnimation = CrewAnimationState.Idle;
                 }
                 if (!navigationAgent.IsPaused()) {
-                    float num3 = Time.deltaTime * member.GetMoveSpeed();
-                    navigationAgent.Move(num3);
-                    NavigationGraph.Node node3 = this.ship.graph.GetNode(navigationAgent.fromNode);
-                    NavigationGraph.Node node4 = this.ship.graph.GetNode(navigationAgent.toNode);
-                    Vector3 p = Vector3.LerpUnclamped(node3.position, node4.position, navigationAgent.positionAlongEdge);
-                    Vector3 forward = node4.position - node3.position;
+                    float moveDistance = Time.deltaTime * member.GetMoveSpeed();
+                    navigationAgent.Move(moveDistance);
+                    NavigationGraph.Node fromNode = this.ship.graph.GetNode(navigationAgent.fromNode);
+                    NavigationGraph.Node toNode = this.ship.graph.GetNode(navigationAgent.toNode);
+                    Vector3 position = Vector3.LerpUnclamped(fromNode.position, toNode.position, navigationAgent.positionAlongEdge);
+                    Vector3 forward = toNode.position - fromNode.position;
                     forward.y = 0f;
                     forward.Normalize();
                     if (forward != Vector3.zero) {
@@ -340,7 +340,7 @@ namespace shipview {
                             if (nextNode == Vector3.zero) {
                                 slowDown = true;
                             } else {
-                                Vector3 toNext = (nextNode - p).normalized;
+                                Vector3 toNext = (nextNode - position).normalized;
                                 slowDown = Vector3.Dot(forward, toNext) < 0.8f;
                             }
                             if (slowDown) {
@@ -377,7 +377,7 @@ namespace shipview {
                         // addition, e.g. walk 2, addition 1, speed 2.5 gives 0.5.
                         float blend = Mathf.Clamp01((member.moveSpeedBase - walkSpeed) / (runSpeed - walkSpeed));
                         visual.SetWalkRunBlend(blend);
-                        memberTransform.localPosition = p;
+                        memberTransform.localPosition = position;
                         memberTransform.forward = Vector3.Slerp(memberTransform.forward, forward, Time.deltaTime * 6f);
                     }
                 }
@@ -713,34 +713,34 @@ namespace shipview {
         }
 
         public List<CrewMember> GetMembersCurrentlyInRoom(int room) {
-            List<CrewMember> list = new List<CrewMember>();
+            List<CrewMember> membersInRoom = new List<CrewMember>();
             for (int i = 0; i < this.allCrew.Count; i++) {
                 if (this.allCrew[i].currentRoom == room) {
-                    list.Add(this.allCrew[i]);
+                    membersInRoom.Add(this.allCrew[i]);
                 }
             }
-            return list;
+            return membersInRoom;
         }
 
         public List<CrewMember> GetMembersAssignedToRoom(int room) {
-            List<CrewMember> list = new List<CrewMember>();
+            List<CrewMember> assignedMembers = new List<CrewMember>();
             for (int i = 0; i < this.allCrew.Count; i++) {
                 if (this.allCrew[i].assignedRoom == room) {
-                    list.Add(this.allCrew[i]);
+                    assignedMembers.Add(this.allCrew[i]);
                 }
             }
-            return list;
+            return assignedMembers;
         }
 
         public List<CrewMember> GetMembersAssignedToAndInRoom(int room) {
-            List<CrewMember> list = new List<CrewMember>();
+            List<CrewMember> assignedMembersInRoom = new List<CrewMember>();
             for (int i = 0; i < this.allCrew.Count; i++) {
                 CrewMember member = this.allCrew[i];
                 if (member.assignedRoom == room && member.currentRoom == room) {
-                    list.Add(member);
+                    assignedMembersInRoom.Add(member);
                 }
             }
-            return list;
+            return assignedMembersInRoom;
         }
 
         /// <summary>
@@ -818,11 +818,11 @@ namespace shipview {
         }
 
         private int GetIntruderTotalKillCount() {
-            int num = 0;
+            int totalKillCount = 0;
             for (int i = 0; i < this.intruders.Count; i++) {
-                num += this.intruders[i].killCount;
+                totalKillCount += this.intruders[i].killCount;
             }
-            return num;
+            return totalKillCount;
         }
 
         private float GetIntrudersCombinedHealth() {

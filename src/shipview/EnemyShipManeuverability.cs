@@ -41,11 +41,10 @@ namespace shipview
 			Vector3 intendedDir = Vector3.Normalize(playerShip.position - enemyShipVisual.position);
 			// The enemy's cannon arc is measured from its backward axis, so the check flips
 			// forward before comparing.
-			Vector3 position = -enemyShipVisual.forward;
-			float dot = Vector3.Dot(position, intendedDir);
+			Vector3 backward = -enemyShipVisual.forward;
+			float dot = Vector3.Dot(backward, intendedDir);
 			float angle = Mathf.Cos(Mathf.Deg2Rad * ShipViewSettings.Instance.cannonArcAngle);
-			bool result = dot > angle;
-			return result;
+			return dot > angle;
 		}
 
 		/// <summary>
@@ -195,7 +194,7 @@ namespace shipview
 				return;
 
 			Vector3 right = enemyShipVisual.right;
-			Quaternion target = Quaternion.Euler(0, (float)targetRotation * ShipViewSettings.Instance.enemyShipTurnAngle, 0);
+			Quaternion target = Quaternion.Euler(0, targetRotation * ShipViewSettings.Instance.enemyShipTurnAngle, 0);
 			if (enemyHit)
 			{
 				Vector3 forward = playerShip.position - enemyShipVisual.position;
@@ -219,8 +218,8 @@ namespace shipview
 
 				evaluate = ShipViewSettings.Instance.translationCurve.Evaluate(t*invManeuverabilityInterval);
 				Vector3 localPosition = enemyShipVisual.localPosition;
-				float zend = targetLane == 0 ? settings.enemyShipLaneBehind : targetLane == 2 ? settings.enemyShipLaneAhead : settings.enemyShipLaneAligned;
-				localPosition.x = Mathf.Lerp(srcPos.x, zend, evaluate);
+				float targetLaneX = targetLane == 0 ? settings.enemyShipLaneBehind : targetLane == 2 ? settings.enemyShipLaneAhead : settings.enemyShipLaneAligned;
+				localPosition.x = Mathf.Lerp(srcPos.x, targetLaneX, evaluate);
 				enemyShipVisual.localPosition = localPosition;
 			}
 			t += Time.deltaTime;
