@@ -33,7 +33,7 @@ public class EnemyManager : MonoBehaviour
                 Destroy(swordEnemy.gameObject);
             }
             
-            GameObject enemyObject = Instantiate(enemyPrefab, transform) as GameObject;
+            GameObject enemyObject = Instantiate(enemyPrefab, transform);
             enemyObject.transform.position = enemyStart.position;
             swordEnemy = Find.ComponentOnGameObject<SwordEnemy>(enemyObject);
             swordEnemy.em = this;

@@ -94,7 +94,7 @@ public class HoardWaveManager : MonoBehaviour
 		// reuses its own explosion effect.
 		for(int i = 0; i < _num; i++)
 		{
-			GameObject newBarrel = Instantiate(rollingBarrelPrefab) as GameObject;
+			GameObject newBarrel = Instantiate(rollingBarrelPrefab);
 
 			barrels[i] = newBarrel.AddComponent<Barrel>();
 			barrels[i].explosion = Instantiate(barrelExplosionPrefab).GetComponent<ParticleSystem>();

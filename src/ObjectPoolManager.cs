@@ -87,7 +87,7 @@ public class ObjectPoolManager : SingletonBehavior<ObjectPoolManager>
 		public void AddObject(GameObject prefab)
 		{
 			++currentAmount;
-			GameObject go = GameObject.Instantiate(prefab, ObjectPoolManager.Instance.transform) as GameObject;
+			GameObject go = GameObject.Instantiate(prefab, ObjectPoolManager.Instance.transform);
 			// The name is reset to the pool key, because Instantiate adds a suffix and
 			// ReturnObject looks the pool up by name.
 			go.name = name;

@@ -49,7 +49,7 @@ public class RecruitmentBoard : MonoBehaviour
         // in front of the player whatever the board's distance.
         var popupPos = camPos - camDir * 1f;
 
-        var popupObj = (GameObject)Instantiate(popupPrefab, popupPos, popupHolder.rotation, transform.parent);
+        var popupObj = Instantiate(popupPrefab, popupPos, popupHolder.rotation, transform.parent);
 
         popup = EvbeDex.Find.ComponentOnGameObject<InspectShopItemPopup>(this, popupObj);
         popup.Hide();

@@ -28,7 +28,7 @@ public class TooltipManager : EvbeDex.SingleInstanceBehavior<TooltipManager>
 		dataPool = new TooltipData[numberOfTooltips];
 
 		for (int i = 0; i < numberOfTooltips; i++) {
-			GameObject tooltip = (GameObject)Instantiate(shipview.ShipViewPrefabs.Instance.tooltip);
+			GameObject tooltip = Instantiate(shipview.ShipViewPrefabs.Instance.tooltip);
 			Tooltip t = tooltip.GetComponent<Tooltip>();
 			t.HideWithoutTransition();
 			t.ForceZPlane(0.58f);

@@ -31,7 +31,7 @@ public class VisualErrorLogger
 			// visible
 			int numberOfErrorBoxes = Math.Min(visibleInstanceIds.Count, 20);
 			// Capped at 20 boxes, so the offset never exceeds 0.1 units.
-			float positionOffsetValue = (float) numberOfErrorBoxes * 0.005f;
+			float positionOffsetValue = numberOfErrorBoxes * 0.005f;
 			this.transform.position += new Vector3(positionOffsetValue, positionOffsetValue, 0f);
 			
 			// Ids are never reused; the counter only grows.

@@ -128,7 +128,7 @@ namespace shipview
 					float scaleT = 0f;
 					if (severity <= t2)
 					{
-						scaleT = (severity - t) / ((float)(1f / NUM_FIRES));
+						scaleT = (severity - t) / (1f / NUM_FIRES);
 					}
 					else if(severity >= t2)
 					{

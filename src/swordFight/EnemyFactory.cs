@@ -241,7 +241,7 @@ namespace swordFight
         }
 
         private GameObject InstantiatePrefab(GameObject prefab) {
-            GameObject instantiatedPrefab = (GameObject) Object.Instantiate (prefab, spawnedObjectsParent);
+            GameObject instantiatedPrefab = Object.Instantiate (prefab, spawnedObjectsParent);
             // Suffix makes each name unique for this factory, e.g. the fourth object built from
             // "Barrel" becomes "Barrel_3".
             instantiatedPrefab.name = prefab.name + "_" + counter++;

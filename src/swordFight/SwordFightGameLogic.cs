@@ -345,7 +345,7 @@ namespace swordFight
 			}
 
             // set win level
-            outcome |= (SwordFightOutcome) ((int) (1 << scoring.GetLevel()) << 2);
+            outcome |= (SwordFightOutcome) ((1 << scoring.GetLevel()) << 2);
 
 			// The outcome is written only when a story encounter is queued. It goes to the front
 			// one without removing it.
