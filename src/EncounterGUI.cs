@@ -359,8 +359,6 @@ public class EncounterGUI : SingleInstanceBehavior<EncounterGUI>
         bool hasLoot = numLootBoxes > 0;
         bool hasEquippables = numEquippables > 0;
         bool is1Equippable = numEquippables == 1;
-        bool is2Equippables = numEquippables == 2;
-        bool hasBottomButton = bottomButtonVisible;
 
         if (hasEquippables)
         {

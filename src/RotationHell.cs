@@ -76,9 +76,7 @@ public class RotationHell
 
         // Acos drops the sign, so clockwise and counterclockwise turns of equal size give the same
         // value.
-        float angle3 = Mathf.Acos(Vector3.Dot(orthoNormal1, projectedNormal1)) * Mathf.Rad2Deg;
-
-        return angle3;
+        return Mathf.Acos(Vector3.Dot(orthoNormal1, projectedNormal1)) * Mathf.Rad2Deg;
     }
 
     /// <summary>

@@ -76,8 +76,6 @@ public class SingleSwordFight : MonoBehaviour
 	{
 		if(isInBlockingMode)
 		{
-			Vector3 tempUp = ControllerTransform.Instance.transform.up;
-
 			// Only controller roll about world forward is applied to the block, around the Z axis.
 			float angleAroundAxis = RotationHell.GetAngleAroundAxis(ControllerTransform.Rotation, Vector3.forward);
 

@@ -157,9 +157,6 @@ public class SpellEnemyShipIncapacitatedCoordinator : EvbeDex.SingletonBehavior<
     /// </summary>
     private float GetTimeAlive(int numActiveStations)
     {
-        var times = ShipViewSettings.Instance.spellEnemyShipIncapacitatedDuration;
-        
-
-        return times;
+        return ShipViewSettings.Instance.spellEnemyShipIncapacitatedDuration;
     }
 }

@@ -179,10 +179,7 @@ public class SpellExtinguishFireCoordinator : EvbeDex.SingletonBehavior<SpellExt
 
     private float GetTimeAlive(int numActiveStations)
     {
-        var times = ShipViewSettings.Instance.spellRainSaverDuration;
-
-
-        return times;
+        return ShipViewSettings.Instance.spellRainSaverDuration;
     }
 
     /// <summary>

@@ -220,9 +220,6 @@ public class SpellGasCloudCoordinator : EvbeDex.SingletonBehavior<SpellGasCloudC
 
     private float GetTimeAlive(int numActiveStations)
     {
-        var times = ShipViewSettings.Instance.spellGasCloudGasDuration;
-
-
-        return times;
+        return ShipViewSettings.Instance.spellGasCloudGasDuration;
     }
 }

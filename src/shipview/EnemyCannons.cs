@@ -237,8 +237,7 @@ namespace shipview
             // itself.
             var idx = rng.RandRange(missPositions.Length-2) + 1;
             
-            Vector3 missTransform = missPositions[idx].position;
-            return missTransform;
+            return missPositions[idx].position;
         }
 
         public void DebugShootRegularCannon()
