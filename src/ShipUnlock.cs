@@ -275,7 +275,7 @@ public static class ShipUnlock {
             Locale locale = EvbeDex.Singleton<Locale>.Instance;
 
             string playerShip = shipId == TetraPlayerShipId.None ?
-                locale.GetString("PlayerShip/Any") :
+                locale.GetString(GameData.playerShipLocaleAny) :
                 locale.GetString(GameData.playerShipLocale[shipId]);
 
             return locale.GetString("ShipUnlock/ReachPOI")
@@ -321,7 +321,7 @@ public static class ShipUnlock {
             Locale locale = EvbeDex.Singleton<Locale>.Instance;
 
             string playerShip = shipId == TetraPlayerShipId.None ?
-                locale.GetString("PlayerShip/Any") :
+                locale.GetString(GameData.playerShipLocaleAny) :
                 locale.GetString(GameData.playerShipLocale[shipId]);
 
             return locale.GetString("ShipUnlock/SurvivePOI")
@@ -376,12 +376,12 @@ public static class ShipUnlock {
             Locale locale = EvbeDex.Singleton<Locale>.Instance;
 
             string playerShip = shipId == TetraPlayerShipId.None ?
-                locale.GetString("PlayerShip/Any") :
+                locale.GetString(GameData.playerShipLocaleAny) :
                 locale.GetString(GameData.playerShipLocale[shipId]);
 
             // "Any" text is chosen for EncounterFaction.None whether or not a ship was given.
             string aiFaction = encounterFaction == EncounterFaction.None ?
-                locale.GetString("EncounterFaction/Any") :
+                locale.GetString(GameData.factionLocaleAny) :
                 locale.GetString(GameData.factionLocale[encounterFaction]);
 
             return locale.GetString("ShipUnlock/SinkShip")
@@ -426,7 +426,7 @@ public static class ShipUnlock {
             Locale locale = EvbeDex.Singleton<Locale>.Instance;
 
             string playerShip = shipId == TetraPlayerShipId.None ?
-                locale.GetString("PlayerShip/Any") :
+                locale.GetString(GameData.playerShipLocaleAny) :
                 locale.GetString(GameData.playerShipLocale[shipId]);
 
             return locale.GetString("ShipUnlock/PurchaseCargo")
@@ -471,7 +471,7 @@ public static class ShipUnlock {
             Locale locale = EvbeDex.Singleton<Locale>.Instance;
 
             string playerShip = shipId == TetraPlayerShipId.None ?
-                locale.GetString("PlayerShip/Any") :
+                locale.GetString(GameData.playerShipLocaleAny) :
                 locale.GetString(GameData.playerShipLocale[shipId]);
 
             return locale.GetString("ShipUnlock/StealCargo")

@@ -97,7 +97,7 @@ namespace shipview {
             // spans the room from its base.
             BoxCollider roomCollider = instance.AddComponent<BoxCollider>();
             roomCollider.center = new Vector3(0, 1.375f, 2.05f);
-            roomCollider.size = new Vector3(6.0f, 2.75f, 0.01f);
+            roomCollider.size = new Vector3(Ship.roomWidth, Ship.roomHeight, 0.01f);
             roomCollider.isTrigger = true;
 
             return visualRoom;

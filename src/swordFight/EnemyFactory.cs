@@ -119,7 +119,7 @@ namespace swordFight
             var hitObject = gameObject.AddComponent<HittableObject> ();
             // Scoring tells runners from throwers by this exact string, so it must match the
             // checks in SwordFightScoring.
-            hitObject.Label = "Runner";
+            hitObject.Label = HittableObject.labelRunner;
             hitObject.anim = gameObject.GetComponentInChildren<Animator> (true);
             hitObject.childColliders = GetHittableCollidersInChildren(gameObject, hitObject);
             hitObject.type = HittableObject.HittableType.Body;
@@ -143,7 +143,7 @@ namespace swordFight
             var hitObject = gameObject.AddComponent<HittableObject>();
             // Must stay "Thrower" exactly; explosion scoring compares this string and gives no
             // points when it does not match.
-            hitObject.Label = "Thrower";
+            hitObject.Label = HittableObject.labelThrower;
             hitObject.anim = anim;
             hitObject.childColliders = GetHittableCollidersInChildren(gameObject, hitObject);
             hitObject.type = HittableObject.HittableType.Body;

@@ -84,14 +84,14 @@ namespace swordFight
 		
 		public void CalcScoreFromExplosion(HittableObject hitByExplosion, bool wasStackedExplosion)
 		{
-			if (hitByExplosion.Label == "Runner")
+			if (hitByExplosion.Label == HittableObject.labelRunner)
 			{
 				// Shadows the field score; only this hit's points are added.
 				float score = wasStackedExplosion ? pointsStackedExplosionHitRunner : pointsExplosionHitRunner;
 				DebugScore("explosion hit runner, stacked: " + wasStackedExplosion, score);
 				AddScore(score);
 			}
-			else if (hitByExplosion.Label == "Thrower")
+			else if (hitByExplosion.Label == HittableObject.labelThrower)
 			{
 				float score = wasStackedExplosion ? pointsStackedExplosionHitThrower : pointsExplosionHitThrower;
 				DebugScore("explosion hit thrower, stacked: " + wasStackedExplosion, score);
@@ -135,7 +135,7 @@ namespace swordFight
 			}
 			else if (hitType == HittableObject.HittableType.Body)
 			{
-				if (hitObject.Label == "Runner")
+				if (hitObject.Label == HittableObject.labelRunner)
 				{
 					DebugScore("bottle hit runner", pointsHitRunnerWithBottle);
 					AddScore(pointsHitRunnerWithBottle);
@@ -151,12 +151,12 @@ namespace swordFight
 
 		private void OnRagdollHit(HittableObject hit)
 		{
-			if (hit.type == HittableObject.HittableType.Body && hit.Label == "Runner")
+			if (hit.type == HittableObject.HittableType.Body && hit.Label == HittableObject.labelRunner)
 			{
 				DebugScore("ragdoll hit runner", pointsHitRunnerWithRagdoll);
 				AddScore(pointsHitRunnerWithRagdoll);
 			}
-			else if (hit.type == HittableObject.HittableType.Body && hit.Label == "Thrower")
+			else if (hit.type == HittableObject.HittableType.Body && hit.Label == HittableObject.labelThrower)
 			{
 				DebugScore("ragdoll hit thrower", pointsHitThrowerWithRagdoll);
 				AddScore(pointsHitThrowerWithRagdoll);
