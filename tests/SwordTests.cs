@@ -137,6 +137,18 @@ public class SwordTests : GameTest
         return wave;
     }
 
+    /// <summary>A started fight whose one wave sends a thrower that throws bottles only, and often.</summary>
+    private static Fight StartBottleThrowerFight(int waveNumber)
+    {
+        SwordFightWave wave = Wave(waveNumber, 0, 1);
+        wave.chanceOfBarrelOverBottle = 0;
+        wave.pauseBetweenThrowings = new Vector2(0.2f, 0.2f);
+        wave.throwInterval = new Vector2(0.2f, 0.2f);
+        Fight fight = BuildSwordFight(wave);
+        Click(fight.gui.startScreen.button.gameObject);
+        return fight;
+    }
+
     private static IEnumerable<HittableObject> Spawned(HittableObject.HittableType type)
     {
         return Object.FindObjectsOfType<HittableObject>().Where(h => h.isSpawned && h.type == type);
@@ -258,12 +270,7 @@ public class SwordTests : GameTest
     [Fact]
     public void BottleFromAThrowerCostsALifeUnlessTheSwordKnocksItAway()
     {
-        SwordFightWave wave = Wave(1, 0, 1);
-        wave.chanceOfBarrelOverBottle = 0;
-        wave.pauseBetweenThrowings = new Vector2(0.2f, 0.2f);
-        wave.throwInterval = new Vector2(0.2f, 0.2f);
-        Fight fight = BuildSwordFight(wave);
-        Click(fight.gui.startScreen.button.gameObject);
+        Fight fight = StartBottleThrowerFight(1);
 
         Assert.True(StepUntil(() => Spawned(HittableObject.HittableType.Bottle).Any(), 400));
         Assert.Contains(log, l => l.Contains("'SwordSwish'"));
@@ -428,12 +435,7 @@ public class SwordTests : GameTest
     [Fact]
     public void ThrowersOfTheFirstWaveThrowAndAThrowerHitWhileWindingUpGivesItsBottleBack()
     {
-        SwordFightWave wave = Wave(0, 0, 1);
-        wave.chanceOfBarrelOverBottle = 0;
-        wave.pauseBetweenThrowings = new Vector2(0.2f, 0.2f);
-        wave.throwInterval = new Vector2(0.2f, 0.2f);
-        Fight fight = BuildSwordFight(wave);
-        Click(fight.gui.startScreen.button.gameObject);
+        Fight fight = StartBottleThrowerFight(0);
         HittableObject thrower = null;
         Assert.True(StepUntil(() => (thrower = Object.FindObjectsOfType<HittableObject>().FirstOrDefault(h => h.isSpawned && h.Label == "Thrower" && h.anim.triggers.Contains("Throw"))) != null, 400));
         SwordHits(fight, thrower);
