@@ -396,9 +396,7 @@ namespace swordFight
 			}
 			else if (this.currentThrowerConfig == null)
 			{
-				this.currentThrowerConfig = this.throwerConfig[this.currentWaveNumber];
-				this.throwerCountdown = this.RandomMinMax(this.currentThrowerConfig.pauseBetweenThrowings);
-				this.throwerNumThrows = RandomIntMinMax(this.currentThrowerConfig.numberOfThrows);
+				this.LoadThrowerConfig();
 			}
 
 			// int.MaxValue is the sentinel for no further wave.
@@ -447,12 +445,17 @@ namespace swordFight
 
 			// Action times are relative to the start of their wave, so the clock restarts here.
 			this.waveTime = 0;
+			this.LoadThrowerConfig();
+
+			nextSpawnable = null;
+		}
+
+		private void LoadThrowerConfig()
+		{
 			this.currentThrowerConfig = this.throwerConfig[this.currentWaveNumber];
 
 			this.throwerCountdown = this.RandomMinMax(this.currentThrowerConfig.pauseBetweenThrowings);
 			this.throwerNumThrows = RandomIntMinMax(this.currentThrowerConfig.numberOfThrows);
-
-			nextSpawnable = null;
 		}
 		
 		/// <summary>
