@@ -188,6 +188,29 @@ public class BattleEndTests : GameTest
     }
 
     [Fact]
+    public void OnlyABreakCostsHealthAndOnlyItsRepairGivesItBack()
+    {
+        var scene = QuietBattle();
+        Player.Step(60);
+        float health = ShipViewGameLogic.PlayerHealth;
+
+        // A broken room that burns out or is hit again while under repair is still the one break.
+        scene.ship.CannonballDestroyRoom(0);
+        scene.ship.RepairRoom(0, 0.2f);
+        scene.ship.ApplyDamageToRoom(0, 0.5f);
+        scene.ship.RepairRoom(0, 0.2f);
+        scene.ship.CannonballDestroyRoom(0);
+        Assert.Equal(health - scene.settings.roomBreaksDamage, ShipViewGameLogic.PlayerHealth, 4);
+
+        // A room that burns a little and is mended never broke, so it gives nothing back.
+        scene.ship.ApplyDamageToRoom(1, 0.5f);
+        scene.ship.RepairRoom(1, 1f);
+        Assert.Equal(health - scene.settings.roomBreaksDamage, ShipViewGameLogic.PlayerHealth, 4);
+        scene.ship.RepairRoom(0, 1f);
+        Assert.Equal(health, ShipViewGameLogic.PlayerHealth, 4);
+    }
+
+    [Fact]
     public void PassedOutMemberIsWokenByAShipmateOrSleepsItOff()
     {
         var scene = QuietBattle();

@@ -93,6 +93,8 @@ public class ManagementTests : GameTest
         var location = scene.ship.rooms[0].location;
         Assert.Equal(Inventory.CannonType.Fire_E_Fire, GameData.session.PlayerShipLayoutCustomization[location].cannonType);
         Assert.Equal(2, scene.ship.rooms[0].stations.OfType<CannonStation>().Count());
+        // The old cannons are gone from the ship's lists as well as from the room.
+        Assert.Empty(scene.ship.GetStationsOfType(StationType.Cannon).Except(scene.ship.rooms.SelectMany(r => r.stations)));
         Assert.Empty(scene.errors);
     }
 
@@ -118,6 +120,15 @@ public class ManagementTests : GameTest
         Assert.Empty(scene.ship.rooms[0].stations.OfType<CannonStation>());
         Assert.Equal(0, GameData.session.GetInventoryAmount(Inventory.VoodooType.SpawnSeaMonster));
         Assert.Equal(1, GameData.session.GetInventoryAmount(Inventory.CannonType.Regular_E_Regular));
+
+        // Back to a cannon: the totem, not a cannon, goes back to the hold.
+        PointAt(picker.rightTabUnselected.gameObject);
+        Click();
+        PointAt(ShownItems(picker).Single().gameObject);
+        Click();
+        Assert.Equal(RoomType.Cannon, scene.ship.rooms[0].settings.type);
+        Assert.Equal(1, GameData.session.GetInventoryAmount(Inventory.VoodooType.SpawnSeaMonster));
+        Assert.Equal(0, GameData.session.GetInventoryAmount(Inventory.CannonType.Regular_E_Regular));
         Assert.Empty(scene.errors);
     }
 

@@ -165,9 +165,10 @@ namespace shipview {
 			// Remove all previously assigned crew members to room stations.
 			List<Station> previousStations = rooms[roomNumber].stations;
 			for (int i = 0; i < previousStations.Count; i++) {
-				// The crew is released from the old stations first, because those stations are
-				// dropped from the room when it is rebuilt below.
+				// The crew is released from the old stations and the stations leave the per-type
+				// lists, because those stations are dropped from the room when it is rebuilt below.
 				crew.OnStationRemoved(previousStations[i]);
+				stationsPerType[previousStations[i].type].Remove(previousStations[i]);
 			}
 
 			// Destroy contents of room. Create a new room.
@@ -507,8 +508,6 @@ namespace shipview {
 				station.Init();
 				station.lifeCycleState = Station.LifecycleState.Initialized;
 				// The list for every StationType exists from Awake, so indexing here never misses.
-				// Stations are only ever added, so stations removed by ChangeRoom stay in these
-				// lists.
 				stationsPerType[station.type].Add(station);
 			}
 		}
@@ -737,9 +736,9 @@ namespace shipview {
 			room.health = Mathf.Clamp01(room.health - amount);
 			rooms[roomNumber] = room;
 			// Exact zero is what Clamp01 gives whenever the damage reaches or passes the current
-			// health. Without a check for an already broken room, a room at 0 health takes the
-			// player damage again on each further hit.
-			if(room.health == 0) {
+			// health. A room that is still broken, even if partly repaired, costs the player
+			// health only once.
+			if(room.health == 0 && !room.isDestroyed) {
 				rooms[roomNumber].isDestroyed = true;
 
 				ShipViewGameLogic.PlayerHealth -= settings.roomBreaksDamage;
@@ -757,10 +756,10 @@ namespace shipview {
 		}
 
 		public void CannonballDestroyRoom(int roomNumber, bool shouldTakeDamage = true) {
-			// Only rooms with health left are broken, so applying this twice costs player health
-			// only once.
+			// Only rooms with health left are broken, and a room still broken but partly repaired
+			// is not charged again, so one break costs player health only once.
 			if(rooms[roomNumber].health > 0) {
-				if (shouldTakeDamage) {
+				if (shouldTakeDamage && !rooms[roomNumber].isDestroyed) {
 					ShipViewGameLogic.PlayerHealth -= settings.roomBreaksDamage;
 				}
 				rooms[roomNumber].health = 0;
@@ -787,9 +786,9 @@ namespace shipview {
 			rooms[roomNumber].health = currentHealth;
 			rooms[roomNumber].visualRoom.repairMeter.SetProgress(currentHealth);
 
-			// The room is restored only on the step that reaches full health, which gives back the
-			// player health taken when it broke. Repairs that stay below 1 only move the meter.
-			if (prevHealth != 1.0f && currentHealth == 1.0f) {
+			// A broken room is restored only on the step that reaches full health, which gives back
+			// the player health taken when it broke. Other repairs only move the meter.
+			if (prevHealth != 1.0f && currentHealth == 1.0f && rooms[roomNumber].isDestroyed) {
 				var variation = rooms[roomNumber].settings.onDeck ? VisualRoom.RoomVariationTypes.Deck : VisualRoom.RoomVariationTypes.Normal;
 				rooms[roomNumber].visualRoom.ShowRoomVariation(variation);
 				rooms[roomNumber].isDestroyed = false;
