@@ -53,7 +53,7 @@ public class HoardRagdollCollider : MonoBehaviour
 
             HoardRunningEnemy runningEnemy = otherObj.GetComponentInParent<HoardRunningEnemy>();
             // Bottles do not knock down running enemies through this path.
-            if (runningEnemy != null && otherCollider.coll.type != SwordFightingTest.SwordEnemyCollider.Type.Bottle)
+            if (runningEnemy != null && coll.type != SwordFightingTest.SwordEnemyCollider.Type.Bottle)
             {
                 runningEnemy.OnHit(other.gameObject,
                         other.contacts[0].point,

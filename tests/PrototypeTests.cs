@@ -181,6 +181,23 @@ public class PrototypeTests : GameTest
         Assert.False(hoard.runner.gameObject.activeSelf);
     }
 
+    [Fact]
+    public void APlayersBottleLeavesARunningEnemyStanding()
+    {
+        Hoard hoard = BuildHoard();
+        Assert.True(StepUntil(() => hoard.runner.enemyIsActive, 10 * 60));
+        TBDaydreamController.Press(TBAVRInputType.ClickButton);
+        Player.Step(1);
+        TBDaydreamController.Release(TBAVRInputType.ClickButton);
+        Player.Step(1);
+        GameObject bottle = Object.FindObjectsOfType<HoardRagdollCollider>().Single(c => c.coll.type == SwordFightingTest.SwordEnemyCollider.Type.Bottle).gameObject;
+
+        Collide(bottle, hoard.runner.transHips.gameObject);
+
+        Assert.True(hoard.runner.GetCanGetHitByPlayer());
+        Assert.True(hoard.runner.transHips.GetComponent<Rigidbody>().isKinematic);
+    }
+
     private class Fencing
     {
         public FencingLogic logic;
