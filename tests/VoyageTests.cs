@@ -431,6 +431,29 @@ public class VoyageTests : GameTest
     }
 
     [Fact]
+    public void AShipThatMayTradeAnswersWithATrade()
+    {
+        // The pirate's roll: a known pirate trades on a roll from 0.2 to 0.6.
+        uint seed = 0;
+        float roll;
+        do { roll = new TetraMath.Random(++seed).Rand01(); } while (roll < 0.2f || roll >= 0.6f);
+        var cases = new[] { (EncounterFaction.Civilian, 0f), (EncounterFaction.Pirate, TweakData.knownPirateIfKarmaBelow - 1f) };
+        foreach (var (faction, karma) in cases)
+        {
+            var encounter = new Encounter { faction = faction, rng = new TetraMath.Random(seed) };
+            var trade = new encounters4.playerHuman.EncounterChunkDeltaChange(encounter, new GameStateDelta());
+            var ignore = new encounters4.playerHuman.EncounterChunkDeltaChange(encounter, new GameStateDelta());
+            var choices = new Dictionary<EncounterOutcome, EncounterChunk[]> { { EncounterOutcome.Trade, new EncounterChunk[] { trade } }, { EncounterOutcome.Ignore, new EncounterChunk[] { ignore } } };
+            var choice = new encounters4.playerCommon.EncounterChunkAiChoice(encounter, choices, karma, true);
+
+            choice.Play();
+            choice.Stop();
+
+            Assert.Equal(new EncounterChunk[] { trade }, encounter.chunks);
+        }
+    }
+
+    [Fact]
     public void LootRollsStayInRangeAndALossNeverEmptiesTheLarder()
     {
         LootTable.LootTableEntry table = new LootTable.LootTableEntry { PGold = 1, deltaGoldMin = 2, deltaGoldMax = 5 };

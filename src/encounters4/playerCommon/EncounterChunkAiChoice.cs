@@ -33,6 +33,7 @@ namespace encounters4.playerCommon {
 					if( playerKarma < GameParameters.TweakData.civilianAvoidIfKarmaBelow ) {
 						aiChoice = EncounterOutcome.Avoid;
 					} else if( aiCanTrade ) {
+						aiChoice = EncounterOutcome.Trade;
 					}
 					break;
 				case EncounterFaction.Navy:
@@ -43,12 +44,13 @@ namespace encounters4.playerCommon {
 					break;
 				case EncounterFaction.Pirate:
 					float r = encounter.rng.Rand01();
-					// Known pirates: r below 0.2 attacks; 0.2 to 0.6 with trade changes nothing.
+					// Known pirates: r below 0.2 attacks; 0.2 to 0.6 trades where trade is allowed.
 					// Otherwise the attack chance is 0.5.
 					if( playerKarma < GameParameters.TweakData.knownPirateIfKarmaBelow ) {
 						if( r < 0.2f ) {
 							aiChoice = EncounterOutcome.Attack;
 						} else if( r < 0.6f && aiCanTrade ) {
+							aiChoice = EncounterOutcome.Trade;
 						}
 					} else if( r < 0.5f ) {
 						aiChoice = EncounterOutcome.Attack;
