@@ -779,7 +779,6 @@ namespace shipview {
 		}
 
 		public void RepairRoom(int roomNumber, float amount) {
-			var prevHealth = rooms[roomNumber].health;
 			var currentHealth = Mathf.Clamp01(rooms[roomNumber].health + amount);
 			var roomObject = rooms[roomNumber].visualRoom.gameObject;
 
@@ -788,7 +787,7 @@ namespace shipview {
 
 			// A broken room is restored only on the step that reaches full health, which gives back
 			// the player health taken when it broke. Other repairs only move the meter.
-			if (prevHealth != 1.0f && currentHealth == 1.0f && rooms[roomNumber].isDestroyed) {
+			if (rooms[roomNumber].isDestroyed && currentHealth == 1.0f) {
 				var variation = rooms[roomNumber].settings.onDeck ? VisualRoom.RoomVariationTypes.Deck : VisualRoom.RoomVariationTypes.Normal;
 				rooms[roomNumber].visualRoom.ShowRoomVariation(variation);
 				rooms[roomNumber].isDestroyed = false;
